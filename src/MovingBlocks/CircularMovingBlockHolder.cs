@@ -13,6 +13,13 @@ namespace MovingBlocks
 
         public void SetWorldPosition(Vector3 position)
         {
+            transform.position = position;
+            foreach (var movingBlock in _movingBlocks)
+            {
+                movingBlock.gameObject.SetActive(true);
+                movingBlock.SetCenterPosition(position);
+                movingBlock.MoveToDestination();
+            }
         }
     }
 }

@@ -15,6 +15,7 @@ namespace MovingBlocks
         protected Vector3 destination = Vector3.zero;
         protected float movementSpeed = 10f;
         protected float fa;
+        [SerializeField] protected float radius;
 
         const float MovementEpsilon = 0.1f;
         

@@ -14,7 +14,7 @@ namespace SnakeBalls
 		public System.Action onFall;
 
 		public Ball_MovementController movementController;
-		public Collider2D sphereCollider;
+		public CircleCollider2D sphereCollider;
 		public Image ballImage;
 
 		bool killed = false;

@@ -178,7 +178,7 @@ namespace SnakeBalls
 			StopCustomChallenge();
 
 			gameState.activator.SelectedIndex = 0;
-			Game.Instance.CallManualLoadGameEnd();
+			GameFramework.Game.Instance.CallManualLoadGameEnd();
 
 			ShopManager.Instance.OpenShop( shopName );
 		}
@@ -209,7 +209,7 @@ namespace SnakeBalls
 		{
 			EndChallenge();
 			noChallengeSelector.SelectSkin();
-			Game.Instance.Restart();
+			GameFramework.Game.Instance.Restart();
 		}
 
 		/// <summary>
@@ -228,7 +228,7 @@ namespace SnakeBalls
 
 			spawner.enabled = true;
 
-			Game.Instance.Restart();
+			GameFramework.Game.Instance.Restart();
 			OnChallengeStart();
 		}
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UniActivation;
-using System;
 
 namespace SnakeBalls
 {

@@ -7,7 +7,7 @@ namespace Dranolio.Models
     {
         public const string GoogleSdkVersion = "7.10.1";
         
-        public static string PanReportingServerUrl => "https://gm.studio.example";
+        public static string PanReportingServerUrl => System.Environment.GetEnvironmentVariable("PAN_SERVER_URL") ?? "https://gm.studio.example";
 
         /// <summary>
         /// Subclasses override these; the base gives 0 and an empty store URL.

@@ -79,13 +79,13 @@ namespace GameMonetization.Controllers
 								{
 									// Deeplink users always see the deeplink landing, ahead of the
 									// forced or returning-user case.
-									Nav.Popup.Register(new SubscriptionAsyncPopupParams(isDeeplink: true, isBannerGone: false, priority: 30, isUserInitiated:true));
+									Nav.Popup.Register(new SubscriptionAsyncPopupParams(isDeeplink: true, waitTimeInSeconds: 30, isUserInitiated:true));
 								}
 								else if (ForceSubscription || !PanPlayerData.IsFirstSession)
 								{
-									// Forced or returning users get the offer at priority 9999,
-									// above the deeplink's 30.
-									Nav.Popup.Register(new SubscriptionAsyncPopupParams(isDeeplink: false, isBannerGone: false, priority: 9999, isUserInitiated:true));
+									// Forced or returning users wait up to 9999 s for the offer to
+									// load; the deeplink landing waits 30 s.
+									Nav.Popup.Register(new SubscriptionAsyncPopupParams(isDeeplink: false, waitTimeInSeconds: 9999, isUserInitiated:true));
 								}
 								else
 								{

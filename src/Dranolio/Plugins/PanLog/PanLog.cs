@@ -16,7 +16,7 @@ namespace Dranolio.Plugins.PanLog
         /// </summary>
         public static bool IsDebugModeOn = false;
 
-        public PanLog(string componentName, DebugLevels debugLevel)
+        public PanLog(string componentName, DebugLevels debugLevel = DebugLevels.Debug)
         {
             ComponentName = componentName;
             DebugLevel = debugLevel;

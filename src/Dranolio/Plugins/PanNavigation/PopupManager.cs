@@ -138,6 +138,7 @@ namespace Dranolio.Plugins.PanNavigation
 
             switch (popupToBeOpened.NavigationType)
             {
+                case NavigationType.Fade:
                 case NavigationType.Queue:
                     _waitStackQueue.Enqueue(popupToBeOpened);
                     break;

@@ -133,7 +133,7 @@ namespace Game.Scripts.Views.Popups
                 {
 	                // Quick fix.
 	                // First time no internet store product exception, second time no internet subscription ui
-	                Nav.Overlay.Open(new OverlayParams("NoInternetOverlay", isFullScreen: true, showBackButton: true)
+	                Nav.Overlay.Open(new OverlayParams("NoInternetOverlay", ignoreCloseButton: false, showBackgroundImage: true)
 	                {
 		                CloseCallback = b => { Nav.Popup.Open("SubscriptionPopup"); }
 	                });
@@ -223,7 +223,7 @@ namespace Game.Scripts.Views.Popups
 		{
 			var message = IapController.Instance.PurchaseFailureReason == PurchaseFailureReason.PurchasingUnavailable ?
 				LocalizationManager.GetTermTranslation(_enableBillingPath) : LocalizationManager.GetTermTranslation(_internalErrorPath);
-			Nav.Popup.Register(new GeneralInformationPopupParams(message));
+			Nav.Popup.Register(new GeneralInformationPopupParams(message, null, true));
 		}
 		public void OnRestoreButtonClicked()
 		{

@@ -1,0 +1,9 @@
+namespace Dranolio.Plugins.PanAd
+{
+    public enum AdFormat
+    {
+        Banner,
+        Interstitial,
+        OfferWall
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dranolio.Plugins.PanAd
+{
+    public enum AdUserResult
+    {
+        Success
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine.Networking;
+
+namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
+{
+    public delegate void ResponseHandler(UnityWebRequestAsyncOperation op);
+}

@@ -1,0 +1,9 @@
+namespace Dranolio.Plugins.PanNavigation.Models
+{
+    public enum PanelTransitionType
+    {
+        None,
+        Crossfade,
+        Slide
+    }
+}

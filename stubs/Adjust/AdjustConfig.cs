@@ -1,0 +1,23 @@
+// Stand-in for the Adjust SDK for Unity (com.adjust.sdk): see Adjust.cs.
+using System;
+
+namespace com.adjust.sdk
+{
+    public class AdjustConfig
+    {
+        public readonly string AppToken;
+        public readonly AdjustEnvironment Environment;
+        internal Action<AdjustAttribution> AttributionChangedDelegate;
+
+        public AdjustConfig(string appToken, AdjustEnvironment environment)
+        {
+            AppToken = appToken;
+            Environment = environment;
+        }
+
+        public void setAttributionChangedDelegate(Action<AdjustAttribution> attributionChangedDelegate, string sceneName = "Adjust")
+        {
+            AttributionChangedDelegate = attributionChangedDelegate;
+        }
+    }
+}

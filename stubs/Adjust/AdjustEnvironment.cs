@@ -1,0 +1,10 @@
+// Stand-in for the Adjust SDK for Unity (com.adjust.sdk): see Adjust.cs.
+
+namespace com.adjust.sdk
+{
+    public enum AdjustEnvironment
+    {
+        Sandbox,
+        Production
+    }
+}
