@@ -38,7 +38,17 @@ namespace UnityEngine
             Input.BeginFrame();
             var later = NextFrame.ToArray();
             NextFrame.Clear();
-            foreach (var action in later) action();
+            foreach (var action in later)
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
 
             foreach (var b in Live())
             {

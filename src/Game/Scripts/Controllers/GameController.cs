@@ -1,5 +1,6 @@
 using Dranolio.Controllers;
 using Dranolio.Plugins.PanNavigation;
+using Dranolio.Plugins.PanNavigation.Models;
 using Dranolio.Plugins.Utility;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ namespace Game.Scripts.Controllers
 {
     /// <summary>
     /// The game's root controller: the base starts the framework services; this adds the static
-    /// access, the first deeplink check and the back key.
+    /// access, the main menu, the first deeplink check and the back key.
     /// </summary>
     public class GameController : GameBaseController
     {
@@ -22,6 +23,7 @@ namespace Game.Scripts.Controllers
         protected override void Start()
         {
             base.Start();
+            Nav.Panel.Open(ContentTypes.MainMenuPanel);
 
             // The deeplink check ends in PanGm.Initialize (through the analytics controller), and
             // the start waits for that, so the first check runs here, once online, after the
