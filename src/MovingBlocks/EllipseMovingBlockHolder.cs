@@ -124,7 +124,6 @@ namespace MovingBlocks
                 movingBlock.block = block;
                 _movingBlocks.Add(movingBlock);
                 SnakeBalls.BlockManager.Instance.Register(block);
-                SnakeBalls.Spawner.Instance.grid.Add(block);
             }
             
             // One or two swapping pairs are chosen from the five places. With two pairs, exactly
@@ -163,6 +162,7 @@ namespace MovingBlocks
                     block.destinationPlaceX = i - 2;
                 }
                 block.SetCenterPosition(position);
+                SnakeBalls.Spawner.Instance.grid.Add(block.block);
             }
         }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Models.Enums;
 using SnakeBalls.PowerUpControllers;
 using UnityEngine;
 
@@ -43,26 +42,10 @@ namespace SnakeBalls
             }
         }
 
-        void OnEnable()
-        {
-            Block.onBlockKilled += OnBlockKilled;
-        }
-
-        void OnDisable()
-        {
-            Block.onBlockKilled -= OnBlockKilled;
-        }
-
         void OnDestroy()
         {
             if (instance == this)
                 instance = null;
-        }
-
-        void OnBlockKilled(Block block)
-        {
-            if (block.BlockType == BlockTypes.BombBlock && SpecialBlocks.BrokenByPlayer(block))
-                bombController.Bomb();
         }
     }
 }

@@ -1,4 +1,3 @@
-using Models.Enums;
 using UnityEngine;
 
 namespace SnakeBalls
@@ -53,26 +52,10 @@ namespace SnakeBalls
             }
         }
 
-        void OnEnable()
-        {
-            Block.onBlockKilled += OnBlockKilled;
-        }
-
-        void OnDisable()
-        {
-            Block.onBlockKilled -= OnBlockKilled;
-        }
-
         void OnDestroy()
         {
             if (instance == this)
                 instance = null;
-        }
-
-        void OnBlockKilled(Block block)
-        {
-            if (block.BlockType == BlockTypes.FuryBlock && SpecialBlocks.BrokenByPlayer(block))
-                BallSnakeManager.Instance.PlayerSnake.furyController.StartFury();
         }
     }
 }

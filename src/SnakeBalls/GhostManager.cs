@@ -1,12 +1,11 @@
-using Models.Enums;
 using UnityEngine;
 
 namespace SnakeBalls
 {
     /// <summary>
-    /// Ghost settings. The player's snake breaking a ghost block turns it into a ghost for
-    /// ghostDuration seconds: its head's collider becomes a trigger, so it passes through blocks
-    /// and bars instead of hitting them, while triggers such as ball items still work.
+    /// Ghost settings. Breaking a ghost block makes the player's snake a ghost for ghostDuration
+    /// seconds: its head's collider is off, so it passes through blocks, bars, ball items and
+    /// other snakes. It ends early when a new run loads.
     /// </summary>
     [AddComponentMenu("SnakeBalls/GhostManager")]
     public class GhostManager : MonoBehaviour
@@ -23,6 +22,14 @@ namespace SnakeBalls
         float elapsedTime;
         Ball ghostBall;
 
+        public void StartGhost()
+        {
+            ghostInProgress = true;
+            elapsedTime = 0;
+            ghostBall = BallSnakeManager.Instance.PlayerSnake.MainBall;
+            ghostBall.sphereCollider.enabled = false;
+        }
+
         void Awake()
         {
             if (instance == null)
@@ -38,13 +45,11 @@ namespace SnakeBalls
 
         void OnEnable()
         {
-            Block.onBlockKilled += OnBlockKilled;
             GameFramework.Game.onLoadGameEnd += StopGhost;
         }
 
         void OnDisable()
         {
-            Block.onBlockKilled -= OnBlockKilled;
             GameFramework.Game.onLoadGameEnd -= StopGhost;
         }
 
@@ -52,17 +57,6 @@ namespace SnakeBalls
         {
             if (instance == this)
                 instance = null;
-        }
-
-        void OnBlockKilled(Block block)
-        {
-            if (block.BlockType != BlockTypes.GhostBlock || !SpecialBlocks.BrokenByPlayer(block))
-                return;
-
-            ghostInProgress = true;
-            elapsedTime = 0;
-            ghostBall = BallSnakeManager.Instance.PlayerSnake.MainBall;
-            ghostBall.sphereCollider.isTrigger = true;
         }
 
         void Update()
@@ -81,9 +75,9 @@ namespace SnakeBalls
                 return;
 
             ghostInProgress = false;
-            // A head lost meanwhile was reset by its movement controller when reused.
-            if (ghostBall != null && ghostBall == BallSnakeManager.Instance.PlayerSnake.MainBall)
-                ghostBall.sphereCollider.isTrigger = false;
+            // A head lost meanwhile got its collider back from its movement controller when reused.
+            if (ghostBall == BallSnakeManager.Instance.PlayerSnake.MainBall)
+                ghostBall.sphereCollider.enabled = true;
             ghostBall = null;
         }
     }

@@ -32,13 +32,13 @@ namespace SnakeBalls
                 return false;
 
             var block = grid.GetItem(to) as Block;
-            return block == null || block.StartValue < snake.BallCount;
+            return block == null || block.Value < snake.BallCount;
         }
 
         public float Cost(Vector2Int from, Vector2Int to)
         {
             var block = grid.GetItem(to) as Block;
-            return block == null ? 1 : 1 + block.StartValue;
+            return block == null ? 1 : 1 + block.Value;
         }
 
         public float Heuristic(Vector2Int a, Vector2Int b)

@@ -1,20 +1,18 @@
-using Models.Enums;
 using SnakeBalls.PowerUpControllers;
 using UnityEngine;
 
 namespace SnakeBalls
 {
     /// <summary>
-    /// Slow settings. The player's snake breaking a slow block starts slowController's sequence;
-    /// while it runs the game plays in slow motion (Time.timeScale = slowTimeScale). It ends with
-    /// the sequence, at game over and when a new run loads.
+    /// Slow settings. Breaking a slow block starts slowController's sequence, during which the
+    /// snakes run slower (BallSnake listens to SlowController). It is in progress from the launch
+    /// until the sequence stops, the play ends or a new run loads.
     /// </summary>
     [AddComponentMenu("SnakeBalls/SlowManager")]
     public class SlowManager : MonoBehaviour
     {
         public float StartSlowValue = 5;
         public float SlowDuration = 3;
-        public float slowTimeScale = 0.5f;
         public SlowController slowController;
 
         static SlowManager instance;
@@ -26,7 +24,6 @@ namespace SnakeBalls
         public void NotifySlowLaunch()
         {
             slowInProgress = true;
-            Time.timeScale = slowTimeScale;
         }
 
         void Awake()
@@ -44,7 +41,6 @@ namespace SnakeBalls
 
         void OnEnable()
         {
-            Block.onBlockKilled += OnBlockKilled;
             SlowController.OnSlowStop += StopSlow;
             GameFramework.Game.onGameOver += StopSlow;
             GameFramework.Game.onLoadGameEnd += StopSlow;
@@ -52,7 +48,6 @@ namespace SnakeBalls
 
         void OnDisable()
         {
-            Block.onBlockKilled -= OnBlockKilled;
             SlowController.OnSlowStop -= StopSlow;
             GameFramework.Game.onGameOver -= StopSlow;
             GameFramework.Game.onLoadGameEnd -= StopSlow;
@@ -64,19 +59,9 @@ namespace SnakeBalls
                 instance = null;
         }
 
-        void OnBlockKilled(Block block)
-        {
-            if (block.BlockType == BlockTypes.SlowBlock && SpecialBlocks.BrokenByPlayer(block))
-                slowController.StartSlowSequence();
-        }
-
         void StopSlow()
         {
-            if (!slowInProgress)
-                return;
-
             slowInProgress = false;
-            Time.timeScale = 1;
         }
     }
 }

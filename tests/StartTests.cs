@@ -1,0 +1,77 @@
+using System.IO;
+using System.Linq;
+using Dranolio.Plugins.PanGameMaster;
+using Dranolio.Plugins.PanNavigation;
+using Game.Scripts.Models;
+using Game.Scripts.Models.NavParams;
+using Game.Scripts.Views.Popups;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void StartReachesInitializedWithThePlayerIdOfTheServer() => Sandbox.Run(typeof(StartTests), nameof(Online));
+
+        public static void Online() => TestGame.Run(game =>
+        {
+            Assert.True(game.Scene.GameController.IsInitialized);
+            Assert.Equal(1001, PanGm.PlayerId);
+            Assert.Contains(game.Server.Requests, r => r.Path == "/handshake");
+            Assert.Equal("MainMenuPanel", Nav.Panel.ActivePanelView.ContentType);
+        });
+
+        [Fact]
+        public void OfflineStartReadsTheCachedSettings()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+            Sandbox.Run(typeof(StartTests), nameof(OnlineWithHigherMinimum), data);
+            Sandbox.Run(typeof(StartTests), nameof(OfflineSeesCachedMinimum), data);
+        }
+
+        public static void OnlineWithHigherMinimum() => TestGame.Run(game => Assert.True(game.Scene.GameController.IsInitialized),
+            configure: server => server.Settings["minClientVersion"] = 2.5);
+
+        public static void OfflineSeesCachedMinimum() => TestGame.Run(game =>
+        {
+            Assert.True(game.Scene.GameController.IsInitialized);
+            Assert.Equal(2.5f, (float)new RemoteFloat("minClientVersion", 0f));
+        }, online: false);
+
+        [Fact]
+        public void UpdateRequiredPopupOpensOnlyWhenTheRemoteMinimumIsHigher()
+        {
+            Sandbox.Run(typeof(StartTests), nameof(UpdateRequired));
+            Sandbox.Run(typeof(StartTests), nameof(NoUpdateRequired));
+        }
+
+        public static void UpdateRequired() => TestGame.Run(game =>
+        {
+            EngineHost.RunUntil(() => Nav.Popup.ActivePopupView is UpdateRequiredPopup, 300);
+            var popup = Assert.IsType<UpdateRequiredPopup>(Nav.Popup.ActivePopupView);
+            popup.OnOkButtonClick();
+            Assert.Equal(GameConfig.Instance.StoreUrl, Application.OpenedUrls.Last());
+        }, configure: server => server.Settings["minClientVersion"] = 2.0);
+
+        public static void NoUpdateRequired() => TestGame.Run(game =>
+        {
+            EngineHost.Frames(300);
+            Assert.False(Nav.Popup.ActivePopupView is UpdateRequiredPopup);
+        }, configure: server => server.Settings["minClientVersion"] = 0.5);
+
+        [Fact]
+        public void EscapeClosesAPopupThatHasACloseButton() => Sandbox.Run(typeof(StartTests), nameof(Escape));
+
+        public static void Escape() => TestGame.Run(game =>
+        {
+            Nav.Popup.Register(new GeneralInformationPopupParams("Title", null, true));
+            EngineHost.RunUntil(() => Nav.Popup.ActivePopupView is GeneralInformationPopup && Nav.Popup.ActivePopupView.CloseButton.gameObject.activeSelf, 300);
+            Input.SetKey(KeyCode.Escape, true);
+            EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300);
+            Assert.Null(Nav.Popup.ActivePopupView);
+            Assert.Equal("MainMenuPanel", Nav.Panel.ActivePanelView.ContentType);
+        });
+    }
+}
