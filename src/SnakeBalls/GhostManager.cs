@@ -26,8 +26,6 @@ namespace SnakeBalls
         {
             ghostInProgress = true;
             elapsedTime = 0;
-            ghostBall = BallSnakeManager.Instance.PlayerSnake.MainBall;
-            ghostBall.sphereCollider.enabled = false;
         }
 
         void Awake()
@@ -66,7 +64,16 @@ namespace SnakeBalls
 
             elapsedTime += Time.deltaTime;
             if (elapsedTime >= ghostDuration)
+            {
                 StopGhost();
+                return;
+            }
+
+            // Kept on whichever ball leads: a ball that becomes the head switches its collider
+            // back on.
+            ghostBall = BallSnakeManager.Instance.PlayerSnake.MainBall;
+            if (ghostBall != null)
+                ghostBall.sphereCollider.enabled = false;
         }
 
         void StopGhost()
@@ -75,8 +82,7 @@ namespace SnakeBalls
                 return;
 
             ghostInProgress = false;
-            // A head lost meanwhile got its collider back from its movement controller when reused.
-            if (ghostBall == BallSnakeManager.Instance.PlayerSnake.MainBall)
+            if (ghostBall != null && ghostBall == BallSnakeManager.Instance.PlayerSnake.MainBall)
                 ghostBall.sphereCollider.enabled = true;
             ghostBall = null;
         }
