@@ -152,9 +152,10 @@ namespace UnityEngine
             Debug.Logs.Clear();
         }
 
-        /// <summary>The host's physics: a contact between two colliders.</summary>
+        /// <summary>The host's physics: a contact between two colliders (none while either is disabled or inactive).</summary>
         public static void Collide(Collider2D a, Collider2D b)
         {
+            if (!a.isActiveAndEnabled || !b.isActiveAndEnabled) return;
             bool trigger = a.isTrigger || b.isTrigger;
             foreach (var (self, other) in new[] { (a, b), (b, a) })
             {
