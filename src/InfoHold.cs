@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Game.Scripts.Controllers;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,14 +30,29 @@ public class InfoHold : MonoBehaviour
 
 	public void SendEvent()
 	{
+		AnalyticsController.Instance.Report(this.SendEventPanelText.GetComponent<InputField>().text, null);
+		ClearAll();
 	}
 
 	public void SendEventWithValue()
 	{
+		AnalyticsController.Instance.Report(this.ValuePanelName.GetComponent<InputField>().text, new Dictionary<string, object>
+		{
+			{"Value", this.ValuePanelValue.GetComponent<InputField>().text}
+		});
+		ClearAll();
 	}
 
 	public void Transaction()
 	{
+		AnalyticsController.Instance.Report("Transaction", new Dictionary<string, object>
+		{
+			{"Product", this.TransactionProduct.GetComponent<InputField>().text},
+			{"Currency", this.TransactionCurrency.GetComponent<InputField>().text},
+			{"Price", this.TransactionPrice.GetComponent<InputField>().text},
+			{"Quantity", this.TransactionQuantity.GetComponent<InputField>().text}
+		});
+		ClearAll();
 	}
 
 	/// <summary>

@@ -249,6 +249,11 @@ namespace SnakeBalls
 
 		protected override void OnLoadGame()
 		{
+			// A fury or a slow still running ends with the run: FuryController clears its own without
+			// a stop, and SlowController raises no stop after game over.
+			furyController.StopFury();
+			slowed = false;
+
 			if (player)
 				Initialize();
 		}

@@ -28,6 +28,12 @@ namespace SnakeBalls
 		int value;
 		bool killed;
 
+		/// <summary>
+		/// The ball whose hit broke the block; null when it was cleared otherwise (a bomb, a
+		/// challenge).
+		/// </summary>
+		public Ball Killer { get; private set; }
+
 		public BlockTypes BlockType
 		{
 			get
@@ -75,6 +81,7 @@ namespace SnakeBalls
 				return;
 
 			killed = true;
+			Killer = ball;
 
 			if (onBlockKilled != null)
 				onBlockKilled(this);

@@ -48,6 +48,9 @@ namespace GameServerStandIn
             new Promotion {Id = "1", GameId = "7", GameName = "Other Game", StoreUrl = "https://play.google.com/store/apps/details?id=com.example.other"},
         };
 
+        /// <summary>Files served as they are at their path (e.g. "/files/a.png"): content type and body; host/test may add them.</summary>
+        public Dictionary<string, (string ContentType, byte[] Body)> Files { get; } = new Dictionary<string, (string, byte[])>();
+
         /// <summary>Every request received, oldest first (a copy).</summary>
         public List<ServerRequest> Requests
         {
@@ -147,6 +150,11 @@ namespace GameServerStandIn
                 {
                     return (200, Encoding.UTF8.GetBytes("stand-in video of promotion " + id), "video/mp4");
                 }
+            }
+
+            if (Files.TryGetValue(path, out var file))
+            {
+                return (200, file.Body, file.ContentType);
             }
 
             return (404, Encoding.UTF8.GetBytes("{\"success\":false,\"message\":\"Not found\"}"), "application/json");

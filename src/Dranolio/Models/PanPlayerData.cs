@@ -176,8 +176,8 @@ namespace Dranolio.Models
         {
             if (isVip)
             {
-                // expireDate is in DateTime ticks, not seconds; 0 gives DateTime.MinValue.
-                SubscriptionEndDate = new DateTime(expireDate);
+                // expireDate is a Unix timestamp in seconds.
+                SubscriptionEndDate = expireDate.FromUnixTimestamp();
                 Receipt = receipt;
             }
             else

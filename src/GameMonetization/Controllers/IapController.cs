@@ -205,6 +205,7 @@ namespace GameMonetization.Controllers
             // came up.
             InitializationFailed = true;
             InitializationFailureReason = error;
+            PurchaseFailureReason = error == InitializationFailureReason.PurchasingUnavailable ? PurchaseFailureReason.PurchasingUnavailable : PurchaseFailureReason.Unknown;
             StoreProductsListReceiveFailed?.Invoke(error);
         }
 

@@ -133,8 +133,9 @@ namespace GameMonetization.Controllers
         private void OnPurchaseItemFailed(IapController.IapProduct iapProduct, PurchaseFailureReason purchaseFailureReason, bool arg3)
         {
             Log.Info("Wait for purchase failed to be closed");
-            // A handler is added on every failure and removed only when PurchaseFailedOverlay
-            // closes.
+            // One handler waits however many failures came; it is removed when
+            // PurchaseFailedOverlay closes.
+            Nav.Overlay.Closed -= OverlayOnClosed;
             Nav.Overlay.Closed += OverlayOnClosed;
         }
 

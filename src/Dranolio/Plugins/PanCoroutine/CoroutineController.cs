@@ -9,9 +9,9 @@ namespace Dranolio.Plugins.PanCoroutine
     /// Runs coroutines and delayed actions for code that is not a MonoBehaviour, on a hidden object
     /// it creates on first use and keeps across scenes. One coroutine runs per key: starting a key
     /// that is running is ignored, unless overrideIfExists stops the running one first. An
-    /// enumerator started without a key is keyed by its iterator method, so starting the same
-    /// routine again while it runs is dropped, or replaces it with overrideIfExists. Delayed
-    /// actions without a key all run. onFinished gets true when the coroutine was stopped and false
+    /// enumerator started without a key always runs; with overrideIfExists it is keyed by its
+    /// iterator method, so it replaces a running one of the same routine. Delayed actions without
+    /// a key all run. onFinished gets true when the coroutine was stopped and false
     /// when it ran to its end.
     /// </summary>
     public static class CoroutineController
@@ -52,7 +52,7 @@ namespace Dranolio.Plugins.PanCoroutine
         public static void StartCoroutine(IEnumerator iEnumerator, bool overrideIfExists = false,
             Action<bool> onFinished = null)
         {
-            StartCoroutine(iEnumerator, iEnumerator.GetType().FullName, overrideIfExists, onFinished);
+            StartCoroutine(iEnumerator, overrideIfExists ? iEnumerator.GetType().FullName : null, overrideIfExists, onFinished);
         }
 
         public static void StartCoroutine(IEnumerator iEnumerator, string key, bool overrideIfExists = false,

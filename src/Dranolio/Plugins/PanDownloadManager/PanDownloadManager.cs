@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Dranolio.Plugins.PanLog;
 
@@ -80,8 +81,8 @@ namespace Dranolio.Plugins.PanDownloadManager
         private string _previousUrl = string.Empty;
 
         /// <summary>
-        /// Sums only the requests still in the queue. Returns -1 before Awake, or when any queued
-        /// request has an unknown size (-1), so one unknown size makes the whole total unknown.
+        /// Sums the requests still in the queue and the files downloaded. Returns -1 before Awake, or
+        /// when any of them has an unknown size (-1), so one unknown size makes the whole total unknown.
         /// </summary>
         public int GetTotalDownloadSize()
         {
@@ -91,7 +92,7 @@ namespace Dranolio.Plugins.PanDownloadManager
             }
 
             var total = 0;
-            foreach (var request in _downloadQueue)
+            foreach (var request in _downloadQueue.Concat(_downloadedFiles.Keys))
             {
                 if (request.FileSize == -1) return -1;
                 total += request.FileSize;
@@ -114,9 +115,9 @@ namespace Dranolio.Plugins.PanDownloadManager
             }
 
 
-            // The file in flight counts in part. For example, a 1000-byte request at progress 0.25
-            // adds 250.
-            if (CurrentDownloadRequest != null)
+            // The file in flight counts in part while it is queued. For example, a 1000-byte request
+            // at progress 0.25 adds 250.
+            if (CurrentDownloadRequest != null && _downloadQueue.Contains(CurrentDownloadRequest))
             {
                 total += Mathf.RoundToInt(CurrentDownloadRequest.FileSize * CurrentProgress);
             }

@@ -334,9 +334,12 @@ namespace Dranolio.Plugins.PanGameMaster
             {
                 Log.Debug("Gone a little bad, go back and stay", string.Empty);
                 // Reverting changes _currentQualitySetting, so the final call stores the previous
-                // setting.
+                // setting. A revert to a sampled setting has finished the tuning already.
                 SetQualitySetting(_previousQualitySetting);
-                SetFinalQualitySetting(_currentQualitySetting);
+                if (!IsTuningCompleted)
+                {
+                    SetFinalQualitySetting(_currentQualitySetting);
+                }
             }
             else
             {

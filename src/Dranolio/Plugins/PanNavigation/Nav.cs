@@ -24,6 +24,7 @@ namespace Dranolio.Plugins.PanNavigation
             if (Popup.ActivePopupView != null && Popup.ActivePopupView.CloseButton != null)
             {
                 Popup.Close();
+                return;
             }
 
             if (Panel.ActivePanelView != null)

@@ -24,6 +24,8 @@ namespace Game.Scripts.Views.Popups
         [SerializeField] private System.Collections.Generic.List<CustomizableButtonElement> _buttons =
             new System.Collections.Generic.List<CustomizableButtonElement>(3);
 
+        private Button _closeButton;
+
         #endregion
 
         #region PopupOverrides
@@ -32,11 +34,15 @@ namespace Game.Scripts.Views.Popups
         {
             var param = (GeneralInformationPopupParams)popupParams;
 
+            // Every open starts from the inspector's close button, even after a non-closable open.
+            if (_closeButton == null) _closeButton = CloseButton;
+            CloseButton = _closeButton;
+
             if (!param.IsClosable)
             {
                 CloseButton.gameObject.SetActive(false);
-                // Clearing the field may also drop it for later opens of this instance, as the
-                // button is not restored on close.
+                // Cleared for this open only, so the back key and the open animation leave the
+                // popup without a close button.
                 CloseButton = null;
             }
 

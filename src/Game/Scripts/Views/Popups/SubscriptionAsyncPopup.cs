@@ -196,8 +196,7 @@ namespace Game.Scripts.Views.Popups
 
 			base.Open(popupParams);
 
-			// The non-deeplink remote name is passed even for deeplink opens.
-			_activeLandingElement.Open(_subscriptionAsyncPopupParams.IsDeeplink, _activeLandingName);
+			_activeLandingElement.Open(_subscriptionAsyncPopupParams.IsDeeplink, landingName);
 		}
 
 		protected override void Close()

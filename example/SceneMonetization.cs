@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public partial class Scene
+    {
+        public InfoHold InfoHold;
+
+        /// <summary>The analytics test panel: its seven input fields under the canvas.</summary>
+        static partial void BuildMonetization(Scene scene)
+        {
+            scene.InfoHold = Add<InfoHold>(scene.Canvas.transform, "AnalyticsTestPanel");
+            foreach (var field in new[]
+                     {
+                         scene.InfoHold.SendEventPanelText, scene.InfoHold.ValuePanelName, scene.InfoHold.ValuePanelValue,
+                         scene.InfoHold.TransactionProduct, scene.InfoHold.TransactionCurrency, scene.InfoHold.TransactionPrice,
+                         scene.InfoHold.TransactionQuantity
+                     })
+            {
+                field.AddComponent<InputField>();
+            }
+        }
+    }
+}

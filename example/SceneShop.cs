@@ -1,0 +1,185 @@
+// The host's part: the start screen with its background shop (the snake and background rosters and roulettes, the
+// win screen), the current background and the options stack, wired as the game's scene wires them.
+using System.Collections.Generic;
+using Controllers;
+using EnhancedUI.EnhancedScroller;
+using Helpers.SwipeDetector;
+using UniSkin;
+using UnityEngine;
+using UnityEngine.UI;
+using Views.PanelViews;
+using Views.PanelViews.ShopPanelView;
+using Views.PanelViews.ShopPanelView.ShopItems;
+
+namespace Example
+{
+    public partial class Scene
+    {
+        public StartScreenPanelView StartScreen;
+        public Button ShopButton;
+        public Button ShopCloseButton;
+        public Button StartButton;
+        public BackgroundController Backgrounds;
+        public SnakeRosterController SnakeRoster;
+        public SnakeRouletteController SnakeRoulette;
+        public BackgroundRosterController BackgroundRoster;
+        public BackgroundRouletteController BackgroundRoulette;
+        public YouWonScreenController YouWonScreen;
+        public OptionsElement Options;
+
+        /// <summary>
+        /// The shop's snake skins (assets): Default has no skin of its own (the selector's default shows), the others
+        /// colour the balls. The SkinManager holds them from before its Awake.
+        /// </summary>
+        public static List<ShopSkinData> SnakeSkins()
+        {
+            var skins = new List<ShopSkinData>();
+            var colors = new[] { Color.white, Color.red, Color.green, Color.blue, Color.yellow };
+            for (var i = 0; i < colors.Length; i++)
+            {
+                var id = (SkinId)i;
+                var data = ScriptableObject.CreateInstance<ShopSkinData>();
+                data.name = id.ToString();
+                Set(data, "_skinId", id);
+                Set(data, "_skinList", new List<Skin>());
+                if (id != SkinId.Default)
+                {
+                    var skin = new GameObject(id + "Skin").AddComponent<Skin>();
+                    var ball = new GameObject("Ball").AddComponent<SkinItem_Color>();
+                    ball.transform.SetParent(skin.transform);
+                    ball.skinItemName = "Ball";
+                    ball.color = colors[i];
+                    data.SkinList.Add(skin);
+                }
+                for (var j = 0; j < 3; j++) data.SkinSprites.Add(Icon(id + "_" + j));
+                skins.Add(data);
+            }
+            return skins;
+        }
+
+        static partial void BuildShop(Scene scene)
+        {
+            var backgrounds = Inactive<BackgroundController>(scene.Canvas.transform, "BackgroundController");
+            foreach (var id in new[] { BackgroundId.Wall, BackgroundId.Background2, BackgroundId.Background3, BackgroundId.Background4 })
+            {
+                var data = ScriptableObject.CreateInstance<ShopBackgroundData>();
+                data.name = id.ToString();
+                Set(data, "_backgroundId", id);
+                Set(data, "_backgroundSprite", Icon(id.ToString()));
+                Set(data, "_shopIconSprite", Icon(id + "Icon"));
+                backgrounds.BackgroundList.Add(id, data);
+            }
+            backgrounds.gameObject.SetActive(true);
+            scene.Backgrounds = backgrounds;
+
+            var start = scene.StartScreen = Add<StartScreenPanelView>(scene.Canvas.transform, "StartScreen");
+            scene.StartButton = NewButton(start.transform, "StartButton", start.OnStartButtonClicked);
+            scene.ShopButton = NewButton(start.transform, "ShopButton", start.OnBackgroundShopButtonClicked);
+            // The shop stays active and is shown through its CanvasGroup.
+            var shop = start.BackgroundShop.gameObject;
+            shop.AddComponent<CanvasGroup>().alpha = 0;
+            shop.GetComponent<CanvasGroup>().blocksRaycasts = false;
+            scene.ShopCloseButton = NewButton(shop.transform, "CloseButton", start.OnBackgroundShopCloseButtonClicked);
+
+            var youWon = Inactive<YouWonScreenController>(shop.transform, "YouWonScreen");
+            NewButton(youWon.transform, "CloseButton", youWon.Close);
+            scene.YouWonScreen = youWon;
+
+            // The cell prefabs, inactive as assets are.
+            var skinItem = Inactive<ShopSkinItem>(null, "ShopSkinItem");
+            var backgroundItem = Inactive<ShopBackgroundItem>(null, "ShopBackgroundItem");
+
+            var snakeRoster = scene.SnakeRoster = Inactive<SnakeRosterController>(shop.transform, "SnakeRoster");
+            snakeRoster.scroller = Scroller(snakeRoster.transform, false);
+            snakeRoster.shopSkinItemPrefab = skinItem;
+            snakeRoster.gameObject.SetActive(true);
+
+            var backgroundRoster = scene.BackgroundRoster = Inactive<BackgroundRosterController>(shop.transform, "BackgroundRoster");
+            backgroundRoster.scroller = Scroller(backgroundRoster.transform, false);
+            backgroundRoster.shopBackgroundItemPrefab = backgroundItem;
+            backgroundRoster.gameObject.SetActive(true);
+
+            var snakeRoulette = scene.SnakeRoulette = Inactive<SnakeRouletteController>(shop.transform, "SnakeRoulette");
+            snakeRoulette.scroller = Scroller(snakeRoulette.transform, true);
+            snakeRoulette.shopSkinItemPrefab = skinItem;
+            Roulette(snakeRoulette, scene, false, snakeRoulette.OnLockButtonClicked);
+
+            var backgroundRoulette = scene.BackgroundRoulette = Inactive<BackgroundRouletteController>(shop.transform, "BackgroundRoulette");
+            backgroundRoulette.scroller = Scroller(backgroundRoulette.transform, true);
+            backgroundRoulette.shopBackgroundItemPrefab = backgroundItem;
+            Roulette(backgroundRoulette, scene, true, backgroundRoulette.OnLockButtonClicked);
+
+            // The options stack: closed, its buttons hidden under the options button; the picker shut.
+            var options = scene.Options = Inactive<OptionsElement>(start.transform, "Options");
+            Set(options, "_vibOnSprite", Icon("VibrationOn"));
+            Set(options, "_vibOffSprite", Icon("VibrationOff"));
+            Get<Button>(options, "_languageButtonPrefab").gameObject.SetActive(false);
+            foreach (var field in new[] { "_languageButton", "_restoreButton", "_vibrationButton", "_overlay", "_languagesParent" })
+            {
+                Get<Component>(options, field).gameObject.SetActive(false);
+            }
+            Get<RectTransform>(options, "_languagesContent").SetParent(Get<RectTransform>(options, "_languagesParent"), false);
+            Get<Button>(options, "_optionsButton").onClick.AddListener(options.OnOptionsButtonClicked);
+            Get<Button>(options, "_languageButton").onClick.AddListener(options.OnLanguageButtonClicked);
+            Get<Button>(options, "_vibrationButton").onClick.AddListener(options.OnVibrationClicked);
+            Get<Button>(options, "_restoreButton").onClick.AddListener(options.OnRestoreButtonClicked);
+            Get<Image>(options, "_overlay").gameObject.AddComponent<Button>().onClick.AddListener(options.OnLanguageBackgroundClicked);
+            options.gameObject.SetActive(true);
+        }
+
+        /// <summary>A roulette's swipe area (the swipe counts while its raycast target is on), lock button and win screen; the
+        /// shop's close button is the back button it hides while spinning.</summary>
+        static void Roulette(MonoBehaviour roulette, Scene scene, bool backgrounds, UnityEngine.Events.UnityAction onLock)
+        {
+            Set(roulette, "_youWonScreenController", scene.YouWonScreen);
+            Set(roulette, "BackButton", scene.ShopCloseButton.GetComponent<Image>());
+            Get<Transform>(roulette, "_lockObject").gameObject.AddComponent<Button>().onClick.AddListener(onLock);
+            var swipe = roulette.gameObject.AddComponent<SwipeDetection>();
+            swipe.backgroundRoulette = backgrounds;
+            swipe.raycastTarget = Get<Image>(roulette, "_raycastTarget");
+            roulette.gameObject.SetActive(true);
+        }
+
+        /// <summary>A horizontal scroller with a 600 x 150 viewport and its content; a roulette's loops and snaps.</summary>
+        static EnhancedScroller Scroller(Transform parent, bool roulette)
+        {
+            var gameObject = new GameObject("Scroller", typeof(RectTransform));
+            gameObject.transform.SetParent(parent, false);
+            ((RectTransform)gameObject.transform).sizeDelta = new Vector2(600, 150);
+            var content = new GameObject("Content", typeof(RectTransform));
+            content.transform.SetParent(gameObject.transform, false);
+            gameObject.AddComponent<ScrollRect>().content = (RectTransform)content.transform;
+            var scroller = gameObject.AddComponent<EnhancedScroller>();
+            scroller.scrollDirection = EnhancedScroller.ScrollDirectionEnum.Horizontal;
+            scroller.snapping = true;
+            scroller.Loop = roulette;
+            return scroller;
+        }
+
+        /// <summary>T on an inactive child with its UI fields filled; the caller sets the rest and activates it.</summary>
+        static T Inactive<T>(Transform parent, string name) where T : Component
+        {
+            var gameObject = new GameObject(name, typeof(RectTransform));
+            gameObject.transform.SetParent(parent, false);
+            gameObject.SetActive(false);
+            var component = gameObject.AddComponent<T>();
+            Fill(component);
+            return component;
+        }
+
+        static Button NewButton(Transform parent, string name, UnityEngine.Events.UnityAction onClick)
+        {
+            var button = Add<Button>(parent, name);
+            button.gameObject.AddComponent<Image>();
+            button.onClick.AddListener(onClick);
+            return button;
+        }
+
+        static Sprite Icon(string name)
+        {
+            var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            sprite.name = name;
+            return sprite;
+        }
+    }
+}
