@@ -2,7 +2,6 @@
 // SkinSelectors), the "Challenges" shop with the challenge list (EnhancedScroller) and the icon grid that scrolls to the
 // first challenge not yet completed, the result and in-progress activators of the playing HUD and the leave button.
 using System.Collections.Generic;
-using EnhancedUI.EnhancedScroller;
 using GameFramework.SimpleGame;
 using GameFramework.SimpleGame.Skin;
 using SnakeBalls;
@@ -66,13 +65,7 @@ namespace Example
             Fill(item);
 
             var screen = scene.ChallengeScreen = shop.AddComponent<ChallengeScreenController>();
-            var scrollerObject = new GameObject("Scroller", typeof(RectTransform));
-            scrollerObject.transform.SetParent(shop.transform, false);
-            ((RectTransform)scrollerObject.transform).sizeDelta = new Vector2(600, 1000);
-            var scrollRect = scrollerObject.AddComponent<ScrollRect>();
-            scrollRect.content = (RectTransform)new GameObject("Content", typeof(RectTransform)).transform;
-            scrollRect.content.SetParent(scrollerObject.transform, false);
-            screen.Scroller = scrollerObject.AddComponent<EnhancedScroller>();
+            screen.Scroller = Scroller(shop.transform, new Vector2(600, 1000));
             screen.ChallengeItemPrefab = item;
 
             // One challenge skin per goal, each with its ChallengeData in the list.
@@ -167,19 +160,6 @@ namespace Example
             Set(data, "_challengeColor", color);
             scene.ChallengeScreen.ChallengeDataList.Add(data);
             return skin;
-        }
-
-        /// <summary>An activator with one child per name, on an inactive object the caller activates.</summary>
-        static Activator NewActivator(Transform parent, string name, params string[] children)
-        {
-            var gameObject = new GameObject(name, typeof(RectTransform));
-            gameObject.SetActive(false);
-            gameObject.transform.SetParent(parent, false);
-            foreach (var child in children)
-            {
-                new GameObject(child, typeof(RectTransform)).transform.SetParent(gameObject.transform, false);
-            }
-            return gameObject.AddComponent<Activator>();
         }
     }
 }

@@ -24,9 +24,7 @@ namespace Example
         public Camera Camera;
         public SnakeBalls.Spawner Spawner;
         public SnakeBalls.Grid Grid;
-        public GameStick GameStick;
         public BallSnake PlayerSnake;
-        public Player_Input PlayerInput;
         public ActivatorController_GameState GameStateMenus;
         /// <summary>Parent of everything the factories hand out.</summary>
         public Transform Track;
@@ -105,14 +103,14 @@ namespace Example
             stick.SetActive(false);
             var touchButton = stick.AddComponent<TouchButtonController>();
             touchButton.controlledButton = stick.AddComponent<TouchButton>();
-            scene.GameStick = stick.AddComponent<GameStick>();
-            scene.GameStick.touchButtonController = touchButton;
+            stick.AddComponent<GameStick>().touchButtonController = touchButton;
             stick.SetActive(true);
 
             var snakeObject = new GameObject("PlayerSnake");
             snakeObject.SetActive(false);
-            scene.PlayerSnake = Snake(snakeObject, scene.PlayerInput = snakeObject.AddComponent<Player_Input>());
-            scene.PlayerInput.ballSnake = scene.PlayerSnake;
+            var playerInput = snakeObject.AddComponent<Player_Input>();
+            scene.PlayerSnake = Snake(snakeObject, playerInput);
+            playerInput.ballSnake = scene.PlayerSnake;
             scene.PlayerSnake.player = true;
             snakeObject.AddComponent<SkinItemApplicator_BallSpacingScale>().skinItemName = "BallSpacingScale";
             snakeObject.AddComponent<FuryColorController>().snake = scene.PlayerSnake;
@@ -120,14 +118,10 @@ namespace Example
             snakeObject.SetActive(true);
 
             // Menus shown by game state: 0 menu, 1 playing, 2 game over.
-            var menus = new GameObject("GameStateMenus", typeof(RectTransform));
-            menus.transform.SetParent(scene.Canvas.transform, false);
-            foreach (var name in new[] { "Menu", "Playing", "GameOver" })
-            {
-                new GameObject(name, typeof(RectTransform)).transform.SetParent(menus.transform, false);
-            }
-            scene.GameStateMenus = menus.AddComponent<ActivatorController_GameState>();
-            scene.GameStateMenus.activator = menus.AddComponent<Activator>();
+            var menus = NewActivator(scene.Canvas.transform, "GameStateMenus", "Menu", "Playing", "GameOver");
+            scene.GameStateMenus = menus.gameObject.AddComponent<ActivatorController_GameState>();
+            scene.GameStateMenus.activator = menus;
+            menus.gameObject.SetActive(true);
 
             scene.Game = new GameObject("Game").AddComponent<GameFramework.Game>();
         }
@@ -162,7 +156,7 @@ namespace Example
         {
             var ball = Prefab("Ball").AddComponent<Ball>();
             ball.sphereCollider = ball.gameObject.AddComponent<CircleCollider2D>();
-            ball.ballImage = Child<Image>(ball.gameObject, "Image");
+            ball.ballImage = Add<Image>(ball.transform, "Image");
             ball.movementController = ball.gameObject.AddComponent<Ball_MovementController>();
             ball.movementController.ball = ball;
             var ballCollider = ball.gameObject.AddComponent<Ball_Collider>();
@@ -178,8 +172,8 @@ namespace Example
             var ballItem = Prefab("BallItem").AddComponent<BallItem>();
             ballItem.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
             ballItem.gameObject.AddComponent<BallItem_Collider>().ballItem = ballItem;
-            ballItem.valueTextComponent = Child<Text>(ballItem.gameObject, "Value");
-            ballItem.BallImage = Child<Image>(ballItem.gameObject, "Image");
+            ballItem.valueTextComponent = Add<Text>(ballItem.transform, "Value");
+            ballItem.BallImage = Add<Image>(ballItem.transform, "Image");
             ballItem.top = new GameObject("Top").transform;
             ballItem.top.SetParent(ballItem.transform);
             ballItem.top.localPosition = new Vector3(0, 0.5f, 0);
@@ -212,7 +206,7 @@ namespace Example
 
             var pointFx = Prefab("PointFx").AddComponent<PointFx>();
             pointFx.movement = pointFx.gameObject.AddComponent<PointFx_Movement>();
-            pointFx.valueText = Child<Text>(pointFx.gameObject, "Value");
+            pointFx.valueText = Add<Text>(pointFx.transform, "Value");
 
             var aiObject = Prefab("AI");
             var ai = aiObject.AddComponent<AI>();
@@ -250,24 +244,14 @@ namespace Example
             var aiFactory = factories.AddComponent<AIFactory>();
             aiFactory.prefab = ai;
             aiFactory.aisRoot = track;
-            var bomb = factories.AddComponent<BombBlockFactory>();
-            bomb.prefab = Block("BombBlock", Models.Enums.BlockTypes.BombBlock);
-            bomb.blocksRoot = track;
-            var fury = factories.AddComponent<FuryBlockFactory>();
-            fury.prefab = Block("FuryBlock", Models.Enums.BlockTypes.FuryBlock);
-            fury.blocksRoot = track;
-            var ghost = factories.AddComponent<GhostBlockFactory>();
-            ghost.prefab = Block("GhostBlock", Models.Enums.BlockTypes.GhostBlock);
-            ghost.blocksRoot = track;
-            var slow = factories.AddComponent<SlowBlockFactory>();
-            slow.prefab = Block("SlowBlock", Models.Enums.BlockTypes.SlowBlock);
-            slow.blocksRoot = track;
-            var winner = factories.AddComponent<WinnerBlockFactory>();
-            winner.prefab = Block("WinnerBlock", Models.Enums.BlockTypes.WinnerBlock);
-            winner.blocksRoot = track;
-            var gameOver = factories.AddComponent<GameOverBlockFactory>();
-            gameOver.prefab = Block("GameOverBlock", Models.Enums.BlockTypes.GameOverBlock);
-            gameOver.blocksRoot = track;
+            // The special blocks' factories, each with its block prefab of the type it is named after.
+            foreach (var type in new[] { typeof(BombBlockFactory), typeof(FuryBlockFactory), typeof(GhostBlockFactory), typeof(SlowBlockFactory), typeof(WinnerBlockFactory), typeof(GameOverBlockFactory) })
+            {
+                var name = type.Name.Replace("Factory", "");
+                var factory = factories.AddComponent(type);
+                Set(factory, "prefab", Block(name, System.Enum.Parse<Models.Enums.BlockTypes>(name)));
+                Set(factory, "blocksRoot", track);
+            }
         }
 
         static Block Block(string name, Models.Enums.BlockTypes type)
@@ -275,16 +259,9 @@ namespace Example
             var block = Prefab(name).AddComponent<Block>();
             Set(block, "blockType", type);
             block.gameObject.AddComponent<CircleCollider2D>().radius = 1;
-            block.valueTextComponent = Child<Text>(block.gameObject, "Value");
-            block.blockImage = Child<Image>(block.gameObject, "Image");
+            block.valueTextComponent = Add<Text>(block.transform, "Value");
+            block.blockImage = Add<Image>(block.transform, "Image");
             return block;
-        }
-
-        static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child.AddComponent<T>();
         }
     }
 }

@@ -8,13 +8,10 @@ namespace Example
 {
     public partial class Scene
     {
-        public SkinItemApplicator_BlockBegin BlockBegin;
-        public SkinItemApplicator_BlockEnd BlockEnd;
         public GameObject DebugSkin;
         public ColorPicker ColorPicker;
 
-        /// <summary>Called from Build() after BuildGameplay.</summary>
-        public static void BuildLoop(Scene scene)
+        static partial void BuildLoop(Scene scene)
         {
             var skin = scene.DefaultSkin.gameObject;
             SkinItem<SkinItem_Color>(skin, "BlockBegin").color = Color.yellow;
@@ -23,10 +20,8 @@ namespace Example
             SkinItem<SkinItem_ESnakeOrientationMode>(skin, "SnakeOrientationMode");
 
             // On the BlockColorManager's object; they wake before their item names are set, so the skin is selected again.
-            scene.BlockBegin = scene.Managers.AddComponent<SkinItemApplicator_BlockBegin>();
-            scene.BlockBegin.skinItemName = "BlockBegin";
-            scene.BlockEnd = scene.Managers.AddComponent<SkinItemApplicator_BlockEnd>();
-            scene.BlockEnd.skinItemName = "BlockEnd";
+            scene.Managers.AddComponent<SkinItemApplicator_BlockBegin>().skinItemName = "BlockBegin";
+            scene.Managers.AddComponent<SkinItemApplicator_BlockEnd>().skinItemName = "BlockEnd";
             scene.SkinSelector.SelectSkin();
 
             // The picker edits the colour item named by its title, in the copies DebugSkinColor makes of the selector's skins.

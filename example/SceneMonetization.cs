@@ -1,3 +1,4 @@
+// The host's part: the analytics test panel under the canvas, with its seven input fields.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,7 +8,6 @@ namespace Example
     {
         public InfoHold InfoHold;
 
-        /// <summary>The analytics test panel: its seven input fields under the canvas.</summary>
         static partial void BuildMonetization(Scene scene)
         {
             scene.InfoHold = Add<InfoHold>(scene.Canvas.transform, "AnalyticsTestPanel");

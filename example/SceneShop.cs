@@ -45,10 +45,7 @@ namespace Example
                 if (id != SkinId.Default)
                 {
                     var skin = new GameObject(id + "Skin").AddComponent<Skin>();
-                    var ball = new GameObject("Ball").AddComponent<SkinItem_Color>();
-                    ball.transform.SetParent(skin.transform);
-                    ball.skinItemName = "Ball";
-                    ball.color = colors[i];
+                    SkinItem<SkinItem_Color>(skin.gameObject, "Ball").color = colors[i];
                     data.SkinList.Add(skin);
                 }
                 for (var j = 0; j < 3; j++) data.SkinSprites.Add(Icon(id + "_" + j));
@@ -59,7 +56,7 @@ namespace Example
 
         static partial void BuildShop(Scene scene)
         {
-            var backgrounds = Inactive<BackgroundController>(scene.Canvas.transform, "BackgroundController");
+            var backgrounds = Add<BackgroundController>(scene.Canvas.transform, "BackgroundController", false);
             foreach (var id in new[] { BackgroundId.Wall, BackgroundId.Background2, BackgroundId.Background3, BackgroundId.Background4 })
             {
                 var data = ScriptableObject.CreateInstance<ShopBackgroundData>();
@@ -81,36 +78,36 @@ namespace Example
             shop.GetComponent<CanvasGroup>().blocksRaycasts = false;
             scene.ShopCloseButton = NewButton(shop.transform, "CloseButton", start.OnBackgroundShopCloseButtonClicked);
 
-            var youWon = Inactive<YouWonScreenController>(shop.transform, "YouWonScreen");
+            var youWon = Add<YouWonScreenController>(shop.transform, "YouWonScreen", false);
             NewButton(youWon.transform, "CloseButton", youWon.Close);
             scene.YouWonScreen = youWon;
 
             // The cell prefabs, inactive as assets are.
-            var skinItem = Inactive<ShopSkinItem>(null, "ShopSkinItem");
-            var backgroundItem = Inactive<ShopBackgroundItem>(null, "ShopBackgroundItem");
+            var skinItem = Add<ShopSkinItem>(null, "ShopSkinItem", false);
+            var backgroundItem = Add<ShopBackgroundItem>(null, "ShopBackgroundItem", false);
 
-            var snakeRoster = scene.SnakeRoster = Inactive<SnakeRosterController>(shop.transform, "SnakeRoster");
+            var snakeRoster = scene.SnakeRoster = Add<SnakeRosterController>(shop.transform, "SnakeRoster", false);
             snakeRoster.scroller = Scroller(snakeRoster.transform, false);
             snakeRoster.shopSkinItemPrefab = skinItem;
             snakeRoster.gameObject.SetActive(true);
 
-            var backgroundRoster = scene.BackgroundRoster = Inactive<BackgroundRosterController>(shop.transform, "BackgroundRoster");
+            var backgroundRoster = scene.BackgroundRoster = Add<BackgroundRosterController>(shop.transform, "BackgroundRoster", false);
             backgroundRoster.scroller = Scroller(backgroundRoster.transform, false);
             backgroundRoster.shopBackgroundItemPrefab = backgroundItem;
             backgroundRoster.gameObject.SetActive(true);
 
-            var snakeRoulette = scene.SnakeRoulette = Inactive<SnakeRouletteController>(shop.transform, "SnakeRoulette");
+            var snakeRoulette = scene.SnakeRoulette = Add<SnakeRouletteController>(shop.transform, "SnakeRoulette", false);
             snakeRoulette.scroller = Scroller(snakeRoulette.transform, true);
             snakeRoulette.shopSkinItemPrefab = skinItem;
             Roulette(snakeRoulette, scene, false, snakeRoulette.OnLockButtonClicked);
 
-            var backgroundRoulette = scene.BackgroundRoulette = Inactive<BackgroundRouletteController>(shop.transform, "BackgroundRoulette");
+            var backgroundRoulette = scene.BackgroundRoulette = Add<BackgroundRouletteController>(shop.transform, "BackgroundRoulette", false);
             backgroundRoulette.scroller = Scroller(backgroundRoulette.transform, true);
             backgroundRoulette.shopBackgroundItemPrefab = backgroundItem;
             Roulette(backgroundRoulette, scene, true, backgroundRoulette.OnLockButtonClicked);
 
             // The options stack: closed, its buttons hidden under the options button; the picker shut.
-            var options = scene.Options = Inactive<OptionsElement>(start.transform, "Options");
+            var options = scene.Options = Add<OptionsElement>(start.transform, "Options", false);
             Set(options, "_vibOnSprite", Icon("VibrationOn"));
             Set(options, "_vibOffSprite", Icon("VibrationOff"));
             Get<Button>(options, "_languageButtonPrefab").gameObject.SetActive(false);
@@ -143,28 +140,11 @@ namespace Example
         /// <summary>A horizontal scroller with a 600 x 150 viewport and its content; a roulette's loops and snaps.</summary>
         static EnhancedScroller Scroller(Transform parent, bool roulette)
         {
-            var gameObject = new GameObject("Scroller", typeof(RectTransform));
-            gameObject.transform.SetParent(parent, false);
-            ((RectTransform)gameObject.transform).sizeDelta = new Vector2(600, 150);
-            var content = new GameObject("Content", typeof(RectTransform));
-            content.transform.SetParent(gameObject.transform, false);
-            gameObject.AddComponent<ScrollRect>().content = (RectTransform)content.transform;
-            var scroller = gameObject.AddComponent<EnhancedScroller>();
+            var scroller = Scroller(parent, new Vector2(600, 150));
             scroller.scrollDirection = EnhancedScroller.ScrollDirectionEnum.Horizontal;
             scroller.snapping = true;
             scroller.Loop = roulette;
             return scroller;
-        }
-
-        /// <summary>T on an inactive child with its UI fields filled; the caller sets the rest and activates it.</summary>
-        static T Inactive<T>(Transform parent, string name) where T : Component
-        {
-            var gameObject = new GameObject(name, typeof(RectTransform));
-            gameObject.transform.SetParent(parent, false);
-            gameObject.SetActive(false);
-            var component = gameObject.AddComponent<T>();
-            Fill(component);
-            return component;
         }
 
         static Button NewButton(Transform parent, string name, UnityEngine.Events.UnityAction onClick)

@@ -13,19 +13,11 @@ namespace Example
         public PlayerUsernameField UsernameField;
         public LockedBlock LockedBlock;
 
-        /// <summary>Called from Build() after BuildGameplay.</summary>
-        public static void BuildVersus(Scene scene)
+        static partial void BuildVersus(Scene scene)
         {
-            var select = new GameObject("BestScoreOrPlacement", typeof(RectTransform));
-            select.transform.SetParent(scene.Canvas.transform, false);
-            select.SetActive(false);
-            foreach (var name in new[] { "BestScore", "BestPlacement" })
-            {
-                new GameObject(name, typeof(RectTransform)).transform.SetParent(select.transform, false);
-            }
-            scene.VersusActivator = select.AddComponent<Activator>();
-            select.AddComponent<SelectActivationWhenVersusMode>().activator = scene.VersusActivator;
-            select.SetActive(true);
+            scene.VersusActivator = NewActivator(scene.Canvas.transform, "BestScoreOrPlacement", "BestScore", "BestPlacement");
+            scene.VersusActivator.gameObject.AddComponent<SelectActivationWhenVersusMode>().activator = scene.VersusActivator;
+            scene.VersusActivator.gameObject.SetActive(true);
 
             scene.UsernameField = Add<PlayerUsernameField>(scene.Canvas.transform, "PlayerUsernameField");
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using Example;
 using GameFramework.SimpleGame;
 using I2.Loc;
 using SnakeBalls;
@@ -14,13 +15,13 @@ namespace Game.Tests
     /// <summary>Issue 11, challenges (J40) and the challenge screen (J41), started from the list of the "Challenges" shop.</summary>
     public class ChallengeTests
     {
-        static ChallengeItem Cell(Example.Scene scene, string goal) =>
+        static ChallengeItem Cell(Scene scene, string goal) =>
             (ChallengeItem)scene.ChallengeScreen.Scroller.GetCellViewAtDataIndex(scene.ChallengeSkins.Keys.ToList().IndexOf(goal));
 
         static string ChallengeName => SkinManager.Instance.GetSkinItem<SkinItem_StringBase>("ChallengeName")?.GetString();
 
         /// <summary>Opens the challenge list, starts the goal's challenge from its cell and taps start.</summary>
-        static void Play(string goal, System.Action<Example.Scene> test) => TestGame.Run(game =>
+        static void Play(string goal, System.Action<Scene> test) => TestGame.Run(game =>
         {
             var scene = game.Scene;
             scene.ShopManager.OpenShop("Challenges");
@@ -31,20 +32,8 @@ namespace Game.Tests
             test(scene);
         }, online: false);
 
-        static Block NewBlock(int value, Vector3 position)
-        {
-            var block = BlockFactory.Instance.CreateBlock();
-            block.StartValue = value;
-            block.transform.position = position;
-            BlockManager.Instance.Register(block);
-            return block;
-        }
-
-        static void Hit(BallSnake snake, int value) =>
-            EngineHost.Collide(snake.MainBall.sphereCollider, NewBlock(value, snake.MainBall.transform.position + Vector3.up).GetComponent<CircleCollider2D>());
-
         /// <summary>After the completion delay the run is back on the plain game with the challenge list open.</summary>
-        static void AssertBackOnTheChallengeMenu(Example.Scene scene)
+        static void AssertBackOnTheChallengeMenu(Scene scene)
         {
             EngineHost.Frames(4, 1f);
             Assert.True(scene.ChallengesShop.activeSelf);
@@ -102,12 +91,12 @@ namespace Game.Tests
         {
             var snake = scene.PlayerSnake;
             snake.Give(100);
-            Hit(snake, 19);
-            Hit(snake, 20);
-            Hit(snake, 25);
+            TestGame.Hit(snake, 19);
+            TestGame.Hit(snake, 20);
+            TestGame.Hit(snake, 25);
             EngineHost.Frame();
             Assert.Equal(0, scene.ChallengeResult.SelectedIndex);
-            Hit(snake, 20);
+            TestGame.Hit(snake, 20);
             EngineHost.Frame();
             Assert.Equal(1, scene.ChallengeResult.SelectedIndex);
         });
@@ -121,7 +110,7 @@ namespace Game.Tests
 
         public static void DieQuick() => Play("DieQuick", scene =>
         {
-            Hit(scene.PlayerSnake, 10);
+            TestGame.Hit(scene.PlayerSnake, 10);
             EngineHost.Frame();
             Assert.Equal(0, scene.PlayerSnake.BallCount);
             Assert.False(scene.Game.IsGameOver);
@@ -188,7 +177,7 @@ namespace Game.Tests
 
         public static void GameOver() => Play("Score", scene =>
         {
-            Hit(scene.PlayerSnake, 10);
+            TestGame.Hit(scene.PlayerSnake, 10);
             Assert.True(scene.Game.IsGameOver);
             AssertBackOnTheChallengeMenu(scene);
             Assert.Equal(0, scene.ChallengeResult.SelectedIndex);
@@ -208,15 +197,15 @@ namespace Game.Tests
 
             Assert.Equal(8, scene.ChallengeScreen.Scroller.NumberOfCells);
             var score = Cell(scene, "Score");
-            Assert.Equal("1", Get<Text>(score, "_challengeNumber").text);
-            Assert.Equal("Score 50 points", Get<Text>(score, "_challengeHeaderText").text);
-            Assert.False(Get<Text>(score, "_challengeInfoText").gameObject.activeSelf);
+            Assert.Equal("1", Scene.Get<Text>(score, "_challengeNumber").text);
+            Assert.Equal("Score 50 points", Scene.Get<Text>(score, "_challengeHeaderText").text);
+            Assert.False(Scene.Get<Text>(score, "_challengeInfoText").gameObject.activeSelf);
             var travel = Cell(scene, "TravelXInYTime");
-            Assert.Equal("8", Get<Text>(travel, "_challengeNumber").text);
-            Assert.Equal((Color)new Color32(0, 200, 60, 255), Get<Image>(travel, "_challengeNumberInnerImage").color);
-            Assert.Equal("Travel 150m in 00:45\n", Get<Text>(travel, "_challengeHeaderText").text);
-            Assert.True(Get<Text>(travel, "_challengeInfoText").gameObject.activeSelf);
-            Assert.Equal("- The snake speeds up to x2", Get<Text>(travel, "_challengeInfoText").text);
+            Assert.Equal("8", Scene.Get<Text>(travel, "_challengeNumber").text);
+            Assert.Equal((Color)new Color32(0, 200, 60, 255), Scene.Get<Image>(travel, "_challengeNumberInnerImage").color);
+            Assert.Equal("Travel 150m in 00:45\n", Scene.Get<Text>(travel, "_challengeHeaderText").text);
+            Assert.True(Scene.Get<Text>(travel, "_challengeInfoText").gameObject.activeSelf);
+            Assert.Equal("- The snake speeds up to x2", Scene.Get<Text>(travel, "_challengeInfoText").text);
             Assert.True(score.GetComponent<ChallengeIconCompletion>().ChallengeCompleted);
 
             // The icon grid puts the third icon, the first not completed, at the top of its view.
@@ -225,8 +214,8 @@ namespace Game.Tests
             LocalizationManager.CurrentLanguage = "French";
             scene.ChallengesShop.SetActive(false);
             scene.ChallengesShop.SetActive(true);
-            Assert.Equal("Parcourez 150 m en 00:45\n", Get<Text>(Cell(scene, "TravelXInYTime"), "_challengeHeaderText").text);
-            Assert.Equal("- Le serpent accélère jusqu'à x2", Get<Text>(Cell(scene, "TravelXInYTime"), "_challengeInfoText").text);
+            Assert.Equal("Parcourez 150 m en 00:45\n", Scene.Get<Text>(Cell(scene, "TravelXInYTime"), "_challengeHeaderText").text);
+            Assert.Equal("- Le serpent accélère jusqu'à x2", Scene.Get<Text>(Cell(scene, "TravelXInYTime"), "_challengeInfoText").text);
 
             Cell(scene, "BreakBlock").OnStartButtonClicked();
             var sent = AnalyticsEvent.Sent.Last(e => e.Key == "Challenge Game Start").Value;
@@ -244,7 +233,5 @@ namespace Game.Tests
             Assert.False(scene.Game.IsGameStarted);
             Assert.False(scene.ChallengesShop.activeSelf);
         });
-
-        static T Get<T>(object target, string field) => Example.Scene.Get<T>(target, field);
     }
 }

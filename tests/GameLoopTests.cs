@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Example;
 using GameFramework;
@@ -178,12 +177,8 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void TheBestScoreIsSavedOnlyWhenHigherAndPerGameMode()
-        {
-            var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-            Sandbox.Run(typeof(GameLoopTests), nameof(BestFirstRun), data);
-            Sandbox.Run(typeof(GameLoopTests), nameof(BestSecondRun), data);
-        }
+        public void TheBestScoreIsSavedOnlyWhenHigherAndPerGameMode() =>
+            Sandbox.Run(typeof(GameLoopTests), nameof(BestFirstRun), nameof(BestSecondRun));
 
         public static void BestFirstRun() => Run(scene =>
         {

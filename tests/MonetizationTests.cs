@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.adjust.sdk;
 using Dranolio.Controllers;
@@ -28,9 +27,7 @@ namespace Game.Tests
 {
     public class MonetizationTests
     {
-        private static void Run(string body, string data = null) => Sandbox.Run(typeof(MonetizationTests), body, data);
-
-        private static string NewData() => Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        private static void Run(params string[] bodies) => Sandbox.Run(typeof(MonetizationTests), bodies);
 
         private static SubscriptionAsyncPopup Offer => Nav.Popup.ActivePopupView as SubscriptionAsyncPopup;
 
@@ -55,12 +52,7 @@ namespace Game.Tests
 
         // J19, J15: the first session gets the loading overlay, the banner and the FirstSession event; later sessions the offer.
         [Fact]
-        public void StartUpOffersTheSubscriptionFromTheSecondSession()
-        {
-            var data = NewData();
-            Run(nameof(FirstSession), data);
-            Run(nameof(SecondSession), data);
-        }
+        public void StartUpOffersTheSubscriptionFromTheSecondSession() => Run(nameof(FirstSession), nameof(SecondSession));
 
         public static void FirstSession() => TestGame.Run(game =>
         {
@@ -200,12 +192,7 @@ namespace Game.Tests
         // J21, J22, J15: an approved purchase validated by the server makes the player VIP until the server's date and is
         // reported; at the next launch the stored receipt is checked again and the server's refusal ends VIP.
         [Fact]
-        public void ApprovedPurchaseMakesVipUntilTheServerRefusesTheReceipt()
-        {
-            var data = NewData();
-            Run(nameof(Approved), data);
-            Run(nameof(RefusedAtLaunch), data);
-        }
+        public void ApprovedPurchaseMakesVipUntilTheServerRefusesTheReceipt() => Run(nameof(Approved), nameof(RefusedAtLaunch));
 
         public static void Approved()
         {

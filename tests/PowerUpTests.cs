@@ -14,23 +14,6 @@ namespace Game.Tests
             EngineHost.Frames(5);
         }
 
-        /// <summary>A block of the given value just ahead of the snake's head, registered as the spawner does.</summary>
-        static Block Place(BallSnake snake, Block block, int value)
-        {
-            block.StartValue = value;
-            block.transform.position = snake.MainBall.transform.position + Vector3.up;
-            BlockManager.Instance.Register(block);
-            return block;
-        }
-
-        /// <summary>The snake's head runs into a new block.</summary>
-        static Block Hit(BallSnake snake, Block block, int value)
-        {
-            Place(snake, block, value);
-            EngineHost.Collide(snake.MainBall.sphereCollider, block.GetComponent<Collider2D>());
-            return block;
-        }
-
         static void AssertColor(Color expected, Color actual)
         {
             Assert.True(Mathf.Abs(expected.r - actual.r) + Mathf.Abs(expected.g - actual.g) + Mathf.Abs(expected.b - actual.b) < 0.05f, $"{expected} != {actual}");
@@ -47,10 +30,10 @@ namespace Game.Tests
 
             // An AI snake breaking a fury block sets off nothing.
             var ai = VersusTests.Rival(game, 2.1f, 4);
-            Hit(ai.snake, FuryBlockFactory.Instance.CreateBlock(), 1);
+            TestGame.Hit(ai.snake, 1, FuryBlockFactory.Instance.CreateBlock());
             Assert.False(ai.snake.furyController.FuryInProgress || player.furyController.FuryInProgress);
 
-            var block = Hit(player, FuryBlockFactory.Instance.CreateBlock(), 2);
+            var block = TestGame.Hit(player, 2, FuryBlockFactory.Instance.CreateBlock());
             Assert.False(block.gameObject.activeSelf);
             Assert.Equal(2, player.BallCount);
             Assert.True(player.furyController.FuryInProgress);
@@ -60,7 +43,7 @@ namespace Game.Tests
                 AssertColor(new HSBColor(0.25f, 1, 1).ToColor(), ball.ballImage.color);
 
             // Invincible: a block is smashed for its full value without costing a ball.
-            Hit(player, BlockFactory.Instance.CreateBlock(), 9);
+            TestGame.Hit(player, 9);
             Assert.Equal(2, player.BallCount);
             Assert.Equal(11, GameFramework.SimpleGame.ScoreManager.Instance.Score);
 
@@ -85,12 +68,12 @@ namespace Game.Tests
             int bombs = 0;
             BombController.OnBombStart += () => bombs++;
             var player = game.Scene.PlayerSnake;
-            var onScreen = Place(player, FuryBlockFactory.Instance.CreateBlock(), 9);
-            var above = Place(player, BlockFactory.Instance.CreateBlock(), 9);
+            var onScreen = TestGame.Ahead(player, 9, FuryBlockFactory.Instance.CreateBlock());
+            var above = TestGame.Ahead(player, 9);
             above.transform.position = new Vector3(0, game.Scene.Spawner.Top + 3, 0);
             Assert.Equal(0, bombs);
 
-            Hit(player, BombBlockFactory.Instance.CreateBlock(), 1);
+            TestGame.Hit(player, 1, BombBlockFactory.Instance.CreateBlock());
             Assert.Equal(1, bombs);
             Assert.DoesNotContain(BlockManager.Instance.Blocks, b => b.Position.y >= game.Scene.Spawner.Bottom && b.Position.y <= game.Scene.Spawner.Top);
             Assert.False(onScreen.gameObject.activeSelf);
@@ -108,7 +91,7 @@ namespace Game.Tests
             Play(game);
             var player = game.Scene.PlayerSnake;
             float speed = player.BaseVerticalSpeedWithModifiers;
-            Hit(player, SlowBlockFactory.Instance.CreateBlock(), 1);
+            TestGame.Hit(player, 1, SlowBlockFactory.Instance.CreateBlock());
             Assert.True(SlowManager.Instance.SlowInProgress);
             Assert.Equal(speed * BallMovementManager.Instance.slowSpeedScale, player.BaseVerticalSpeedWithModifiers);
             EngineHost.Frames((int)(SlowManager.Instance.SlowDuration * 60) + 2);
@@ -116,7 +99,7 @@ namespace Game.Tests
             Assert.Equal(speed, player.BaseVerticalSpeedWithModifiers);
 
             // A slow still running at game over does not carry into the next run.
-            Hit(player, SlowBlockFactory.Instance.CreateBlock(), 1);
+            TestGame.Hit(player, 1, SlowBlockFactory.Instance.CreateBlock());
             game.Scene.Game.GameOver();
             Assert.False(SlowManager.Instance.SlowInProgress);
             game.Scene.Game.Restart();
@@ -131,16 +114,16 @@ namespace Game.Tests
         {
             Play(game);
             var player = game.Scene.PlayerSnake;
-            Hit(player, GhostBlockFactory.Instance.CreateBlock(), 1);
+            TestGame.Hit(player, 1, GhostBlockFactory.Instance.CreateBlock());
             Assert.True(GhostManager.Instance.GhostInProgress);
             EngineHost.Frames(1);
-            var block = Hit(player, BlockFactory.Instance.CreateBlock(), 2);
+            var block = TestGame.Hit(player, 2);
             Assert.Equal(2, block.Value);
             Assert.Equal(3, player.BallCount);
 
             EngineHost.Frames((int)(GhostManager.Instance.ghostDuration * 60) + 2);
             Assert.False(GhostManager.Instance.GhostInProgress);
-            block = Hit(player, BlockFactory.Instance.CreateBlock(), 2);
+            block = TestGame.Hit(player, 2);
             Assert.False(block.gameObject.activeSelf);
             Assert.Equal(1, player.BallCount);
         });
@@ -152,13 +135,13 @@ namespace Game.Tests
         {
             var player = game.Scene.PlayerSnake;
             VersusTests.PlayVersus(game);
-            Hit(player, WinnerBlockFactory.Instance.CreateBlock(), 1);
+            TestGame.Hit(player, 1, WinnerBlockFactory.Instance.CreateBlock());
             Assert.True(game.Scene.Game.IsGameOver);
             Assert.Equal(1, ScoreManager_SnakeBalls.Instance_SnakeBalls.Placement);
 
             game.Scene.Game.Restart();
             Play(game);
-            Hit(player, GameOverBlockFactory.Instance.CreateBlock(), 0);
+            TestGame.Hit(player, 0, GameOverBlockFactory.Instance.CreateBlock());
             Assert.True(game.Scene.Game.IsGameOver);
             Assert.Equal(4, player.BallCount);
 

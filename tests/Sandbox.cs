@@ -9,17 +9,22 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Runs a test body in a fresh load of the game and its stand-ins, so that each test starts like a new app
-    /// run: no static state, no PlayerPrefs, no server left over from another test.
+    /// Runs each test body in a fresh load of the game and its stand-ins, so that each starts like a new app
+    /// run: no static state, no server left over from another test. The bodies of one call are runs of the app one
+    /// after another on one device: they share the saved data (PlayerPrefs, caches), which starts empty.
     /// </summary>
     public static class Sandbox
     {
         private static readonly string[] Isolated = { "Game", "Stubs", "Game.Tests" };
 
-        public static void Run(Type type, string method, string dataDirectory = null)
+        public static void Run(Type type, params string[] methods)
         {
-            dataDirectory ??= Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDirectory);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            foreach (var method in methods) Run(type, method);
+        }
+
+        private static void Run(Type type, string method)
+        {
             var context = new Context();
             try
             {

@@ -31,11 +31,7 @@ namespace Game.Tests
     {
         private static readonly DateTime SubscriptionEnd = new DateTime(2030, 1, 2, 3, 4, 5, DateTimeKind.Utc);
 
-        private static void Run(params string[] bodies)
-        {
-            var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-            foreach (var body in bodies) Sandbox.Run(typeof(ServicesTests), body, data);
-        }
+        private static void Run(params string[] bodies) => Sandbox.Run(typeof(ServicesTests), bodies);
 
         private static ServerRequest[] Sent(TestGame game, string path) => game.Server.Requests.Where(r => r.Path == path).ToArray();
 

@@ -18,15 +18,6 @@ namespace Game.Tests
             test(game.Scene);
         }, online: false);
 
-        static Block NewBlock(int value, Vector3 position)
-        {
-            var block = BlockFactory.Instance.CreateBlock();
-            block.StartValue = value;
-            block.transform.position = position;
-            BlockManager.Instance.Register(block);
-            return block;
-        }
-
         static void AssertBodyFollows(BallSnake snake)
         {
             for (int i = 1; i < snake.BallCount; i++)
@@ -112,11 +103,9 @@ namespace Game.Tests
         public static void Break() => Play(scene =>
         {
             var snake = scene.PlayerSnake;
-            var block = NewBlock(3, snake.MainBall.transform.position + Vector3.up);
             Block killed = null;
             Block.onBlockKilled += b => killed = b;
-
-            EngineHost.Collide(snake.MainBall.sphereCollider, block.GetComponent<CircleCollider2D>());
+            var block = TestGame.Hit(snake, 3);
 
             Assert.Equal(1, snake.BallCount);
             Assert.Same(block, killed);
@@ -133,9 +122,7 @@ namespace Game.Tests
         public static void Overpaid() => Play(scene =>
         {
             var snake = scene.PlayerSnake;
-            var block = NewBlock(6, snake.MainBall.transform.position + Vector3.up);
-
-            EngineHost.Collide(snake.MainBall.sphereCollider, block.GetComponent<CircleCollider2D>());
+            var block = TestGame.Hit(snake, 6);
 
             Assert.Equal(0, snake.BallCount);
             Assert.Equal(2, block.Value);
@@ -246,10 +233,8 @@ namespace Game.Tests
             var grid = game.Scene.Grid;
             game.Scene.Spawner.enabled = false;
             grid.Initialize();
-            var a = NewBlock(1, new Vector3(0, 21, 0));
-            var b = NewBlock(1, new Vector3(0, 25.2f, 0));
-            grid.Add(a);
-            grid.Add(b);
+            var a = VersusTests.Block(grid, 10, 2, 1);
+            var b = VersusTests.Block(grid, 12, 2, 1);
             Assert.Same(a, grid.GetItem(10, 2));
             Assert.Same(b, grid.GetItem(12, 2));
             Assert.Null(grid.GetItem(11, 2));

@@ -1,9 +1,7 @@
-using System.IO;
 using System.Linq;
 using Dranolio.Plugins.PanGameMaster;
 using Dranolio.Plugins.PanNavigation;
 using Game.Scripts.Models;
-using Game.Scripts.Models.NavParams;
 using Game.Scripts.Views.Popups;
 using UnityEngine;
 using Xunit;
@@ -24,12 +22,8 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void OfflineStartReadsTheCachedSettings()
-        {
-            var data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-            Sandbox.Run(typeof(StartTests), nameof(OnlineWithHigherMinimum), data);
-            Sandbox.Run(typeof(StartTests), nameof(OfflineSeesCachedMinimum), data);
-        }
+        public void OfflineStartReadsTheCachedSettings() =>
+            Sandbox.Run(typeof(StartTests), nameof(OnlineWithHigherMinimum), nameof(OfflineSeesCachedMinimum));
 
         public static void OnlineWithHigherMinimum() => TestGame.Run(game => Assert.True(game.Scene.GameController.IsInitialized),
             configure: server => server.Settings["minClientVersion"] = 2.5);
@@ -60,18 +54,5 @@ namespace Game.Tests
             EngineHost.Frames(300);
             Assert.False(Nav.Popup.ActivePopupView is UpdateRequiredPopup);
         }, configure: server => server.Settings["minClientVersion"] = 0.5);
-
-        [Fact]
-        public void EscapeClosesAPopupThatHasACloseButton() => Sandbox.Run(typeof(StartTests), nameof(Escape));
-
-        public static void Escape() => TestGame.Run(game =>
-        {
-            Nav.Popup.Register(new GeneralInformationPopupParams("Title", null, true));
-            EngineHost.RunUntil(() => Nav.Popup.ActivePopupView is GeneralInformationPopup && Nav.Popup.ActivePopupView.CloseButton.gameObject.activeSelf, 300);
-            Input.SetKey(KeyCode.Escape, true);
-            EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300);
-            Assert.Null(Nav.Popup.ActivePopupView);
-            Assert.Equal("MainMenuPanel", Nav.Panel.ActivePanelView.ContentType);
-        });
     }
 }

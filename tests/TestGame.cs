@@ -1,6 +1,7 @@
 using System;
 using Example;
 using GameServerStandIn;
+using SnakeBalls;
 using UnityEngine;
 
 namespace Game.Tests
@@ -34,6 +35,24 @@ namespace Game.Tests
                 game.Server.Stop();
                 EngineHost.Reset();
             }
+        }
+
+        /// <summary>A plain block, or the one given, of the given value just ahead of the snake's head, registered as the spawner does.</summary>
+        public static Block Ahead(BallSnake snake, int value, Block block = null)
+        {
+            block ??= BlockFactory.Instance.CreateBlock();
+            block.StartValue = value;
+            block.transform.position = snake.MainBall.transform.position + Vector3.up;
+            BlockManager.Instance.Register(block);
+            return block;
+        }
+
+        /// <summary>The snake's head runs into a block placed as <see cref="Ahead"/> places it.</summary>
+        public static Block Hit(BallSnake snake, int value, Block block = null)
+        {
+            block = Ahead(snake, value, block);
+            EngineHost.Collide(snake.MainBall.sphereCollider, block.GetComponent<Collider2D>());
+            return block;
         }
     }
 }

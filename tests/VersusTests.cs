@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using SnakeBalls;
 using UnityEngine;
@@ -202,7 +201,7 @@ namespace Game.Tests
             return (grid, new GridAStarEvaluator(grid, game.Scene.PlayerSnake));
         }
 
-        static Block Block(Grid grid, int row, int column, int value)
+        internal static Block Block(Grid grid, int row, int column, int value)
         {
             var block = BlockFactory.Instance.CreateBlock();
             block.StartValue = value;
@@ -242,12 +241,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void UsernameIsKeptBetweenRuns()
-        {
-            var data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-            Sandbox.Run(typeof(VersusTests), nameof(TypeUsername), data);
-            Sandbox.Run(typeof(VersusTests), nameof(UsernameShown), data);
-        }
+        public void UsernameIsKeptBetweenRuns() => Sandbox.Run(typeof(VersusTests), nameof(TypeUsername), nameof(UsernameShown));
 
         public static void TypeUsername() => TestGame.Run(game =>
         {

@@ -46,14 +46,9 @@ namespace UniMoney
             PlayerPrefs.SetInt("Money_" + moneyName, GetMoney(moneyName) + amount);
         }
 
-        public void SpendMoney(string moneyName, int amount)
-        {
-            AddMoney(moneyName, -amount);
-        }
-
         void SpendBalls(int price)
         {
-            SpendMoney("Ball", price);
+            AddMoney("Ball", -price);
         }
     }
 }

@@ -5,6 +5,5 @@ namespace com.adjust.sdk
     public class AdjustAttribution
     {
         public string adid;
-        public string network;
     }
 }

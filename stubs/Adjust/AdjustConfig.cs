@@ -5,14 +5,10 @@ namespace com.adjust.sdk
 {
     public class AdjustConfig
     {
-        public readonly string AppToken;
-        public readonly AdjustEnvironment Environment;
         internal Action<AdjustAttribution> AttributionChangedDelegate;
 
         public AdjustConfig(string appToken, AdjustEnvironment environment)
         {
-            AppToken = appToken;
-            Environment = environment;
         }
 
         public void setAttributionChangedDelegate(Action<AdjustAttribution> attributionChangedDelegate, string sceneName = "Adjust")

@@ -6,8 +6,6 @@ public class ColorPicker : MonoBehaviour
 {
     public string Title = "Color Picker";
     public GameObject receiver;
-    public string colorSetFunctionName = "OnSetColor";
-    public string colorGetFunctionName = "OnGetColor";
 
     public Color SelectedColor { get; private set; }
 
@@ -19,13 +17,13 @@ public class ColorPicker : MonoBehaviour
     /// <summary>Opening the picker asks the receiver for the current colour.</summary>
     public void Open()
     {
-        receiver.SendMessage(colorGetFunctionName, this);
+        receiver.SendMessage("OnGetColor", this);
     }
 
     /// <summary>Picking a colour stores it and sends it to the receiver.</summary>
     public void Pick(Color color)
     {
         SetColor(color);
-        receiver.SendMessage(colorSetFunctionName, color);
+        receiver.SendMessage("OnSetColor", color);
     }
 }

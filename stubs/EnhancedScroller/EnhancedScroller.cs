@@ -35,12 +35,6 @@ namespace EnhancedUI.EnhancedScroller
 
         public bool snapping;
         public float snapVelocityThreshold = 100f;
-        public float snapWatchOffset = 0.5f;
-        public float snapJumpToOffset = 0.5f;
-        public float snapCellCenterOffset = 0.5f;
-        public bool snapUseCellSpacing;
-        public TweenType snapTweenType = TweenType.immediate;
-        public float snapTweenTime;
         public CellViewSnappedDelegate scrollerSnapped;
 
         private IEnhancedScrollerDelegate _delegate;
@@ -58,10 +52,6 @@ namespace EnhancedUI.EnhancedScroller
         private float _tweenTime;
         private float _tweenElapsed;
         private Action _tweenComplete;
-
-        private bool _snapJumping;
-        private int _snapCellViewIndex;
-        private int _snapDataIndex;
 
         /// <summary>Setting the delegate reloads the data on the next Update.</summary>
         public IEnhancedScrollerDelegate Delegate
@@ -199,22 +189,17 @@ namespace EnhancedUI.EnhancedScroller
             _tweenComplete = jumpComplete;
         }
 
-        /// <summary>Stops the scroll and jumps to the cell under the snap watch point, then raises scrollerSnapped.</summary>
+        /// <summary>
+        /// Stops the scroll and centres the cell under the viewport's centre at once (the snap settings'
+        /// inspector defaults), then raises scrollerSnapped.
+        /// </summary>
         public void Snap()
         {
             if (NumberOfCells == 0)
                 return;
-            _snapJumping = true;
-            LinearVelocity = 0f;
-            _snapCellViewIndex = GetCellViewIndexAtPosition(ScrollPosition + ScrollRectSize * snapWatchOffset);
-            _snapDataIndex = _snapCellViewIndex % NumberOfCells;
-            JumpToDataIndex(_snapDataIndex, snapJumpToOffset, snapCellCenterOffset, snapUseCellSpacing, snapTweenType, snapTweenTime, SnapJumpComplete);
-        }
-
-        private void SnapJumpComplete()
-        {
-            _snapJumping = false;
-            scrollerSnapped?.Invoke(this, _snapCellViewIndex, _snapDataIndex, GetCellViewAtDataIndex(_snapDataIndex));
+            var index = GetCellViewIndexAtPosition(ScrollPosition + ScrollRectSize * 0.5f);
+            JumpToDataIndex(index, 0.5f, 0.5f, false);
+            scrollerSnapped?.Invoke(this, index, index, GetCellViewAtDataIndex(index));
         }
 
         private float CellStart(int cellIndex)
@@ -225,7 +210,7 @@ namespace EnhancedUI.EnhancedScroller
             return position;
         }
 
-        public int GetCellViewIndexAtPosition(float position)
+        private int GetCellViewIndexAtPosition(float position)
         {
             if (Loop && LoopSize > 0)
                 position = PaddingBefore + Mathf.Repeat(position - PaddingBefore, LoopSize);
@@ -262,7 +247,7 @@ namespace EnhancedUI.EnhancedScroller
             LinearVelocity *= Mathf.Pow(DecelerationRate, Time.unscaledDeltaTime);
             if (Mathf.Abs(LinearVelocity) < 1f)
                 LinearVelocity = 0f;
-            if (snapping && !_snapJumping && Mathf.Abs(LinearVelocity) <= snapVelocityThreshold)
+            if (snapping && Mathf.Abs(LinearVelocity) <= snapVelocityThreshold)
                 Snap();
         }
 

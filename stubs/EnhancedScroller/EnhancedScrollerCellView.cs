@@ -10,9 +10,5 @@ namespace EnhancedUI.EnhancedScroller
         [HideInInspector] public int cellIndex;
         [HideInInspector] public int dataIndex;
         [HideInInspector] public bool active;
-
-        public virtual void RefreshCellView()
-        {
-        }
     }
 }

@@ -21,9 +21,6 @@ namespace Facebook.Unity
         /// <summary>Every LogPurchase call (Name is null, Value the amount), oldest first.</summary>
         public static readonly List<LoggedEvent> Purchases = new List<LoggedEvent>();
 
-        /// <summary>How many times ActivateApp was called.</summary>
-        public static int ActivateAppCount;
-
         public static bool IsInitialized { get; private set; }
 
         // The SDK needs no network to initialise, so the callback runs at once.
@@ -35,7 +32,6 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
-            ActivateAppCount++;
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)

@@ -40,7 +40,7 @@ namespace GameServerStandIn
         public bool AcceptPayments { get; set; }
 
         /// <summary>Days a validated subscription runs from now.</summary>
-        public int SubscriptionDays { get; set; } = 7;
+        private const int SubscriptionDays = 7;
 
         /// <summary>Promotions offered in order; each is served until it was shown.</summary>
         public List<Promotion> Promotions { get; } = new List<Promotion>
@@ -93,7 +93,6 @@ namespace GameServerStandIn
 
             var request = new ServerRequest
             {
-                Method = context.Request.HttpMethod,
                 Path = context.Request.Url.AbsolutePath,
                 Fields = ReadFields(context.Request),
             };

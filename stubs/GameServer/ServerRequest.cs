@@ -5,7 +5,6 @@ namespace GameServerStandIn
 {
     public class ServerRequest
     {
-        public string Method;
         public string Path;
         public Dictionary<string, string> Fields;
 

@@ -19,8 +19,8 @@ namespace I2.Loc
         private static Dictionary<string, string[]> _terms;
         private static int _current;
 
-        /// <summary>The global parameter managers, searched when a translation has {[NAME]} tags.</summary>
-        public static readonly List<LocalizationParamsManager> ParamManagers = new List<LocalizationParamsManager>();
+        /// <summary>The enabled parameter managers, searched when a translation has {[NAME]} tags.</summary>
+        internal static readonly List<LocalizationParamsManager> ParamManagers = new List<LocalizationParamsManager>();
 
         /// <summary>Language names; an unknown name leaves the language unchanged. The choice is kept in PlayerPrefs.</summary>
         public static string CurrentLanguage
@@ -47,51 +47,30 @@ namespace I2.Loc
             }
         }
 
-        public static List<string> GetAllLanguages()
-        {
-            Load();
-            return new List<string>(_languageNames);
-        }
-
-        public static string GetLanguageCode(string language)
-        {
-            Load();
-            var index = _languageNames.IndexOf(language);
-            return index < 0 ? string.Empty : _languageCodes[index];
-        }
-
-        public static string GetTermTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true,
-            bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null)
-        {
-            return GetTranslation(Term, FixForRTL, maxLineLengthForRTL, ignoreRTLnumbers, applyParameters, localParametersRoot, overrideLanguage);
-        }
-
         /// <summary>
-        /// The term in the current (or override) language, falling back to the first language with
-        /// text; null for an unknown term. {[NAME]} tags are filled from the parameter managers even
-        /// without applyParameters: the game sets a parameter and reads the term at once, and the
-        /// Localize components that would re-apply parameters on screen in I2 do not exist here.
+        /// The term in the current language, falling back to the first language with text; null for
+        /// an unknown term. {[NAME]} tags are filled from the parameter managers even without
+        /// applyParameters: the game sets a parameter and reads the term at once, and the Localize
+        /// components that would re-apply parameters on screen in I2 do not exist here. The game passes
+        /// no local parameters root and no override language.
         /// </summary>
-        public static string GetTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true,
+        public static string GetTermTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true,
             bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null)
         {
             Load();
             if (Term == null || !_terms.TryGetValue(Term, out var translations))
                 return null;
-            var language = overrideLanguage == null ? _current : Math.Max(0, _languageNames.IndexOf(overrideLanguage));
-            var translation = language < translations.Length && translations[language] != string.Empty
-                ? translations[language]
+            var translation = _current < translations.Length && translations[_current] != string.Empty
+                ? translations[_current]
                 : translations.FirstOrDefault(text => text != string.Empty) ?? string.Empty;
-            return ApplyLocalizationParams(translation, localParametersRoot);
+            return ApplyLocalizationParams(translation);
         }
 
-        private static string ApplyLocalizationParams(string translation, GameObject localParametersRoot)
+        private static string ApplyLocalizationParams(string translation)
         {
-            var managers = (localParametersRoot != null ? localParametersRoot.GetComponents<LocalizationParamsManager>() : new LocalizationParamsManager[0])
-                .Concat(ParamManagers).ToList();
             return Regex.Replace(translation, @"\{\[(.+?)\]\}", match =>
             {
-                foreach (var manager in managers)
+                foreach (var manager in ParamManagers)
                 {
                     var value = manager.GetParameterValue(match.Groups[1].Value);
                     if (value != null)

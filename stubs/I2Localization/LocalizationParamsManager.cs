@@ -6,16 +6,13 @@ namespace I2.Loc
 {
     public class LocalizationParamsManager : MonoBehaviour
     {
-        /// <summary>A global manager is searched by every translation while it is enabled. I2's inspector
-        /// default is off; the game's only manager (on the GameController object) is global, hence on here.</summary>
-        public bool _IsGlobalManager = true;
-
+        // Searched by every translation while enabled, as a global manager in I2 (the game's only manager, on the
+        // GameController object, is global).
         private readonly Dictionary<string, string> _params = new Dictionary<string, string>();
 
         private void OnEnable()
         {
-            if (_IsGlobalManager)
-                LocalizationManager.ParamManagers.Add(this);
+            LocalizationManager.ParamManagers.Add(this);
         }
 
         private void OnDisable()
@@ -23,7 +20,7 @@ namespace I2.Loc
             LocalizationManager.ParamManagers.Remove(this);
         }
 
-        public string GetParameterValue(string ParamName)
+        internal string GetParameterValue(string ParamName)
         {
             return _params.TryGetValue(ParamName, out var value) ? value : null;
         }

@@ -1,7 +1,6 @@
-// Stand-in for MiniJSON as bundled with the Facebook SDK for Unity (Facebook.MiniJSON): a small JSON reader/writer.
+// Stand-in for MiniJSON as bundled with the Facebook SDK for Unity (Facebook.MiniJSON): a small JSON reader.
 // Objects become Dictionary<string, object>, arrays List<object>, numbers long (no '.', 'e' or 'E') or double; bad input gives null.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -25,13 +24,6 @@ namespace Facebook.MiniJSON
                 // Malformed text, e.g. an unterminated string or a short \u escape.
                 return null;
             }
-        }
-
-        public static string Serialize(object obj)
-        {
-            var builder = new StringBuilder();
-            SerializeValue(obj, builder);
-            return builder.ToString();
         }
 
         // The next non-space character, '\0' at the end (an error when required).
@@ -125,69 +117,6 @@ namespace Facebook.MiniJSON
                 }
                 builder.Append(c switch { 'b' => '\b', 'f' => '\f', 'n' => '\n', 'r' => '\r', 't' => '\t', _ => c });
             }
-        }
-
-        private static void SerializeValue(object value, StringBuilder builder)
-        {
-            switch (value)
-            {
-                case null:
-                    builder.Append("null");
-                    break;
-                case string or char:
-                    SerializeString(value.ToString(), builder);
-                    break;
-                case bool flag:
-                    builder.Append(flag ? "true" : "false");
-                    break;
-                case IDictionary table:
-                    builder.Append('{');
-                    var first = true;
-                    foreach (DictionaryEntry entry in table)
-                    {
-                        if (!first)
-                            builder.Append(',');
-                        first = false;
-                        SerializeString(entry.Key.ToString(), builder);
-                        builder.Append(':');
-                        SerializeValue(entry.Value, builder);
-                    }
-                    builder.Append('}');
-                    break;
-                case IList array:
-                    builder.Append('[');
-                    for (var i = 0; i < array.Count; i++)
-                    {
-                        if (i > 0)
-                            builder.Append(',');
-                        SerializeValue(array[i], builder);
-                    }
-                    builder.Append(']');
-                    break;
-                case float single:
-                    builder.Append(single.ToString("R", CultureInfo.InvariantCulture));
-                    break;
-                case double or decimal or int or uint or long or ulong or short or ushort or byte or sbyte:
-                    builder.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
-                    break;
-                default:
-                    SerializeString(value.ToString(), builder);
-                    break;
-            }
-        }
-
-        private static void SerializeString(string text, StringBuilder builder)
-        {
-            builder.Append('"');
-            foreach (var c in text)
-            {
-                builder.Append(c switch
-                {
-                    '"' => "\\\"", '\\' => "\\\\", '\b' => "\\b", '\f' => "\\f", '\n' => "\\n", '\r' => "\\r", '\t' => "\\t",
-                    _ => c < ' ' ? "\\u" + ((int)c).ToString("x4") : c.ToString()
-                });
-            }
-            builder.Append('"');
         }
     }
 }

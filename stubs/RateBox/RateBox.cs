@@ -1,6 +1,5 @@
 // Stand-in for Rate Box (PaperPlaneTools, Asset Store): the rating prompt. No native alert exists here, so Show records
-// the prompt when its conditions hold, and the host answers it through the button hooks as the player would.
-using System;
+// the prompt (its texts) when its conditions hold.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,72 +14,27 @@ namespace PaperPlaneTools
         public bool DebugMode { get; set; }
 
         public string AppStoreUrl { get; private set; }
-        public RateBoxConditions Conditions { get; private set; } = new RateBoxConditions();
-        public RateBoxTextSettings TextSettings { get; private set; } = new RateBoxTextSettings();
-        public RateBoxSettings Settings { get; private set; } = new RateBoxSettings();
+
+        private RateBoxConditions _conditions = new RateBoxConditions();
+        private RateBoxTextSettings _textSettings = new RateBoxTextSettings();
 
         /// <summary>Every prompt shown, oldest first; its texts are those given to Init (host/test hook).</summary>
         public readonly List<RateBoxTextSettings> Shown = new List<RateBoxTextSettings>();
 
-        /// <summary>True between a prompt being shown and one of its buttons being pressed.</summary>
-        public bool IsShowing { get; private set; }
-
-        private bool _rated;
-        private bool _rejected;
-        private DateTime _postponedAt = DateTime.MinValue;
-
         public void Init(string appStoreUrl, RateBoxConditions conditions = null, RateBoxTextSettings textSettings = null, RateBoxSettings settings = null)
         {
             AppStoreUrl = appStoreUrl;
-            Conditions = conditions ?? new RateBoxConditions();
-            TextSettings = textSettings ?? new RateBoxTextSettings();
-            Settings = settings ?? new RateBoxSettings();
+            _conditions = conditions ?? new RateBoxConditions();
+            _textSettings = textSettings ?? new RateBoxTextSettings();
         }
 
-        /// <summary>
-        /// Shows the prompt unless the player already rated or rejected, the postpone cooldown is
-        /// running, or an internet connection is required and missing.
-        /// </summary>
+        /// <summary>Shows the prompt unless an internet connection is required and missing (no button is ever pressed
+        /// here, so the player has neither rated, rejected nor postponed it).</summary>
         public void Show()
         {
-            if (_rated || _rejected || DateTime.UtcNow < _postponedAt.AddSeconds(Conditions.PostponeCooldownInSeconds))
+            if (_conditions.RequireInternetConnection && Application.internetReachability == NetworkReachability.NotReachable)
                 return;
-            if (Conditions.RequireInternetConnection && Application.internetReachability == NetworkReachability.NotReachable)
-                return;
-            ForceShow();
-        }
-
-        public void ForceShow()
-        {
-            Shown.Add(TextSettings);
-            IsShowing = true;
-        }
-
-        /// <summary>The player pressed the rate button: the store page opens and the prompt never shows again.</summary>
-        public void RateButtonPressed()
-        {
-            IsShowing = false;
-            _rated = true;
-            GoToRateUrl();
-        }
-
-        /// <summary>The player pressed the postpone button: the cooldown starts.</summary>
-        public void PostponeButtonPressed()
-        {
-            IsShowing = false;
-            _postponedAt = DateTime.UtcNow;
-        }
-
-        /// <summary>The player pressed the reject button: the prompt never shows again.</summary>
-        public void RejectButtonPressed()
-        {
-            IsShowing = false;
-            _rejected = true;
-        }
-
-        public void GoToRateUrl()
-        {
-            Application.OpenURL(AppStoreUrl);
+            Shown.Add(_textSettings);
         }
     }
 }

@@ -12,15 +12,7 @@ namespace UnityEngine.EventSystems
         private static readonly List<EventSystem> _systems = new List<EventSystem>();
 
         /// <summary>The first enabled event system, as in Unity.</summary>
-        public static EventSystem current
-        {
-            get => _systems.Count > 0 ? _systems[0] : null;
-            set
-            {
-                _systems.Remove(value);
-                _systems.Insert(0, value);
-            }
-        }
+        public static EventSystem current => _systems.Count > 0 ? _systems[0] : null;
 
         protected virtual void OnEnable()
         {
@@ -38,11 +30,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class AbstractEventData
-    {
-    }
-
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem)
         {

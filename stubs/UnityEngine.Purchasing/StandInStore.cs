@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Newtonsoft.Json;
-using UnityEngine.Events;
 
 namespace UnityEngine.Purchasing
 {
@@ -17,7 +16,7 @@ namespace UnityEngine.Purchasing
         /// <summary>Store-side prices by product id (USD); products not listed cost DefaultPrice.</summary>
         public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>();
 
-        public static decimal DefaultPrice = 4.99m;
+        private const decimal DefaultPrice = 4.99m;
 
         /// <summary>Transactions delivered with Pending and not yet confirmed through ConfirmPendingPurchase.</summary>
         public static readonly List<string> PendingTransactions = new List<string>();
@@ -39,7 +38,7 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
-            LaterFrame.Run(() =>
+            EngineHost.NextFrame.Add(() =>
             {
                 if (!ApprovePurchases)
                 {
@@ -70,7 +69,7 @@ namespace UnityEngine.Purchasing
         /// <summary>Delivers again every non-consumable and subscription bought from this store, then reports success.</summary>
         public void RestoreTransactions(Action<bool> callback)
         {
-            LaterFrame.Run(() =>
+            EngineHost.NextFrame.Add(() =>
             {
                 foreach (var product in products.all)
                 {

@@ -1,6 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): configuration and initialization, answered by StandInStore on a later frame.
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.Purchasing
 {
@@ -41,7 +40,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var definitions = builder.Products.ToArray();
-            LaterFrame.Run(() =>
+            EngineHost.NextFrame.Add(() =>
             {
                 if (definitions.Length == 0)
                 {

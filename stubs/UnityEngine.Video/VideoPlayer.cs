@@ -2,7 +2,6 @@
 // frame (unless url names a local file that does not exist) and Play/Pause/Stop keep the playing state.
 using System;
 using System.IO;
-using UnityEngine.Events;
 
 namespace UnityEngine.Video
 {
@@ -50,7 +49,7 @@ namespace UnityEngine.Video
         {
             var id = ++_prepareId;
             var missing = !string.IsNullOrEmpty(_url) && !_url.Contains("://") && !File.Exists(_url);
-            LaterFrame.Run(() =>
+            EngineHost.NextFrame.Add(() =>
             {
                 // A missing file never prepares (Unity reports it through errorReceived, not stood in here).
                 if (this == null || id != _prepareId || missing)

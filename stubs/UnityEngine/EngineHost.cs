@@ -28,7 +28,6 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public float At;
-            public float Repeat;
         }
 
         /// <summary>One frame of Unity's player loop.</summary>
@@ -64,7 +63,6 @@ namespace UnityEngine
             {
                 _fixedAccumulator -= Time.fixedDeltaTime;
                 InFixedStep = true;
-                Time.fixedTime += Time.fixedDeltaTime;
                 Call("FixedUpdate");
                 foreach (var body in Bodies.ToArray().Where(Object.Alive)) body.Step(Time.fixedDeltaTime);
                 RunCoroutines(1);
@@ -81,8 +79,7 @@ namespace UnityEngine
                     Invokes.Remove(timer);
                     continue;
                 }
-                if (timer.Repeat > 0f) timer.At += timer.Repeat;
-                else Invokes.Remove(timer);
+                Invokes.Remove(timer);
                 Send(timer.Owner, timer.Method);
             }
             Call("LateUpdate");
@@ -160,7 +157,7 @@ namespace UnityEngine
             foreach (var (self, other) in new[] { (a, b), (b, a) })
             {
                 if (!Object.Alive(self)) continue;
-                object argument = trigger ? other : new Collision2D(self, other);
+                object argument = trigger ? other : new Collision2D(other);
                 foreach (var behaviour in self.gameObject.GetComponents<MonoBehaviour>())
                 {
                     if (behaviour.isActiveAndEnabled) Send(behaviour, trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", argument);
@@ -169,10 +166,6 @@ namespace UnityEngine
         }
 
         public static void SendApplicationPause(bool paused) => Call("OnApplicationPause", paused);
-
-        public static void SendApplicationFocus(bool focus) => Call("OnApplicationFocus", focus);
-
-        public static void SendApplicationQuit() => Call("OnApplicationQuit");
 
         #region Internals
         private static MonoBehaviour[] Live() => Behaviours.Where(Object.Alive).ToArray();

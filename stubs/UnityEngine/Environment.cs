@@ -13,14 +13,11 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime => EngineHost.InFixedStep ? fixedDeltaTime : _deltaTime;
         public static float smoothDeltaTime => deltaTime;
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time;
 
         internal static void Advance(float dt)
         {
@@ -28,13 +25,12 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             _deltaTime = dt * timeScale;
             time += _deltaTime;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
 
         internal static void ResetTime()
         {
-            time = unscaledTime = unscaledDeltaTime = _deltaTime = fixedTime = realtimeSinceStartup = 0f;
+            time = unscaledDeltaTime = _deltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
@@ -45,23 +41,20 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
-        public static bool fullScreen { get; set; } = true;
         public static float dpi { get; set; } = 420f;
 
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = width, height = height };
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void ResetScreen() => SetResolution(1080, 1920, true);
@@ -74,14 +67,10 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android = 11
     }
 
     public enum NetworkReachability

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -10,14 +9,11 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var method = EngineHost.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            var method = EngineHost.FindMethod(GetType(), methodName, 0);
             if (method == null) throw new MissingMethodException(GetType().Name, methodName);
-            var routine = (IEnumerator)method.Invoke(this, value == null ? null : new[] { value });
-            return StartCoroutine(routine, methodName);
+            return StartCoroutine((IEnumerator)method.Invoke(this, null), methodName);
         }
 
         private Coroutine StartCoroutine(IEnumerator routine, string methodName)
@@ -33,35 +29,10 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.Owner == this) routine.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var coroutine in EngineHost.Coroutines.ToArray())
-            {
-                if (coroutine.Owner == this && coroutine.Routine == routine) coroutine.Stop();
-            }
-        }
-
         public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(this, methodName);
 
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null);
-
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            EngineHost.Invokes.Add(new EngineHost.InvokeTimer { Owner = this, Method = methodName, At = Time.time + time, Repeat = repeatRate });
-
-        public void CancelInvoke() => EngineHost.CancelInvokes(this, null);
-
-        public void CancelInvoke(string methodName) => EngineHost.CancelInvokes(this, methodName);
-
-        public bool IsInvoking() => EngineHost.Invokes.Exists(i => i.Owner == this);
-
-        public bool IsInvoking(string methodName) => EngineHost.Invokes.Exists(i => i.Owner == this && i.Method == methodName);
+        public void Invoke(string methodName, float time) =>
+            EngineHost.Invokes.Add(new EngineHost.InvokeTimer { Owner = this, Method = methodName, At = Time.time + time });
     }
 
     public class YieldInstruction
@@ -76,7 +47,7 @@ namespace UnityEngine
 
         public bool MoveNext() => keepWaiting;
 
-        public virtual void Reset()
+        public void Reset()
         {
         }
     }
@@ -93,19 +64,14 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        private float _waitUntil;
+        private readonly float _waitUntil;
 
         public WaitForSecondsRealtime(float time)
         {
-            waitTime = time;
             _waitUntil = Time.realtimeSinceStartup + time;
         }
 
-        public float waitTime { get; set; }
-
         public override bool keepWaiting => Time.realtimeSinceStartup < _waitUntil;
-
-        public override void Reset() => _waitUntil = Time.realtimeSinceStartup + waitTime;
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
@@ -128,18 +94,6 @@ namespace UnityEngine
         public override bool keepWaiting => !_predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting => _predicate();
-    }
-
     // Derived operations (e.g. web requests) override isDone/progress; coroutines yielding one wait for isDone.
     public class AsyncOperation : YieldInstruction
     {
@@ -152,7 +106,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Routine;
         internal readonly string MethodName;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waitFor;
@@ -163,7 +116,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             Owner = owner;
-            Routine = routine;
             MethodName = methodName;
             _stack.Push(routine);
         }

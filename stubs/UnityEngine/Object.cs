@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get; set; }
 
-        public int GetInstanceID() => _id;
-
         internal static bool Alive(Object o) => !ReferenceEquals(o, null) && !o._destroyed;
 
         public static implicit operator bool(Object exists) => Alive(exists);

@@ -27,13 +27,9 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && (v is long || v is int) ? System.Convert.ToInt32(v) : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is double ? System.Convert.ToSingle(v) : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 
         public static void SetInt(string key, int value) => Set(key, value);
-
-        public static void SetFloat(string key, float value) => Set(key, (double)value);
 
         public static void SetString(string key, string value) => Set(key, value);
 
@@ -45,17 +41,8 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        // Writes at once, so a later run (or a fresh load after Reload) sees every change.
-        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
-
-        /// <summary>Not Unity API: forgets the in-memory copy so the next read loads the file again (tests).</summary>
-        public static void Reload() => _values = null;
+        // Writes at once, so a later run sees every change.
+        private static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
 
         private static void Set(string key, object value)
         {

@@ -7,16 +7,13 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
-        Default = 7
+        ARGB32 = 0
     }
 
     public enum TextAnchor
@@ -40,8 +37,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        private byte[] _data;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
@@ -50,25 +45,15 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height)
         {
-            format = textureFormat;
         }
 
-        public TextureFormat format { get; } = TextureFormat.RGBA32;
-
-        // Keeps the encoded bytes; only PNG is read (its IHDR header gives the size).
+        // Only PNG is read, and only its IHDR header (the size); no pixels are kept.
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P' || data[2] != (byte)'N' || data[3] != (byte)'G') return false;
             width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
             height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-            _data = data;
             return true;
-        }
-
-        public byte[] EncodeToPNG() => _data;
-
-        public void Apply()
-        {
         }
     }
 
@@ -80,12 +65,7 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
-
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
 
         public bool Create() => _created = true;
 
@@ -101,12 +81,9 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name };
+            new Sprite { texture = texture, name = texture?.name };
     }
 
     public class Material : Object
@@ -119,24 +96,22 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public Material material { get; set; }
     }
 
     public class ParticleSystemRenderer : Renderer
     {
     }
 
-    // No particles are simulated: a system is alive for duration + startLifetime after it starts playing (for ever
-    // while looping). It starts playing when its object becomes active if playOnAwake.
+    // No particles are simulated: a system is alive for Unity's default duration + startLifetime (5 s + 5 s) after it
+    // starts playing (for ever while looping). It starts playing when its object becomes active (playOnAwake).
     public class ParticleSystem : Component
     {
+        private const float Lifetime = 10f;
+
         private bool _playing;
         private float _startedAt;
         private bool _loop = true;
-        private float _duration = 5f;
-        private float _startLifetime = 5f;
         private Color _startColor = Color.white;
-        private bool _playOnAwake = true;
 
         public MainModule main => new MainModule(this);
 
@@ -152,15 +127,11 @@ namespace UnityEngine
 
         public void Stop() => _playing = false;
 
-        public void Clear()
-        {
-        }
-
-        public bool IsAlive() => _playing && (_loop || Time.time - _startedAt < _duration + _startLifetime);
+        public bool IsAlive() => _playing && (_loop || Time.time - _startedAt < Lifetime);
 
         internal override void OnHierarchyActive(bool active)
         {
-            if (active && _playOnAwake) Play();
+            if (active) Play();
         }
 
         public struct MainModule
@@ -176,24 +147,6 @@ namespace UnityEngine
             {
                 get => _system._loop;
                 set => _system._loop = value;
-            }
-
-            public float duration
-            {
-                get => _system._duration;
-                set => _system._duration = value;
-            }
-
-            public float startLifetime
-            {
-                get => _system._startLifetime;
-                set => _system._startLifetime = value;
-            }
-
-            public bool playOnAwake
-            {
-                get => _system._playOnAwake;
-                set => _system._playOnAwake = value;
             }
 
             public MinMaxGradient startColor

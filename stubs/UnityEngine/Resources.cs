@@ -39,10 +39,6 @@ namespace UnityEngine
                 .ToArray();
         }
 
-        public static void UnloadUnusedAssets()
-        {
-        }
-
         private static Object FromFile(string file, Type type)
         {
             var name = Path.GetFileNameWithoutExtension(file);

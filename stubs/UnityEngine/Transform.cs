@@ -45,13 +45,6 @@ namespace UnityEngine
             if (wasActive != gameObject.activeInHierarchy) gameObject.Propagate(!wasActive);
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent._children.Remove(this);
-            _parent._children.Insert(System.Math.Max(0, System.Math.Min(index, _parent._children.Count)), this);
-        }
-
         public Transform Find(string n)
         {
             var current = this;
@@ -67,12 +60,6 @@ namespace UnityEngine
         {
             get => _localPosition;
             set => _localPosition = value;
-        }
-
-        public Quaternion localRotation
-        {
-            get => _localRotation;
-            set => _localRotation = value;
         }
 
         public Vector3 localScale
@@ -99,12 +86,6 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => _localRotation.eulerAngles;
-            set => _localRotation = Quaternion.Euler(value);
-        }
-
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
         public Vector3 up
@@ -121,10 +102,6 @@ namespace UnityEngine
             var scale = lossyScale;
             return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
         }
-
-        public void Translate(Vector3 translation) => position += rotation * translation;
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
     }
 
     // Anchors are not laid out: anchoredPosition is the local position's x/y and rect is sizeDelta around the pivot.

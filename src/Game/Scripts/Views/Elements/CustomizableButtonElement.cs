@@ -12,11 +12,7 @@ namespace Game.Scripts.Views.Elements
         [SerializeField] private Text _text;
         [SerializeField] private Image _background;
 
-        public Button Button
-        {
-            get => _button;
-            set => _button = value;
-        }
+        public Button Button => _button;
 
         public string Text
         {
