@@ -7,6 +7,7 @@ using GameFramework.SimpleGame.Skin;
 using SnakeBalls;
 using UniActivation;
 using UniSkin;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using Views.PanelViews.ChallengePanelView;
@@ -18,6 +19,8 @@ namespace Example
     {
         public ChallengeManager ChallengeManager;
         public ShopManager ShopManager;
+        /// <summary>The start screen's button that opens the challenge list.</summary>
+        public Button ChallengesButton;
         /// <summary>The shop ChallengeManager opens and closes by name.</summary>
         public GameObject ChallengesShop;
         public ChallengeScreenController ChallengeScreen;
@@ -48,12 +51,14 @@ namespace Example
             checker.challengeManager = scene.ChallengeManager;
             manager.SetActive(true);
 
-            // The shop, inactive until opened, with the challenge list; the cell prefab is inactive as assets are.
+            // The shop, inactive until opened, with the challenge list; the cell prefab, a button, is inactive as assets are.
             var shop = scene.ChallengesShop = new GameObject("Challenges", typeof(RectTransform));
             shop.transform.SetParent(scene.Canvas.transform, false);
             shop.SetActive(false);
             scene.ShopManager = new GameObject("ShopManager").AddComponent<ShopManager>();
             scene.ShopManager.shops.Add(shop);
+            scene.ChallengesButton = NewButton(scene.StartScreen.transform, "ChallengesButton");
+            UnityEventTools.AddStringPersistentListener(scene.ChallengesButton.onClick, scene.ShopManager.OpenShop, "Challenges");
 
             var cell = new GameObject("ChallengeItem", typeof(RectTransform));
             cell.SetActive(false);
@@ -62,6 +67,7 @@ namespace Example
             item.ChallengeSkinSelector = cell.AddComponent<SkinSelector>();
             item.ChallengeSkinSelector.skins.AddRange(new Skin[] { scene.DefaultSkin, null, null });
             cell.AddComponent<ChallengeIconCompletion>();
+            UnityEventTools.AddPersistentListener(cell.AddComponent<Button>().onClick, item.OnStartButtonClicked);
             Fill(item);
 
             var screen = scene.ChallengeScreen = shop.AddComponent<ChallengeScreenController>();

@@ -1,4 +1,4 @@
-// The host's part: the analytics test panel under the canvas, with its seven input fields.
+// The host's part: the analytics test panel under the canvas, with its seven input fields and its three buttons.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,6 +20,9 @@ namespace Example
             {
                 field.AddComponent<InputField>();
             }
+            NewButton(scene.InfoHold.transform, "SendEventButton", scene.InfoHold.SendEvent);
+            NewButton(scene.InfoHold.transform, "SendEventWithValueButton", scene.InfoHold.SendEventWithValue);
+            NewButton(scene.InfoHold.transform, "TransactionButton", scene.InfoHold.Transaction);
         }
     }
 }

@@ -5,7 +5,9 @@ using Controllers;
 using EnhancedUI.EnhancedScroller;
 using Helpers.SwipeDetector;
 using UniSkin;
+using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Views.PanelViews;
 using Views.PanelViews.ShopPanelView;
@@ -19,6 +21,8 @@ namespace Example
         public Button ShopButton;
         public Button ShopCloseButton;
         public Button StartButton;
+        /// <summary>Classic, versus and colour mode, in the game mode manager's order.</summary>
+        public Button[] GameModeButtons;
         public BackgroundController Backgrounds;
         public SnakeRosterController SnakeRoster;
         public SnakeRouletteController SnakeRoulette;
@@ -72,6 +76,12 @@ namespace Example
             var start = scene.StartScreen = Add<StartScreenPanelView>(scene.Canvas.transform, "StartScreen");
             scene.StartButton = NewButton(start.transform, "StartButton", start.OnStartButtonClicked);
             scene.ShopButton = NewButton(start.transform, "ShopButton", start.OnBackgroundShopButtonClicked);
+            scene.GameModeButtons = new Button[scene.GameModes.gameModes.Count];
+            for (var i = 0; i < scene.GameModeButtons.Length; i++)
+            {
+                scene.GameModeButtons[i] = NewButton(start.transform, scene.GameModes.gameModes[i].name + "ModeButton");
+                UnityEventTools.AddIntPersistentListener(scene.GameModeButtons[i].onClick, scene.GameModes.SelectGameMode, i);
+            }
             // The shop stays active and is shown through its CanvasGroup.
             var shop = start.BackgroundShop.gameObject;
             shop.AddComponent<CanvasGroup>().alpha = 0;
@@ -82,17 +92,21 @@ namespace Example
             NewButton(youWon.transform, "CloseButton", youWon.Close);
             scene.YouWonScreen = youWon;
 
-            // The cell prefabs, inactive as assets are.
+            // The cell prefabs, inactive as assets are, each a button.
             var skinItem = Add<ShopSkinItem>(null, "ShopSkinItem", false);
+            UnityEventTools.AddPersistentListener(skinItem.gameObject.AddComponent<Button>().onClick, skinItem.OnSkinItemClicked);
             var backgroundItem = Add<ShopBackgroundItem>(null, "ShopBackgroundItem", false);
+            UnityEventTools.AddPersistentListener(backgroundItem.gameObject.AddComponent<Button>().onClick, backgroundItem.OnBackgroundItemClicked);
 
             var snakeRoster = scene.SnakeRoster = Add<SnakeRosterController>(shop.transform, "SnakeRoster", false);
             snakeRoster.scroller = Scroller(snakeRoster.transform, false);
+            Drags(snakeRoster.scroller, snakeRoster.OnBeginDrag, snakeRoster.OnEndDrag);
             snakeRoster.shopSkinItemPrefab = skinItem;
             snakeRoster.gameObject.SetActive(true);
 
             var backgroundRoster = scene.BackgroundRoster = Add<BackgroundRosterController>(shop.transform, "BackgroundRoster", false);
             backgroundRoster.scroller = Scroller(backgroundRoster.transform, false);
+            Drags(backgroundRoster.scroller, backgroundRoster.OnBeginDrag, backgroundRoster.OnEndDrag);
             backgroundRoster.shopBackgroundItemPrefab = backgroundItem;
             backgroundRoster.gameObject.SetActive(true);
 
@@ -116,11 +130,11 @@ namespace Example
                 Get<Component>(options, field).gameObject.SetActive(false);
             }
             Get<RectTransform>(options, "_languagesContent").SetParent(Get<RectTransform>(options, "_languagesParent"), false);
-            Get<Button>(options, "_optionsButton").onClick.AddListener(options.OnOptionsButtonClicked);
-            Get<Button>(options, "_languageButton").onClick.AddListener(options.OnLanguageButtonClicked);
-            Get<Button>(options, "_vibrationButton").onClick.AddListener(options.OnVibrationClicked);
-            Get<Button>(options, "_restoreButton").onClick.AddListener(options.OnRestoreButtonClicked);
-            Get<Image>(options, "_overlay").gameObject.AddComponent<Button>().onClick.AddListener(options.OnLanguageBackgroundClicked);
+            UnityEventTools.AddPersistentListener(Get<Button>(options, "_optionsButton").onClick, options.OnOptionsButtonClicked);
+            UnityEventTools.AddPersistentListener(Get<Button>(options, "_languageButton").onClick, options.OnLanguageButtonClicked);
+            UnityEventTools.AddPersistentListener(Get<Button>(options, "_vibrationButton").onClick, options.OnVibrationClicked);
+            UnityEventTools.AddPersistentListener(Get<Button>(options, "_restoreButton").onClick, options.OnRestoreButtonClicked);
+            UnityEventTools.AddPersistentListener(Get<Image>(options, "_overlay").gameObject.AddComponent<Button>().onClick, options.OnLanguageBackgroundClicked);
             options.gameObject.SetActive(true);
         }
 
@@ -130,7 +144,7 @@ namespace Example
         {
             Set(roulette, "_youWonScreenController", scene.YouWonScreen);
             Set(roulette, "BackButton", scene.ShopCloseButton.GetComponent<Image>());
-            Get<Transform>(roulette, "_lockObject").gameObject.AddComponent<Button>().onClick.AddListener(onLock);
+            UnityEventTools.AddPersistentListener(Get<Transform>(roulette, "_lockObject").gameObject.AddComponent<Button>().onClick, onLock);
             var swipe = roulette.gameObject.AddComponent<SwipeDetection>();
             swipe.backgroundRoulette = backgrounds;
             swipe.raycastTarget = Get<Image>(roulette, "_raycastTarget");
@@ -147,12 +161,24 @@ namespace Example
             return scroller;
         }
 
-        static Button NewButton(Transform parent, string name, UnityEngine.Events.UnityAction onClick)
+        static Button NewButton(Transform parent, string name, UnityEngine.Events.UnityAction onClick = null)
         {
             var button = Add<Button>(parent, name);
             button.gameObject.AddComponent<Image>();
-            button.onClick.AddListener(onClick);
+            if (onClick != null) UnityEventTools.AddPersistentListener(button.onClick, onClick);
             return button;
+        }
+
+        /// <summary>The scroller's EventTrigger: its drags go on to the roster's handlers.</summary>
+        static void Drags(EnhancedScroller scroller, UnityEngine.Events.UnityAction<BaseEventData> onBeginDrag, UnityEngine.Events.UnityAction<BaseEventData> onEndDrag)
+        {
+            var trigger = scroller.gameObject.AddComponent<EventTrigger>();
+            foreach (var (id, call) in new[] { (EventTriggerType.BeginDrag, onBeginDrag), (EventTriggerType.EndDrag, onEndDrag) })
+            {
+                var entry = new EventTrigger.Entry { eventID = id };
+                UnityEventTools.AddPersistentListener(entry.callback, call);
+                trigger.triggers.Add(entry);
+            }
         }
 
         static Sprite Icon(string name)

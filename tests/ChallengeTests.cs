@@ -24,9 +24,9 @@ namespace Game.Tests
         static void Play(string goal, System.Action<Scene> test) => TestGame.Run(game =>
         {
             var scene = game.Scene;
-            scene.ShopManager.OpenShop("Challenges");
+            scene.ChallengesButton.onClick.Invoke();
             EngineHost.Frame();
-            Cell(scene, goal).OnStartButtonClicked();
+            Cell(scene, goal).GetComponent<Button>().onClick.Invoke();
             scene.StartButton.onClick.Invoke();
             EngineHost.Frames(2);
             test(scene);
@@ -192,7 +192,7 @@ namespace Game.Tests
             var scene = game.Scene;
             ChallengeCompletionSave.SetChallengeCompleted("Challenge_Score");
             ChallengeCompletionSave.SetChallengeCompleted("Challenge_ScoreXInYTime");
-            scene.ShopManager.OpenShop("Challenges");
+            scene.ChallengesButton.onClick.Invoke();
             EngineHost.Frame();
 
             Assert.Equal(8, scene.ChallengeScreen.Scroller.NumberOfCells);
@@ -217,7 +217,7 @@ namespace Game.Tests
             Assert.Equal("Parcourez 150 m en 00:45\n", Scene.Get<Text>(Cell(scene, "TravelXInYTime"), "_challengeHeaderText").text);
             Assert.Equal("- Le serpent accélère jusqu'à x2", Scene.Get<Text>(Cell(scene, "TravelXInYTime"), "_challengeInfoText").text);
 
-            Cell(scene, "BreakBlock").OnStartButtonClicked();
+            Cell(scene, "BreakBlock").GetComponent<Button>().onClick.Invoke();
             var sent = AnalyticsEvent.Sent.Last(e => e.Key == "Challenge Game Start").Value;
             Assert.Equal(3, sent["ChallengeNo"]);
             Assert.Equal("Challenge_BreakBlock", sent["ChallengeName"]);

@@ -192,7 +192,7 @@ namespace Game.Tests
             Assert.Equal(30, ScoreManager.Instance.BestScore);
             Play(scene, 40);
             Assert.Equal(40, ScoreManager.Instance.BestScore);
-            scene.GameModes.SelectGameMode(1);
+            scene.GameModeButtons[1].onClick.Invoke();
             Assert.Equal(0, ScoreManager.Instance.BestScore);
         });
     }

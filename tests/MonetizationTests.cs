@@ -33,6 +33,9 @@ namespace Game.Tests
 
         private static SubscriptionLandingElementBase Landing => Scene.Get<SubscriptionLandingElementBase>(Offer, "_activeLandingElement");
 
+        /// <summary>Presses the owner's button of that name (a landing's: the object of its field).</summary>
+        private static void Press(Component owner, string button) => owner.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+
         private static string Text(Component owner, string field) => Scene.Get<Text>(owner, field).text;
 
         private static bool Overlay(string contentType) => Nav.Overlay.ActiveOverlayView?.ContentType == contentType;
@@ -73,6 +76,8 @@ namespace Game.Tests
             WaitForOffer();
             Assert.Equal("SubscriptionLanding1", Landing.name);
             Assert.Equal(0, Sent("FirstSession"));
+            Press(Landing, "_closeButton");
+            Assert.True(EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300));
         });
 
         // J20: the forced offer shows the remote landing with the store's prices over the borrowed video; links, restore.
@@ -92,14 +97,14 @@ namespace Game.Tests
                 var background = Scene.Get<Transform>(offer, "_background");
                 Assert.True(video.Video.isPlaying);
                 Assert.Same(background, video.transform.parent);
-                offer.OnPrivacyPolicyClicked();
-                offer.OnTermsOfUseClicked();
+                Press(Landing, "_privacyPolicyText");
+                Press(Landing, "_termsOfUseText");
                 Assert.Equal(new[] { "http://legal-pages.example/privacy-policy", "http://legal-pages.example/terms-and-conditions" }, Application.OpenedUrls.TakeLast(2));
 
                 // Restoring is for Apple platforms: on Android it reports a failure, without the failed overlay.
                 PurchaseFailureReason? failure = null;
                 IapController.PurchaseItemFailed += (product, reason, userInitiated) => failure = reason;
-                offer.OnRestoreButtonClicked();
+                Press(Landing, "_restoreButton");
                 Assert.Equal(PurchaseFailureReason.ExistingPurchasePending, failure);
                 Assert.Null(Nav.Overlay.ActiveOverlayView);
 
@@ -179,7 +184,7 @@ namespace Game.Tests
             PurchaseFailureReason? failure = null;
             IapController.PurchaseItemFailed += (product, reason, userInitiated) => failure = reason;
             WaitForOffer();
-            ((SubscriptionLandingElement1)Landing).OnWeeklySubscriptionClicked();
+            Press(Landing, "WeeklyButton");
             Assert.True(EngineHost.RunUntil(() => Overlay("PurchaseFailedOverlay"), 300));
             Assert.Equal(PurchaseFailureReason.PaymentDeclined, failure);
             Assert.False(PanPlayerData.IsVip);
@@ -200,7 +205,7 @@ namespace Game.Tests
             TestGame.Run(game =>
             {
                 WaitForOffer();
-                ((SubscriptionLandingElement1)Landing).OnYearlySubscriptionClicked();
+                Press(Landing, "YearlyButton");
                 Assert.True(EngineHost.RunUntil(() => Overlay("PurchaseSuccessOverlay"), 3000));
                 Assert.True(PanPlayerData.IsVip);
                 Assert.Contains("StandInStore", PlayerStats.Get<string>("Receipt"));
@@ -238,8 +243,9 @@ namespace Game.Tests
 
         private static RateUsPopup RateUsAfterFailedPurchase()
         {
-            WaitForOffer().OnRestoreButtonClicked();
-            ((SubscriptionLandingElement1)Landing).OnWeeklySubscriptionClicked();
+            WaitForOffer();
+            Press(Landing, "_restoreButton");
+            Press(Landing, "WeeklyButton");
             Assert.True(EngineHost.RunUntil(() => Overlay("PurchaseFailedOverlay"), 300));
             Nav.Overlay.Close();
             Assert.True(EngineHost.RunUntil(() => Nav.Popup.ActivePopupView is RateUsPopup popup && popup.CloseButton.gameObject.activeSelf, 600));
@@ -256,7 +262,7 @@ namespace Game.Tests
         {
             var gifts = 0;
             PlayerStats.Changed += key => gifts += key == "RateUsGift" ? 1 : 0;
-            rateUs.OnRateUsButtonClicked();
+            Press(rateUs, "RateButton");
             Assert.Equal(1, gifts);
             Assert.Single(RateBox.Instance.Shown);
             Assert.True(PanPlayerData.IsVip);
@@ -268,7 +274,7 @@ namespace Game.Tests
 
         public static void Decline() => RateUsSession(rateUs =>
         {
-            rateUs.ClosePopup();
+            rateUs.CloseButton.onClick.Invoke();
             WaitForOffer();
             Assert.False(PanPlayerData.IsVip);
             Assert.Empty(RateBox.Instance.Shown);
@@ -329,15 +335,15 @@ namespace Game.Tests
             var panel = game.Scene.InfoHold;
             void Type(GameObject field, string text) => field.GetComponent<InputField>().text = text;
             Type(panel.SendEventPanelText, "Tapped");
-            panel.SendEvent();
+            Press(panel, "SendEventButton");
             Type(panel.ValuePanelName, "Level");
             Type(panel.ValuePanelValue, "3");
-            panel.SendEventWithValue();
+            Press(panel, "SendEventWithValueButton");
             Type(panel.TransactionProduct, "coins");
             Type(panel.TransactionCurrency, "USD");
             Type(panel.TransactionPrice, "0.99");
             Type(panel.TransactionQuantity, "2");
-            panel.Transaction();
+            Press(panel, "TransactionButton");
 
             var sent = AnalyticsEvent.Sent.TakeLast(3).ToList();
             Assert.Equal(("Tapped", null), (sent[0].Key, sent[0].Value));

@@ -43,11 +43,11 @@ namespace Game.Tests
                 OnClosed();
             }
 
-            public static AnimatedPanel Add(bool animating)
+            public static AnimatedPanel Add(bool animating, string name = "OtherPanel")
             {
-                var panel = Scene.View<AnimatedPanel>("OtherPanel");
+                var panel = Scene.View<AnimatedPanel>(name);
                 panel.Animating = animating;
-                Nav.Panel.AddDefinition("OtherPanel", panel);
+                Nav.Panel.AddDefinition(name, panel);
                 return panel;
             }
         }
@@ -90,10 +90,11 @@ namespace Game.Tests
         public static void Panels() => Run(game =>
         {
             var other = AnimatedPanel.Add(false);
+            AnimatedPanel.Add(false, "ThirdPanel");
             var opened = new List<string>();
             Nav.Panel.Opened += type => opened.Add(type + (Nav.Popup.ActivePopupView == null ? "" : "+popup"));
             // A panel is open, so only ChangePanel may replace it.
-            Assert.Null(Nav.Panel.Open("ShopPanel"));
+            Assert.Null(Nav.Panel.Open("OtherPanel"));
 
             Nav.Panel.ChangePanel("OtherPanel", PanelTransitionType.Slide);
             Nav.Popup.Register("MyPopup");
@@ -102,10 +103,10 @@ namespace Game.Tests
             Nav.Panel.ChangePanel("MainMenuPanel", PanelTransitionType.Crossfade);
             EngineHost.RunUntil(() => opened.Count == 2);
             Assert.False(Nav.Panel.FadeInOutBackgroundImage.gameObject.activeSelf);
-            Nav.Panel.ChangePanel("ShopPanel");
+            Nav.Panel.ChangePanel("ThirdPanel");
             EngineHost.RunUntil(() => opened.Count == 3);
 
-            Assert.Equal(new[] { "OtherPanel", "MainMenuPanel", "ShopPanel" }, opened);
+            Assert.Equal(new[] { "OtherPanel", "MainMenuPanel", "ThirdPanel" }, opened);
             Assert.Equal("MainMenuPanel", Nav.Panel.PreviousPanelView.ContentType);
             Assert.False(Nav.Panel.PreviousPanelView.gameObject.activeSelf);
             Assert.False(other.gameObject.activeSelf);
@@ -269,7 +270,8 @@ namespace Game.Tests
             CloseAll(opened);
             Assert.Equal(new[] { "GeneralInfoPopup" }, opened);
 
-            Nav.Panel.ChangePanel("ShopPanel");
+            AnimatedPanel.Add(false);
+            Nav.Panel.ChangePanel("OtherPanel");
             CloseAll(opened);
             Assert.Equal(new[] { "GeneralInfoPopup", "MyPopup" }, opened);
         });

@@ -209,7 +209,7 @@ namespace Game.Tests
             Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "PanCrossPromo", "1.mp4")));
             WaitFor(game, "/crossPromotion/impression");
 
-            element.RedirectToAppStorePage();
+            play.onClick.Invoke();
             Assert.False(play.interactable);
             EngineHost.RunUntil(() => Application.OpenedUrls.Contains(game.Server.Promotions[0].StoreUrl), 300);
             Assert.True(play.interactable);

@@ -28,11 +28,14 @@ namespace Game.Tests
             EngineHost.Frame();
         }
 
-        static void SnapTo(EnhancedUI.EnhancedScroller.EnhancedScroller scroller, int index)
+        /// <summary>A finger drags the roster by dx and lets go; the roster snaps to a cell once the fling has slowed.</summary>
+        static void Drag(EnhancedUI.EnhancedScroller.EnhancedScroller scroller, float dx)
         {
-            scroller.JumpToDataIndex(index, 0.5f, 0.5f);
-            scroller.Snap();
+            EngineHost.Drag(scroller.gameObject, new Vector2(dx, 0));
+            EngineHost.Frames(180);
         }
+
+        static void Tap(EnhancedUI.EnhancedScroller.EnhancedScroller scroller, int index) => scroller.GetCellViewAtDataIndex(index).GetComponent<Button>().onClick.Invoke();
 
         [Fact]
         public void SkinRouletteSpendsTheCostAndAwardsASkinTheRosterEquipsInTheMenu() => Sandbox.Run(typeof(ShopTests), nameof(SkinRoulette));
@@ -54,13 +57,16 @@ namespace Game.Tests
             Assert.Contains(AnalyticsEvent.Sent, e => e.Key == "Snake Skin Unlocked" && (string)e.Value["SkinId"] == won.ToString());
             Assert.True(scene.ShopCloseButton.gameObject.activeSelf);
 
-            // The roster holds the default and the prize; a snap equips in the menu only.
+            // The roster holds the default and the prize; a tap equips its cell, a drag the cell it snaps to, in the menu only.
             Assert.Equal(2, scene.SnakeRoster.GetNumberOfCells(scene.SnakeRoster.scroller));
             EngineHost.Frames(150);
-            SnapTo(scene.SnakeRoster.scroller, 0);
+            Drag(scene.SnakeRoster.scroller, 200);
             Assert.Equal(SkinId.Default, SkinManager.Instance.CurrentSkinId);
+            Tap(scene.SnakeRoster.scroller, 1);
+            Assert.Equal(won, SkinManager.Instance.CurrentSkinId);
+            Drag(scene.SnakeRoster.scroller, 200);
             scene.Game.GameStart();
-            SnapTo(scene.SnakeRoster.scroller, 1);
+            Drag(scene.SnakeRoster.scroller, -200);
             Assert.Equal(SkinId.Default, SkinManager.Instance.CurrentSkinId);
         });
 
@@ -93,9 +99,11 @@ namespace Game.Tests
                 Assert.Equal(3, scene.BackgroundRoster.GetNumberOfCells(scene.BackgroundRoster.scroller));
 
                 EngineHost.Frames(150);
-                SnapTo(scene.BackgroundRoster.scroller, 0);
+                Drag(scene.BackgroundRoster.scroller, 400);
                 Assert.Equal("Wall", backgrounds.BackgroundImage.sprite.name);
                 Assert.Equal((int)BackgroundId.Wall, PlayerPrefs.GetInt("BackgroundSpriteEnum"));
+                Tap(scene.BackgroundRoster.scroller, won == BackgroundId.Background2 ? 2 : 1);
+                Assert.Equal("Background3", backgrounds.BackgroundImage.sprite.name);
             });
         }
 

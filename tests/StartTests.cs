@@ -45,7 +45,7 @@ namespace Game.Tests
         {
             EngineHost.RunUntil(() => Nav.Popup.ActivePopupView is UpdateRequiredPopup, 300);
             var popup = Assert.IsType<UpdateRequiredPopup>(Nav.Popup.ActivePopupView);
-            popup.OnOkButtonClick();
+            popup.transform.Find("OkButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.Equal(GameConfig.Instance.StoreUrl, Application.OpenedUrls.Last());
         }, configure: server => server.Settings["minClientVersion"] = 2.0);
 

@@ -13,7 +13,7 @@ namespace Game.Tests
         {
             // The spawner's own spawn points are left out, so each test places the ones it needs.
             game.Scene.Spawner.aiSpawnPointChance = 0;
-            game.Scene.GameModes.SelectGameMode(1);
+            game.Scene.GameModeButtons[1].onClick.Invoke();
             game.Scene.Game.Restart();
             game.Scene.Game.GameStart();
             EngineHost.Frames(10);
@@ -118,7 +118,7 @@ namespace Game.Tests
             Assert.Equal("+10", fx.valueText.text);
             Assert.False(ai.gameObject.activeSelf);
 
-            game.Scene.GameModes.SelectGameMode(0);
+            game.Scene.GameModeButtons[0].onClick.Invoke();
             Assert.Equal(0, select.SelectedIndex);
         });
 
@@ -161,7 +161,7 @@ namespace Game.Tests
         {
             Score.AddScore(7);
             Assert.Equal("7", Score.ScoreDisplay);
-            game.Scene.GameModes.SelectGameMode(1);
+            game.Scene.GameModeButtons[1].onClick.Invoke();
             game.Scene.Game.Restart();
             Score.AddScore(5);
             Assert.Equal("50th(5pt)", Score.ScoreDisplay);

@@ -1,15 +1,17 @@
 // Stand-in for EnhancedScroller (echo17, EnhancedUI.EnhancedScroller): a list laid out along one axis from a delegate.
-// Every cell is built (there is no off-screen culling); cells are recycled on reload. There is no drag input: the host or
-// the game sets LinearVelocity, which decays like a ScrollRect's inertia, and a slow enough scroll snaps when snapping is on.
+// Every cell is built (there is no off-screen culling); cells are recycled on reload. A drag moves the content with the
+// finger and leaves it the finger's velocity, as its ScrollRect does; LinearVelocity decays like a ScrollRect's inertia,
+// and a slow enough scroll snaps when snapping is on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace EnhancedUI.EnhancedScroller
 {
-    public class EnhancedScroller : MonoBehaviour
+    public class EnhancedScroller : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public enum ScrollDirectionEnum
         {
@@ -52,6 +54,7 @@ namespace EnhancedUI.EnhancedScroller
         private float _tweenTime;
         private float _tweenElapsed;
         private Action _tweenComplete;
+        private float _dragVelocity;
 
         /// <summary>Setting the delegate reloads the data on the next Update.</summary>
         public IEnhancedScrollerDelegate Delegate
@@ -200,6 +203,25 @@ namespace EnhancedUI.EnhancedScroller
             var index = GetCellViewIndexAtPosition(ScrollPosition + ScrollRectSize * 0.5f);
             JumpToDataIndex(index, 0.5f, 0.5f, false);
             scrollerSnapped?.Invoke(this, index, index, GetCellViewAtDataIndex(index));
+        }
+
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+            _tweening = false;
+            LinearVelocity = _dragVelocity = 0f;
+        }
+
+        // The content follows the finger: right (horizontal) or up (vertical) is a positive velocity.
+        public void OnDrag(PointerEventData eventData)
+        {
+            _dragVelocity = scrollDirection == ScrollDirectionEnum.Vertical ? eventData.delta.y : eventData.delta.x;
+            ScrollPosition += scrollDirection == ScrollDirectionEnum.Vertical ? _dragVelocity : -_dragVelocity;
+            _dragVelocity /= Time.unscaledDeltaTime;
+        }
+
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            LinearVelocity = _dragVelocity;
         }
 
         private float CellStart(int cellIndex)

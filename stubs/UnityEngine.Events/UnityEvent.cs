@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine (UnityEngine.Events): events with runtime listeners (no inspector-persistent calls).
+// Stand-in for the Unity engine (UnityEngine.Events): events with runtime listeners and the calls the inspector sets
+// (persistent: kept on a clone, invoked first, skipped once their target is destroyed).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -11,6 +13,9 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> _calls = new List<Delegate>();
+
+        /// <summary>Target, method and fixed arguments (null: the event's own) of each inspector call.</summary>
+        internal readonly List<(Object target, MethodInfo method, object[] arguments)> PersistentCalls = new List<(Object, MethodInfo, object[])>();
 
         protected void AddCall(Delegate call)
         {
@@ -24,6 +29,14 @@ namespace UnityEngine.Events
 
         /// <summary>Listeners as they were when Invoke started, so a listener may add or remove others.</summary>
         protected Delegate[] Calls => _calls.ToArray();
+
+        protected void InvokePersistent(params object[] arguments)
+        {
+            foreach (var (target, method, fixedArguments) in PersistentCalls.ToArray())
+            {
+                if (target != null) method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, fixedArguments ?? arguments, null);
+            }
+        }
 
         public void RemoveAllListeners()
         {
@@ -40,6 +53,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (var call in Calls)
             {
                 ((UnityAction)call)();
@@ -56,6 +70,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (var call in Calls)
             {
                 ((UnityAction<T0>)call)(arg0);

@@ -165,6 +165,24 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// The host's pointer: a finger dragging over the object by delta, in even steps one frame apart, as the event
+        /// system passes it to the object's enabled handlers (begin, drag each frame, end).
+        /// </summary>
+        public static void Drag(GameObject target, Vector2 delta, int frames = 10)
+        {
+            var eventData = new EventSystems.PointerEventData(EventSystems.EventSystem.current) { delta = delta / frames };
+            foreach (var handler in Handlers<EventSystems.IBeginDragHandler>(target)) handler.OnBeginDrag(eventData);
+            for (var i = 0; i < frames; i++)
+            {
+                foreach (var handler in Handlers<EventSystems.IDragHandler>(target)) handler.OnDrag(eventData);
+                Frame();
+            }
+            foreach (var handler in Handlers<EventSystems.IEndDragHandler>(target)) handler.OnEndDrag(eventData);
+        }
+
+        private static IEnumerable<T> Handlers<T>(GameObject target) => target.GetComponents<T>().Where(h => h is Behaviour b && b.isActiveAndEnabled);
+
         public static void SendApplicationPause(bool paused) => Call("OnApplicationPause", paused);
 
         #region Internals

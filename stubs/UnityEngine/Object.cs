@@ -127,8 +127,8 @@ namespace UnityEngine
             }
         }
 
-        // Lists and arrays get new copies, [Serializable] classes are copied deeply and events lose their runtime
-        // listeners, as Unity's serialization-based copy does; references into the cloned hierarchy point at the clones.
+        // Lists and arrays get new copies, [Serializable] classes are copied deeply and events keep only their persistent
+        // calls, as Unity's serialization-based copy does; references into the cloned hierarchy point at the clones.
         private static object CopyValue(object value, Dictionary<Object, Object> map)
         {
             var type = value.GetType();
@@ -146,9 +146,11 @@ namespace UnityEngine
                 foreach (var item in (IList)value) list.Add(CopyElement(item, map));
                 return list;
             }
-            for (var t = type; t != null; t = t.BaseType)
+            if (value is Events.UnityEventBase unityEvent)
             {
-                if (t.Name == "UnityEventBase") return Activator.CreateInstance(type);
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(type);
+                foreach (var (target, method, arguments) in unityEvent.PersistentCalls) copy.PersistentCalls.Add(((Object)CopyElement(target, map), method, arguments));
+                return copy;
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
             {
