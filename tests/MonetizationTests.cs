@@ -158,6 +158,22 @@ namespace Game.Tests
             }, online: false);
         }
 
+        // J20, J5: a forced offer held back by an offline start opens once the server answers again; later popups still open.
+        [Fact]
+        public void ForcedOfferOpensWhenTheConnectionIsBackAfterAnOfflineStart() => Run(nameof(Forcing), nameof(BackOnline));
+
+        public static void Forcing() => TestGame.Run(game => WaitForOffer(), configure: Forced);
+
+        public static void BackOnline() => TestGame.Run(game =>
+        {
+            Assert.True(EngineHost.RunUntil(() => Overlay("NoInternetOverlay"), 600));
+            Environment.SetEnvironmentVariable("PAN_SERVER_URL", game.Server.Url);
+            WaitForOffer().ClosePopup();
+            Assert.True(EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300));
+            Nav.Popup.Register(new SubscriptionAsyncPopupParams(false, true));
+            WaitForOffer();
+        }, online: false);
+
         public static void StoreFailed()
         {
             GameConfig.Instance.IapProducts.Clear();

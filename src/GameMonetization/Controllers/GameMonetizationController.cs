@@ -42,7 +42,7 @@ namespace GameMonetization.Controllers
 			DontDestroyOnLoad(this);
 
 			// These names must match the strings used to open them, such as "SubscriptionPopup" in
-			// the no-internet retry.
+			// SubscriptionAsyncPopupParams.
 			Nav.Popup.AddDefinition("SubscriptionPopup", SubscriptionAsyncPopup);
 			Nav.Popup.AddDefinition("RateUsPopup", RateUsPopup);
 			Nav.Overlay.AddDefinition("PurchaseSuccessOverlay", PurchaseSuccessOverlay);

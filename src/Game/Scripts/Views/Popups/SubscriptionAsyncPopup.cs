@@ -131,11 +131,10 @@ namespace Game.Scripts.Views.Popups
                 // reopens this popup when dismissed; other sessions just skip it.
                 if (GameMonetizationController.Instance.ForceSubscription || PanPlayerData.IsDeeplinkMode)
                 {
-	                // Quick fix.
-	                // First time no internet store product exception, second time no internet subscription ui
+	                // Reopened with its own params: plain ones by name carry no deeplink or user flag.
 	                Nav.Overlay.Open(new OverlayParams("NoInternetOverlay", ignoreCloseButton: false, showBackgroundImage: true)
 	                {
-		                CloseCallback = b => { Nav.Popup.Open("SubscriptionPopup"); }
+		                CloseCallback = b => { Nav.Popup.Register(_subscriptionAsyncPopupParams); }
 	                });
                 }
 
