@@ -79,13 +79,12 @@ namespace GameMonetization.Controllers
 								{
 									// Deeplink users always see the deeplink landing, ahead of the
 									// forced or returning-user case.
-									Nav.Popup.Register(new SubscriptionAsyncPopupParams(isDeeplink: true, waitTimeInSeconds: 30, isUserInitiated:true));
+									Nav.Popup.Register(new SubscriptionAsyncPopupParams(isDeeplink: true, isUserInitiated:true));
 								}
 								else if (ForceSubscription || !PanPlayerData.IsFirstSession)
 								{
-									// Forced or returning users wait up to 9999 s for the offer to
-									// load; the deeplink landing waits 30 s.
-									Nav.Popup.Register(new SubscriptionAsyncPopupParams(isDeeplink: false, waitTimeInSeconds: 9999, isUserInitiated:true));
+									// Forced or returning users get the offer.
+									Nav.Popup.Register(new SubscriptionAsyncPopupParams(isDeeplink: false, isUserInitiated:true));
 								}
 								else
 								{
