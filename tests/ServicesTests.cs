@@ -114,6 +114,9 @@ namespace Game.Tests
             WaitFor(game, "/tracker/watchAd", 2);
             Assert.Equal(2, Sent(game, "/tracker/watchAd").Length);
             Assert.All(Sent(game, "/tracker/watchAd"), r => Assert.Equal(("1", "TestNetwork"), (r.Field("adType"), r.Field("adNetwork"))));
+            Raise(nameof(PanAd.AdRequestResult), AdFormat.Banner, AdNetworkResult.AdFilled, "TestNetwork"); // reported on load
+            WaitFor(game, "/tracker/watchAd", 3);
+            Assert.Equal("3", Sent(game, "/tracker/watchAd")[2].Field("adType"));
 
             System.Threading.Thread.Sleep(1000);
             EngineHost.SendApplicationPause(true);

@@ -5,7 +5,6 @@ namespace Dranolio.Plugins.PanAd
     /// </summary>
     public enum AdNetworkResult
     {
-        Success,
         AdFilled,
         NoFill
     }

@@ -56,7 +56,7 @@ namespace Dranolio.Plugins.PanGameMaster
 
         private void PanAdOnAdRequestResult(AdFormat adFormat, AdNetworkResult result)
         {
-            if (adFormat == AdFormat.Banner && result == AdNetworkResult.Success)
+            if (adFormat == AdFormat.Banner && result == AdNetworkResult.AdFilled)
             {
                 // A successful banner load is reported as ad type 3. Interstitials are type 1, and
                 // other full-screen formats are type 2.
