@@ -63,6 +63,7 @@ namespace Game.Tests
             Assert.True(IapController.Instance.IsInitialized);
             Assert.Equal(GameConfig.Instance.StoreUrl, RateBox.Instance.AppStoreUrl);
             Assert.Equal("Organic", AnalyticsEvent.Sent.Single(e => e.Key == "FirstSession").Value["Source"]);
+            Assert.Equal("Organic", game.Server.Requests.Single(r => r.Path == "/handshake").Field("refSource"));
             Assert.Single(FB.AppEvents, e => e.Name == "FirstSession");
             Assert.Single(Adjust.TrackedEvents, e => e.EventToken == GameConfig.Instance.AdjustEventDictionary["FirstSession"]);
         });
@@ -127,6 +128,22 @@ namespace Game.Tests
                 var landing = Assert.IsType<SubscriptionLandingElement2>(Landing);
                 Assert.Equal("- No ads\n- All skins unlocked\n- New content every week", Text(landing, "BenefitsText"));
                 Assert.Equal("CONTINUE", Text(landing, "_tryForFreeText"));
+            }, configure: server => server.Settings["deepActiveLanding"] = "SubscriptionLanding2");
+        }
+
+        // J19, J1, J15: a launch with a link is a deeplink session with the link's source; FirstSession shows one without.
+        [Fact]
+        public void LaunchWithALinkShowsTheDeeplinkLandingAndReportsItsSource() => Run(nameof(LinkLaunch));
+
+        public static void LinkLaunch()
+        {
+            Application.absoluteURL = "snakebooom://open?source=Insta%20Ads";
+            TestGame.Run(game =>
+            {
+                WaitForOffer();
+                Assert.IsType<SubscriptionLandingElement2>(Landing);
+                Assert.Equal("Insta Ads", game.Server.Requests.Single(r => r.Path == "/handshake").Field("refSource"));
+                Assert.Equal("Insta Ads", AnalyticsEvent.Sent.Single(e => e.Key == "FirstSession").Value["Source"]);
             }, configure: server => server.Settings["deepActiveLanding"] = "SubscriptionLanding2");
         }
 

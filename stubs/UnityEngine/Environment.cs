@@ -93,6 +93,8 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static readonly List<string> OpenedUrls = new List<string>();
+        // The link the app was opened with, set by the host; empty when none.
+        public static string absoluteURL { get; set; } = "";
         public static bool QuitRequested { get; private set; }
 
         // Base dir: env GAME_DATA_DIR, else a folder under the user's local app data (or temp).
@@ -139,6 +141,7 @@ namespace UnityEngine
         internal static void ResetApplication()
         {
             OpenedUrls.Clear();
+            absoluteURL = "";
             QuitRequested = false;
             platform = RuntimePlatform.Android;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;

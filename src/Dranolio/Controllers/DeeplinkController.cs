@@ -1,14 +1,17 @@
 using System;
+using System.Text.RegularExpressions;
 using Dranolio.Models;
 using Dranolio.Plugins.PanCoroutine;
 using Dranolio.Plugins.PanLog;
 using Dranolio.Plugins.Utility;
+using UnityEngine;
 
 namespace Dranolio.Controllers
 {
     /// <summary>
-    /// Finds out whether the app was opened through a deeplink. No deeplink reaches the app on this
-    /// platform, so a check completes with (false, null), or with a simulated source while
+    /// Finds out whether the app was opened through a deeplink: Application.absoluteURL holds the link,
+    /// and its "source" query parameter (else the whole link) becomes PanPlayerData.RefSource. Without a
+    /// link a check completes with (false, null), or with a simulated source while
     /// GameBaseController.SimulateDeeplink is set. The game's start runs the first check (see
     /// GameController); a later check runs again and raises DeeplinkCheckCompleted again.
     /// </summary>
@@ -35,8 +38,14 @@ namespace Dranolio.Controllers
             // Completes a fixed update later, so listeners added in the same frame hear it.
             CoroutineController.DoAfterFixedUpdate(() =>
             {
-                var isDeeplink = GameBaseController.SimulateDeeplink;
-                if (isDeeplink)
+                var link = Application.absoluteURL;
+                var isDeeplink = !string.IsNullOrEmpty(link) || GameBaseController.SimulateDeeplink;
+                if (!string.IsNullOrEmpty(link))
+                {
+                    var source = Regex.Match(link, "[?&]source=([^&#]+)");
+                    PanPlayerData.RefSource = source.Success ? Uri.UnescapeDataString(source.Groups[1].Value) : link;
+                }
+                else if (isDeeplink)
                 {
                     PanPlayerData.RefSource = SimulatedSource;
                 }
@@ -44,7 +53,7 @@ namespace Dranolio.Controllers
                 _isChecking = false;
                 _isCheckCompleted = true;
                 Log.Info($"Deeplink check completed. IsDeeplink: {isDeeplink}", string.Empty);
-                DeeplinkCheckCompleted?.Invoke(isDeeplink, isDeeplink ? SimulatedSource : null);
+                DeeplinkCheckCompleted?.Invoke(isDeeplink, isDeeplink ? PanPlayerData.RefSource : null);
             });
         }
 
