@@ -122,6 +122,8 @@ namespace Example
             scene.GameStateMenus = menus.gameObject.AddComponent<ActivatorController_GameState>();
             scene.GameStateMenus.activator = menus;
             menus.gameObject.SetActive(true);
+            // The score and best score, read from the score manager every frame.
+            Add<ScoreText>(scene.Canvas.transform, "ScoreText");
 
             scene.Game = new GameObject("Game").AddComponent<GameFramework.Game>();
         }

@@ -117,6 +117,28 @@ namespace Game.Tests
         });
 
         [Fact]
+        public void TheScoreTextFollowsTheScoreAndShowsTheBestOrThePlacement() => Sandbox.Run(typeof(SnakeRunTests), nameof(ScoreOnScreen));
+
+        public static void ScoreOnScreen() => Play(scene =>
+        {
+            var texts = scene.Canvas.GetComponentInChildren<ScoreText>();
+            TestGame.Hit(scene.PlayerSnake, 3);
+            EngineHost.Frame();
+            Assert.Equal(("3", "3"), (texts.scoreText.text, texts.bestScoreText.text));
+            scene.Game.Restart();
+            EngineHost.Frame();
+            Assert.Equal(("0", "3"), (texts.scoreText.text, texts.bestScoreText.text));
+
+            scene.GameModes.SelectGameMode(1);
+            scene.Game.Restart();
+            scene.Game.GameStart();
+            EngineHost.Frame();
+            TestGame.Hit(scene.PlayerSnake, 2);
+            EngineHost.Frame();
+            Assert.Equal(("50th(2pt)", "50th(2pt)"), (texts.scoreText.text, texts.bestScoreText.text));
+        });
+
+        [Fact]
         public void ABlockWorthMoreThanTheSnakeTakesEveryBallKeepsTheRestAndEndsTheGame() => Sandbox.Run(typeof(SnakeRunTests), nameof(Overpaid));
 
         public static void Overpaid() => Play(scene =>
