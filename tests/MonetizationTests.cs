@@ -66,6 +66,7 @@ namespace Game.Tests
             Assert.True(IapController.Instance.IsInitialized);
             Assert.Equal(GameConfig.Instance.StoreUrl, RateBox.Instance.AppStoreUrl);
             Assert.Equal("Organic", AnalyticsEvent.Sent.Single(e => e.Key == "FirstSession").Value["Source"]);
+            Assert.Equal("Organic", game.Server.Requests.Single(r => r.Path == "/handshake").Field("refSource"));
             Assert.Single(FB.AppEvents, e => e.Name == "FirstSession");
             Assert.Single(Adjust.TrackedEvents, e => e.EventToken == GameConfig.Instance.AdjustEventDictionary["FirstSession"]);
         });
@@ -135,6 +136,22 @@ namespace Game.Tests
             }, configure: server => server.Settings["deepActiveLanding"] = "SubscriptionLanding2");
         }
 
+        // J19, J1, J15: a launch with a link is a deeplink session with the link's source; FirstSession shows one without.
+        [Fact]
+        public void LaunchWithALinkShowsTheDeeplinkLandingAndReportsItsSource() => Run(nameof(LinkLaunch));
+
+        public static void LinkLaunch()
+        {
+            Application.absoluteURL = "snakebooom://open?source=Insta%20Ads";
+            TestGame.Run(game =>
+            {
+                WaitForOffer();
+                Assert.IsType<SubscriptionLandingElement2>(Landing);
+                Assert.Equal("Insta Ads", game.Server.Requests.Single(r => r.Path == "/handshake").Field("refSource"));
+                Assert.Equal("Insta Ads", AnalyticsEvent.Sent.Single(e => e.Key == "FirstSession").Value["Source"]);
+            }, configure: server => server.Settings["deepActiveLanding"] = "SubscriptionLanding2");
+        }
+
         // J20: no offer while VIP; the no-internet overlay for a deeplink session offline; the store's failure explained.
         [Fact]
         public void OfferIsHeldBackByItsConditions()
@@ -162,6 +179,22 @@ namespace Game.Tests
                 Assert.Null(Nav.Popup.ActivePopupView);
             }, online: false);
         }
+
+        // J20, J5: a forced offer held back by an offline start opens once the server answers again; later popups still open.
+        [Fact]
+        public void ForcedOfferOpensWhenTheConnectionIsBackAfterAnOfflineStart() => Run(nameof(Forcing), nameof(BackOnline));
+
+        public static void Forcing() => TestGame.Run(game => WaitForOffer(), configure: Forced);
+
+        public static void BackOnline() => TestGame.Run(game =>
+        {
+            Assert.True(EngineHost.RunUntil(() => Overlay("NoInternetOverlay"), 600));
+            Environment.SetEnvironmentVariable("PAN_SERVER_URL", game.Server.Url);
+            WaitForOffer().ClosePopup();
+            Assert.True(EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300));
+            Nav.Popup.Register(new SubscriptionAsyncPopupParams(false, true));
+            WaitForOffer();
+        }, online: false);
 
         public static void StoreFailed()
         {
