@@ -129,7 +129,7 @@ namespace Game.Tests
             EngineHost.Frame();
             Assert.Equal(("0", "3"), (texts.scoreText.text, texts.bestScoreText.text));
 
-            scene.GameModes.SelectGameMode(1);
+            scene.GameModeButtons[1].onClick.Invoke();
             scene.Game.Restart();
             scene.Game.GameStart();
             EngineHost.Frame();
