@@ -211,17 +211,23 @@ namespace EnhancedUI.EnhancedScroller
             LinearVelocity = _dragVelocity = 0f;
         }
 
-        // The content follows the finger: right (horizontal) or up (vertical) is a positive velocity.
+        // The content follows the finger.
         public void OnDrag(PointerEventData eventData)
         {
-            _dragVelocity = scrollDirection == ScrollDirectionEnum.Vertical ? eventData.delta.y : eventData.delta.x;
-            ScrollPosition += scrollDirection == ScrollDirectionEnum.Vertical ? _dragVelocity : -_dragVelocity;
-            _dragVelocity /= Time.unscaledDeltaTime;
+            var delta = scrollDirection == ScrollDirectionEnum.Vertical ? eventData.delta.y : eventData.delta.x;
+            MoveContent(delta);
+            _dragVelocity = delta / Time.unscaledDeltaTime;
         }
 
         public void OnEndDrag(PointerEventData eventData)
         {
             LinearVelocity = _dragVelocity;
+        }
+
+        // A positive delta (or velocity) moves the content right (horizontal) or up (vertical), like ScrollRect.velocity.
+        private void MoveContent(float delta)
+        {
+            ScrollPosition += scrollDirection == ScrollDirectionEnum.Vertical ? delta : -delta;
         }
 
         private float CellStart(int cellIndex)
@@ -263,9 +269,7 @@ namespace EnhancedUI.EnhancedScroller
 
             if (LinearVelocity == 0f)
                 return;
-            // A positive velocity moves the content right (horizontal) or up (vertical), like ScrollRect.velocity.
-            var delta = LinearVelocity * Time.unscaledDeltaTime;
-            ScrollPosition += scrollDirection == ScrollDirectionEnum.Vertical ? delta : -delta;
+            MoveContent(LinearVelocity * Time.unscaledDeltaTime);
             LinearVelocity *= Mathf.Pow(DecelerationRate, Time.unscaledDeltaTime);
             if (Mathf.Abs(LinearVelocity) < 1f)
                 LinearVelocity = 0f;
