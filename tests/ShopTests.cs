@@ -102,7 +102,8 @@ namespace Game.Tests
                 Drag(scene.BackgroundRoster.scroller, 400);
                 Assert.Equal("Wall", backgrounds.BackgroundImage.sprite.name);
                 Assert.Equal((int)BackgroundId.Wall, PlayerPrefs.GetInt("BackgroundSpriteEnum"));
-                Tap(scene.BackgroundRoster.scroller, won == BackgroundId.Background2 ? 2 : 1);
+                // A claimed background joins the roster at its end, after the saved Background3.
+                Tap(scene.BackgroundRoster.scroller, 1);
                 Assert.Equal("Background3", backgrounds.BackgroundImage.sprite.name);
             });
         }

@@ -18,6 +18,14 @@ namespace Game.Tests
             test(game.Scene);
         }, online: false);
 
+        /// <summary>The first one spawned from now on: one from the rows spawned at the start may be near its recycling.</summary>
+        static T Spawned<T>() where T : Component
+        {
+            var before = Object.FindObjectsOfType<T>();
+            Assert.True(EngineHost.RunUntil(() => Object.FindObjectsOfType<T>().Except(before).Any()));
+            return Object.FindObjectsOfType<T>().Except(before).First();
+        }
+
         static void AssertBodyFollows(BallSnake snake)
         {
             for (int i = 1; i < snake.BallCount; i++)
@@ -206,8 +214,7 @@ namespace Game.Tests
             var grid = scene.Grid;
             spawner.blockLineChance = 0;
             spawner.ellipseRowChance = 1;
-            Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<EllipseMovingBlockHolder>() != null));
-            var holder = Object.FindObjectOfType<EllipseMovingBlockHolder>();
+            var holder = Spawned<EllipseMovingBlockHolder>();
             var row = BlockManager.Instance.Blocks
                 .Select(b => b.GetComponent<EllipseMovingBlock>()).Where(m => m != null && m.CenterPosition.y == holder.transform.position.y).ToList();
             Assert.Equal(5, row.Count);
@@ -222,8 +229,7 @@ namespace Game.Tests
 
             spawner.ellipseRowChance = 0;
             spawner.circularRowChance = 1;
-            Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<CircularMovingBlockHolder>() != null));
-            var circular = Object.FindObjectOfType<CircularMovingBlockHolder>();
+            var circular = Spawned<CircularMovingBlockHolder>();
             var around = circular.GetComponentsInChildren<Block>();
             Assert.Equal(4, around.Length);
             Assert.All(around, b => Assert.Contains(b, BlockManager.Instance.Blocks));
@@ -234,8 +240,7 @@ namespace Game.Tests
 
             spawner.circularRowChance = 0;
             spawner.horizontalRowChance = 1;
-            Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<HorizontalMovingBlock>() != null));
-            var sweeping = Object.FindObjectOfType<HorizontalMovingBlock>().transform;
+            var sweeping = Spawned<HorizontalMovingBlock>().transform;
             float min = 0, max = 0;
             for (int i = 0; i < 120; i++)
             {
