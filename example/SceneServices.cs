@@ -1,5 +1,6 @@
 // The host's part: the cross promotion panel under the canvas - its mask, background, container, game name, play button
-// (it and the mask button open the store page) and the video element that draws the promotion's video.
+// (in the container, which hides with no promotion; it and the mask button open the store page) and the video element
+// that draws the promotion's video.
 using Dranolio.Plugins.PanGameMaster.CrossPromotion;
 using UnityEditor.Events;
 using UnityEngine;
@@ -16,7 +17,7 @@ namespace Example
             scene.CrossPromotion = Add<CrossPromotionElement>(scene.Canvas.transform, "CrossPromotion", false);
             var promotion = scene.CrossPromotion.gameObject;
             Set(scene.CrossPromotion, "_crossPromotionVideoElement", Add<CrossPromotionVideoElement>(promotion.transform, "Video"));
-            Set(scene.CrossPromotion, "_playButtons", new[] {NewButton(promotion.transform, "PlayButton", scene.CrossPromotion.RedirectToAppStorePage)});
+            Set(scene.CrossPromotion, "_playButtons", new[] {NewButton(Get<GameObject>(scene.CrossPromotion, "_container").transform, "PlayButton", scene.CrossPromotion.RedirectToAppStorePage)});
             UnityEventTools.AddPersistentListener(Get<Button>(scene.CrossPromotion, "_maskButton").onClick, scene.CrossPromotion.RedirectToAppStorePage);
             promotion.SetActive(true);
         }

@@ -231,6 +231,18 @@ namespace Game.Tests
             Assert.False(Scene.Get<GameObject>(element, "_container").activeSelf || PanGmCrossPromotion.IsCrossPromotionVisible);
         }, configure: server => server.Promotions.Add(new Promotion {Id = "2", GameId = "8", GameName = "Second Game", StoreUrl = "https://example.com/2"}));
 
+        [Fact]
+        public void WithNoPromotionNoPlayButtonIsOnScreen() => Run(nameof(NoPromotion));
+
+        public static void NoPromotion() => TestGame.Run(game =>
+        {
+            var element = game.Scene.CrossPromotion;
+            WaitFor(game, "/crossPromotion/getPromotion");
+            EngineHost.Frames(60);
+            Assert.False(Scene.Get<Button[]>(element, "_playButtons")[0].gameObject.activeInHierarchy);
+            Assert.False(Scene.Get<Button>(element, "_maskButton").interactable);
+        }, configure: server => server.Promotions.Clear());
+
         [Fact] // J13
         public void CacheWritesMovesAndDeletesUnderTheTemporaryCachePath() => Run(nameof(Cache));
 
