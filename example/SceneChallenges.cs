@@ -1,6 +1,7 @@
 // The host's part: the challenges - the ChallengeManager and its goal checker, one challenge skin per goal (under
-// SkinSelectors), the "Challenges" shop with the challenge list (EnhancedScroller) and the icon grid that scrolls to the
-// first challenge not yet completed, the result and in-progress activators of the playing HUD and the leave button.
+// SkinSelectors), the "Challenges" shop with the challenge list (EnhancedScroller), its close button and the icon grid
+// that scrolls to the first challenge not yet completed, the result and in-progress activators of the playing HUD and
+// the leave button.
 using System.Collections.Generic;
 using GameFramework.SimpleGame;
 using GameFramework.SimpleGame.Skin;
@@ -21,6 +22,8 @@ namespace Example
         public ShopManager ShopManager;
         /// <summary>The start screen's button that opens the challenge list.</summary>
         public Button ChallengesButton;
+        /// <summary>The challenge list's button that closes it.</summary>
+        public Button ChallengesCloseButton;
         /// <summary>The shop ChallengeManager opens and closes by name.</summary>
         public GameObject ChallengesShop;
         public ChallengeScreenController ChallengeScreen;
@@ -59,6 +62,8 @@ namespace Example
             scene.ShopManager.shops.Add(shop);
             scene.ChallengesButton = NewButton(scene.StartScreen.transform, "ChallengesButton");
             UnityEventTools.AddStringPersistentListener(scene.ChallengesButton.onClick, scene.ShopManager.OpenShop, "Challenges");
+            scene.ChallengesCloseButton = NewButton(shop.transform, "CloseButton");
+            UnityEventTools.AddStringPersistentListener(scene.ChallengesCloseButton.onClick, scene.ShopManager.CloseShop, "Challenges");
 
             var cell = new GameObject("ChallengeItem", typeof(RectTransform));
             cell.SetActive(false);

@@ -185,7 +185,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void TheChallengeScreenListsTheMissionsScrollsToTheFirstUncompletedAndStartsOrLeaves() => Sandbox.Run(typeof(ChallengeTests), nameof(Screen));
+        public void TheChallengeScreenListsTheMissionsScrollsToTheFirstUncompletedClosesAndStartsOrLeaves() => Sandbox.Run(typeof(ChallengeTests), nameof(Screen));
 
         public static void Screen() => TestGame.Run(game =>
         {
@@ -211,9 +211,12 @@ namespace Game.Tests
             // The icon grid puts the third icon, the first not completed, at the top of its view.
             Assert.Equal(300f, scene.ChallengeIconsScroll.scrollRect.content.localPosition.y);
 
+            // Closed from its own button and opened again, the list shows the new language.
             LocalizationManager.CurrentLanguage = "French";
-            scene.ChallengesShop.SetActive(false);
-            scene.ChallengesShop.SetActive(true);
+            scene.ChallengesCloseButton.onClick.Invoke();
+            Assert.False(scene.ChallengesShop.activeSelf);
+            scene.ChallengesButton.onClick.Invoke();
+            Assert.True(scene.ChallengesShop.activeSelf);
             Assert.Equal("Parcourez 150 m en 00:45\n", Scene.Get<Text>(Cell(scene, "TravelXInYTime"), "_challengeHeaderText").text);
             Assert.Equal("- Le serpent accélère jusqu'à x2", Scene.Get<Text>(Cell(scene, "TravelXInYTime"), "_challengeInfoText").text);
 
