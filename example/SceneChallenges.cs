@@ -20,7 +20,7 @@ namespace Example
     {
         public ChallengeManager ChallengeManager;
         public ShopManager ShopManager;
-        /// <summary>The start screen's button that opens the challenge list.</summary>
+        /// <summary>The menu's button that opens the challenge list.</summary>
         public Button ChallengesButton;
         /// <summary>The challenge list's button that closes it.</summary>
         public Button ChallengesCloseButton;
@@ -60,7 +60,7 @@ namespace Example
             shop.SetActive(false);
             scene.ShopManager = new GameObject("ShopManager").AddComponent<ShopManager>();
             scene.ShopManager.shops.Add(shop);
-            scene.ChallengesButton = NewButton(scene.StartScreen.transform, "ChallengesButton");
+            scene.ChallengesButton = NewButton(scene.GameStateMenus.transform.GetChild(0), "ChallengesButton");
             UnityEventTools.AddStringPersistentListener(scene.ChallengesButton.onClick, scene.ShopManager.OpenShop, "Challenges");
             scene.ChallengesCloseButton = NewButton(shop.transform, "CloseButton");
             UnityEventTools.AddStringPersistentListener(scene.ChallengesCloseButton.onClick, scene.ShopManager.CloseShop, "Challenges");

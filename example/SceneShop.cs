@@ -1,5 +1,6 @@
 // The host's part: the start screen with its background shop (the snake and background rosters and roulettes, the
-// win screen), the current background and the options stack, wired as the game's scene wires them.
+// win screen), the current background and the options stack, and the start controls, shown in the menu state only;
+// wired as the game's scene wires them.
 using System.Collections.Generic;
 using Controllers;
 using EnhancedUI.EnhancedScroller;
@@ -74,12 +75,14 @@ namespace Example
             scene.Backgrounds = backgrounds;
 
             var start = scene.StartScreen = Add<StartScreenPanelView>(scene.Canvas.transform, "StartScreen");
-            scene.StartButton = NewButton(start.transform, "StartButton", start.OnStartButtonClicked);
-            scene.ShopButton = NewButton(start.transform, "ShopButton", start.OnBackgroundShopButtonClicked);
+            // The start controls show only in the menu state, under the game state menus' "Menu".
+            var menu = scene.GameStateMenus.transform.GetChild(0);
+            scene.StartButton = NewButton(menu, "StartButton", start.OnStartButtonClicked);
+            scene.ShopButton = NewButton(menu, "ShopButton", start.OnBackgroundShopButtonClicked);
             scene.GameModeButtons = new Button[scene.GameModes.gameModes.Count];
             for (var i = 0; i < scene.GameModeButtons.Length; i++)
             {
-                scene.GameModeButtons[i] = NewButton(start.transform, scene.GameModes.gameModes[i].name + "ModeButton");
+                scene.GameModeButtons[i] = NewButton(menu, scene.GameModes.gameModes[i].name + "ModeButton");
                 UnityEventTools.AddIntPersistentListener(scene.GameModeButtons[i].onClick, scene.GameModes.SelectGameMode, i);
             }
             // The shop stays active and is shown through its CanvasGroup.

@@ -19,6 +19,10 @@ namespace Game.Tests
 
         static bool Shows(Scene scene, int index) => scene.GameStateMenus.transform.GetChild(index).gameObject.activeSelf;
 
+        /// <summary>Whether the start, shop, challenges and game mode buttons are all on screen (true) or none is (false).</summary>
+        static bool MenuControls(Scene scene, bool shown) =>
+            new[] { scene.StartButton, scene.ShopButton, scene.ChallengesButton }.Concat(scene.GameModeButtons).All(b => b.gameObject.activeInHierarchy == shown);
+
         /// <summary>Start, score, lose every ball, and wait for the confirmed game over to reload the game.</summary>
         static void Play(Scene scene, int score)
         {
@@ -48,27 +52,28 @@ namespace Game.Tests
             var game = scene.Game;
             var hooks = new GameObject("Hooks").AddComponent<Hooks>();
             Assert.Equal(GameState.MainMenu, game.State);
-            Assert.True(Shows(scene, 0));
+            Assert.True(Shows(scene, 0) && MenuControls(scene, true));
 
+            // A second tap before the menu hides does not start again (one GameStart below).
+            scene.StartButton.onClick.Invoke();
             scene.StartButton.onClick.Invoke();
             EngineHost.Frame();
             Assert.Equal(GameState.Playing, game.State);
-            Assert.True(Shows(scene, 1) && !Shows(scene, 0));
+            Assert.True(Shows(scene, 1) && !Shows(scene, 0) && MenuControls(scene, false));
 
             scene.PlayerSnake.AddScore(30);
             while (scene.PlayerSnake.BallCount > 0) scene.PlayerSnake.Hit(scene.PlayerSnake.MainBall, null);
             EngineHost.Frame();
             Assert.Equal(GameState.GameOver, game.State);
-            Assert.True(Shows(scene, 2));
-            // A tap on start during the game over does not start again; the game over is confirmed after a second.
-            scene.StartButton.onClick.Invoke();
+            Assert.True(Shows(scene, 2) && MenuControls(scene, false));
+            // No start control shows during the game over; it is confirmed after a second.
             EngineHost.Frames(50);
             Assert.Equal(GameState.GameOver, game.State);
             Assert.Equal("30", ScoreManager.Instance.ScoreDisplay);
 
             EngineHost.Frames(20);
             Assert.Equal(GameState.MainMenu, game.State);
-            Assert.True(Shows(scene, 0));
+            Assert.True(Shows(scene, 0) && MenuControls(scene, true));
             Assert.Equal(0, ScoreManager.Instance.Score);
             Assert.Equal("30", ScoreManager.Instance.BestScoreDisplay);
             Assert.Equal(4, scene.PlayerSnake.BallCount);

@@ -8,14 +8,15 @@ namespace Game.Tests
 {
     public class VersusTests
     {
-        /// <summary>Versus mode selected, a new run loaded and started, as the player would.</summary>
+        /// <summary>A new run loaded, versus mode selected in its menu and started, as the player would.</summary>
         internal static void PlayVersus(TestGame game)
         {
             // The spawner's own spawn points are left out, so each test places the ones it needs.
             game.Scene.Spawner.aiSpawnPointChance = 0;
-            game.Scene.GameModeButtons[1].onClick.Invoke();
             game.Scene.Game.Restart();
-            game.Scene.Game.GameStart();
+            EngineHost.Frame();
+            game.Scene.GameModeButtons[1].onClick.Invoke();
+            game.Scene.StartButton.onClick.Invoke();
             EngineHost.Frames(10);
         }
 
@@ -118,6 +119,8 @@ namespace Game.Tests
             Assert.Equal("+10", fx.valueText.text);
             Assert.False(ai.gameObject.activeSelf);
 
+            game.Scene.Game.Restart();
+            EngineHost.Frame();
             game.Scene.GameModeButtons[0].onClick.Invoke();
             Assert.Equal(0, select.SelectedIndex);
         });
