@@ -77,6 +77,7 @@ namespace Game.Tests
             WaitForOffer();
             Assert.Equal("SubscriptionLanding1", Landing.name);
             Assert.Equal(0, Sent("FirstSession"));
+            Assert.True(EngineHost.RunUntil(() => Landing.transform.Find("_closeButton").gameObject.activeInHierarchy));
             Press(Landing, "_closeButton");
             Assert.True(EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300));
         });
