@@ -197,7 +197,8 @@ namespace Game.Tests
             EngineHost.Frames(300);
             var blocks = BlockManager.Instance.Blocks;
             var items = blocks.Cast<SpawnItem>().Concat(BallItemManager.Instance.BallItems).Concat(BarManager.Instance.Bars).ToList();
-            Assert.Contains(items, i => i.Position.y > scene.PlayerSnake.MainBall.transform.position.y + 5);
+            // Spawned up to the line above the view: the newest row is less than the greatest row gap below it.
+            Assert.Contains(items, i => i.Position.y > spawner.Top - 0.5f + spawner.spawnDistanceAboveTop - spawner.maxRowGap * spawner.cellSize.y);
             Assert.Contains(items, i => i is BallItem);
             Assert.Contains(items, i => i is Bar);
             // Recycled below the view (the camera may have moved on since the spawner's update).
