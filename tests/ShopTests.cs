@@ -3,6 +3,7 @@ using Controllers;
 using Example;
 using Game.Scripts.Models;
 using GameMonetization.Controllers;
+using Helpers.SwipeDetector;
 using I2.Loc;
 using UniMoney;
 using UniSkin;
@@ -166,6 +167,24 @@ namespace Game.Tests
             scene.ShopButton.onClick.Invoke();
             Assert.Equal(5, scene.SnakeRoster.GetNumberOfCells(scene.SnakeRoster.scroller));
             Assert.Equal(4, scene.BackgroundRoster.GetNumberOfCells(scene.BackgroundRoster.scroller));
+        });
+
+        [Fact]
+        public void RoulettesHearASwipeOnceAfterVipChangesAndNotOnceDestroyed() => Sandbox.Run(typeof(ShopTests), nameof(RouletteSwipes));
+
+        public static void RouletteSwipes() => TestGame.Run(game =>
+        {
+            var scene = game.Scene;
+            PlayerData.Instance.SetVipState(true);
+            PlayerData.Instance.SetVipState(false);
+            Assert.Single(SwipeDetection.SkinRouletteSwiped.GetInvocationList());
+            Assert.Single(SwipeDetection.BackgroundRouletteSwiped.GetInvocationList());
+
+            Object.Destroy(scene.SnakeRoulette.gameObject);
+            Object.Destroy(scene.BackgroundRoulette.gameObject);
+            EngineHost.Frame();
+            Assert.Null(SwipeDetection.SkinRouletteSwiped);
+            Assert.Null(SwipeDetection.BackgroundRouletteSwiped);
         });
     }
 }

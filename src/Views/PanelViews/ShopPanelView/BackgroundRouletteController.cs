@@ -68,6 +68,7 @@ namespace Views.PanelViews.ShopPanelView
         private void OnDestroy()
         {
             PlayerStats.Changed -= OnPlayerStatChanged;
+            SwipeDetection.BackgroundRouletteSwiped -= SwipeDetectionOnBackgroundRouletteSwiped;
         }
 
         private void InitData()
@@ -92,8 +93,8 @@ namespace Views.PanelViews.ShopPanelView
                 scroller.Delegate = this;
                 scroller.ReloadData();
                 scroller.scrollerSnapped = ScrollerSnapped;
-                // This subscribes on every InitData call that has locked items, so repeated VIP
-                // changes add the handler more than once.
+                // Removed first, so repeated VIP changes leave the handler subscribed once.
+                SwipeDetection.BackgroundRouletteSwiped -= SwipeDetectionOnBackgroundRouletteSwiped;
                 SwipeDetection.BackgroundRouletteSwiped += SwipeDetectionOnBackgroundRouletteSwiped;
             }
         }

@@ -93,6 +93,7 @@ namespace Views.PanelViews.ShopPanelView
         private void OnDestroy()
         {
             PlayerStats.Changed -= OnPlayerStatChanged;
+            SwipeDetection.SkinRouletteSwiped -= SwipeDetectionOnSkinRouletteSwiped;
         }
 
 
@@ -128,8 +129,8 @@ namespace Views.PanelViews.ShopPanelView
             scroller.ReloadData();
             scroller.scrollerSnapped = ScrollerSnapped;
 
-            // Subscribed on every rebuild, including each VIP change, and never removed here, so
-            // the handler can run more than once per swipe.
+            // Removed first, so rebuilds on VIP changes leave one subscription and a swipe runs it once.
+            SwipeDetection.SkinRouletteSwiped -= SwipeDetectionOnSkinRouletteSwiped;
             SwipeDetection.SkinRouletteSwiped += SwipeDetectionOnSkinRouletteSwiped;
         }
 
