@@ -329,6 +329,13 @@ namespace Game.Tests
             button.gameObject.SetActive(false);
             MakeVip();
             Assert.True(button.gameObject.activeSelf);
+
+            // Once destroyed, the button hears no more IsVip changes.
+            button.gameObject.SetActive(false);
+            UnityEngine.Object.Destroy(button.gameObject);
+            EngineHost.Frame();
+            PlayerData.Instance.SetVipState(false);
+            Assert.False(button.gameObject.activeSelf);
         });
 
         public static void VipButtonOnIPhone()

@@ -19,10 +19,14 @@ namespace Game.Scripts.Views.Elements
         {
             if (PanGameConfig.IsSubscriptionModeActive)
             {
-                // The handler is subscribed only in subscription mode, and the class never
-                // unsubscribes it.
+                // The handler is subscribed only in subscription mode, and unsubscribed at destroy.
                 PlayerStats.Changed += OnPlayerStatsChanged;
             }
+        }
+
+        private void OnDestroy()
+        {
+            PlayerStats.Changed -= OnPlayerStatsChanged;
         }
 
         private void OnPlayerStatsChanged(string s)
