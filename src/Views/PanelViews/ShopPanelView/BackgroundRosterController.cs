@@ -97,10 +97,14 @@ namespace Views.PanelViews.ShopPanelView
                 scroller.Snap();
             }
             // With a single cell, clamped movement stops elastic drag from bouncing off centre.
-            // Claiming a background sets it back to Elastic.
+            // More cells, or claiming a background, set it back to Elastic.
             if (_data.Count == 1)
             {
                 scroller.ScrollRect.movementType = ScrollRect.MovementType.Clamped;
+            }
+            else
+            {
+                scroller.ScrollRect.movementType = ScrollRect.MovementType.Elastic;
             }
             
         }
