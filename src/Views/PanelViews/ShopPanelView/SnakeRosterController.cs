@@ -100,10 +100,14 @@ namespace Views.PanelViews.ShopPanelView
             }
 
             // With one skin there is nothing to scroll to, so clamping stops it from being dragged
-            // off-centre.
+            // off-centre; with more, it drags elastic again.
             if (_data.Count == 1)
             {
                 scroller.ScrollRect.movementType = ScrollRect.MovementType.Clamped;
+            }
+            else
+            {
+                scroller.ScrollRect.movementType = ScrollRect.MovementType.Elastic;
             }
         }
 
