@@ -266,6 +266,33 @@ namespace Game.Tests
             Assert.True(string.IsNullOrEmpty(PlayerStats.Get<string>("Receipt")));
         });
 
+        // J21, J22: a subscription recheck while a purchase awaits its validation leaves that purchase to be confirmed.
+        [Fact]
+        public void RecheckDuringAPurchaseValidationLeavesThePurchaseConfirmed() => Run(nameof(RecheckDuringValidation));
+
+        public static void RecheckDuringValidation() => ApprovedSession(game =>
+        {
+            Press(Landing, "YearlyButton");
+            Assert.True(EngineHost.RunUntil(() => Scene.Get<bool>(IapController.Instance, "_isValidationInProgress"), 600));
+            IapController.Instance.ValidateSubscription("receipt");
+            Assert.True(EngineHost.RunUntil(() => Overlay("PurchaseSuccessOverlay"), 3000));
+            Assert.Empty(StandInStore.PendingTransactions);
+        });
+
+        private static void ApprovedSession(Action<TestGame> test)
+        {
+            StandInStore.ApprovePurchases = true;
+            TestGame.Run(game =>
+            {
+                WaitForOffer();
+                test(game);
+            }, configure: server =>
+            {
+                Forced(server);
+                server.AcceptPayments = true;
+            });
+        }
+
         // J23: in an eligible deeplink session a failed purchase leads to rate-us; rating gives the gift once, even after an
         // earlier failure the player did not see (restore on Android); declining offers the subscription again.
         [Fact]

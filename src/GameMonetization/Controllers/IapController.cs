@@ -336,21 +336,15 @@ namespace GameMonetization.Controllers
         }
 
         /// <summary>
-        /// Rechecks a stored subscription receipt outside the purchase queue. _currentProduct then
-        /// holds only the receipt.
+        /// Rechecks a stored subscription receipt outside the purchase queue. The receipt goes to
+        /// the callback, so _currentProduct stays with the purchase being validated.
         /// </summary>
         public void ValidateSubscription(string receiptData)
         {
-            _currentProduct = new LocalProduct()
-            {
-                Receipt = receiptData,
-            };
-            
-
-            PanGm.Reporting.Payment(GameConfig.Instance.GameId, true, receiptData, false, null, null, OnContinuingSubscriptionValidationCompleted);
+            PanGm.Reporting.Payment(GameConfig.Instance.GameId, true, receiptData, false, null, null, (isSuccess, result) => OnContinuingSubscriptionValidationCompleted(isSuccess, result, receiptData));
         }
 
-        private void OnContinuingSubscriptionValidationCompleted(bool isSuccess, Dictionary<string, object> result)
+        private void OnContinuingSubscriptionValidationCompleted(bool isSuccess, Dictionary<string, object> result, string receiptData)
         {
             Log.Info("Validate Continuing Subscription");
 
@@ -365,7 +359,7 @@ namespace GameMonetization.Controllers
             var expirationDate = long.Parse(result["ExpireDate"].ToString());
             Log.Warning("Subscription End Date: " + expirationDate, "ValidateWaitingPaymentCoroutine");
             Log.Warning("Subscription End Date: " + expirationDate.FromUnixTimestamp(), "ValidateWaitingPaymentCoroutine");
-            PlayerData.Instance.SetVipState(true, _currentProduct.Receipt, expirationDate);
+            PlayerData.Instance.SetVipState(true, receiptData, expirationDate);
         }
 
         /// <summary>
