@@ -279,6 +279,37 @@ namespace Game.Tests
             Assert.Empty(StandInStore.PendingTransactions);
         });
 
+        // J21, J22: a purchase started while the one before is validated is a new payment too, and stays pending until validated.
+        [Fact]
+        public void PurchaseStartedDuringAValidationIsANewPayment() => Run(nameof(SecondPurchaseDuringValidation));
+
+        public static void SecondPurchaseDuringValidation() => ApprovedSession(game =>
+        {
+            Press(Landing, "YearlyButton");
+            Assert.True(EngineHost.RunUntil(() => Scene.Get<bool>(IapController.Instance, "_isValidationInProgress"), 600));
+            Press(Landing, "WeeklyButton");
+            Assert.True(EngineHost.RunUntil(() => Sent("Subscription Started") == 2, 3000));
+            Assert.Equal(new[] { "1", "1" }, game.Server.Requests.Where(r => r.Path == "/tracker/payment").Select(r => r.Field("userInitiated")));
+            Assert.Equal(2, FB.Purchases.Count);
+            Assert.Empty(StandInStore.PendingTransactions);
+        });
+
+        // J21: a purchase the store declines after an earlier one was validated reports the product the user tried to buy.
+        [Fact]
+        public void DeclinedPurchaseAfterAValidatedOneReportsItsOwnProduct() => Run(nameof(DeclinedAfterValidated));
+
+        public static void DeclinedAfterValidated() => ApprovedSession(game =>
+        {
+            Press(Landing, "YearlyButton");
+            Assert.True(EngineHost.RunUntil(() => Overlay("PurchaseSuccessOverlay"), 3000));
+            IapController.IapProduct failed = null;
+            IapController.PurchaseItemFailed += (product, reason, userInitiated) => failed = product;
+            StandInStore.ApprovePurchases = false;
+            IapController.Instance.BuyItem("boom_group1_weekly");
+            Assert.True(EngineHost.RunUntil(() => failed != null, 300));
+            Assert.Equal("boom_group1_weekly", failed.Id);
+        });
+
         private static void ApprovedSession(Action<TestGame> test)
         {
             StandInStore.ApprovePurchases = true;

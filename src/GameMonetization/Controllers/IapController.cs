@@ -86,8 +86,9 @@ namespace GameMonetization.Controllers
         private bool _isRestoreInProgress;
 
         /// <summary>
-        /// True from BuyItem until the success or failure handler runs. It tells user purchases
-        /// apart from ones the store redelivers at startup or during a restore.
+        /// True from BuyItem until the store answers (ProcessPurchase or the failure handler). It
+        /// tells user purchases apart from ones the store redelivers at startup or during a
+        /// restore; a queued purchase then keeps that label in its IsNewPayment.
         /// </summary>
         private bool _userInitiated;
         
@@ -332,6 +333,7 @@ namespace GameMonetization.Controllers
             // A user purchase stays Pending until validation calls ConfirmPendingPurchase.
             // Redelivered purchases are completed at once but are still validated from the queue.
             PurchaseProcessingResult result = _userInitiated ? PurchaseProcessingResult.Pending : PurchaseProcessingResult.Complete;
+            _userInitiated = false;
             return result;
         }
 
@@ -405,9 +407,9 @@ namespace GameMonetization.Controllers
         private void ValidateWaitingPayments(string receiptData, Action<bool> actionToInvoke = null)
         {
 
-            // Reports the current _userInitiated value, not the product's IsNewPayment.
+            // Reports the product's own IsNewPayment, as a newer purchase may have started since.
             PanGm.Reporting.Payment(GameConfig.Instance.GameId, _currentProduct.IapProduct.Type == ProductType.Subscription,
-                receiptData, _userInitiated, _currentProduct.Metadata.localizedPrice, _currentProduct.Metadata.isoCurrencyCode, (isSuccess, result) =>
+                receiptData, _currentProduct.IsNewPayment == 1, _currentProduct.Metadata.localizedPrice, _currentProduct.Metadata.isoCurrencyCode, (isSuccess, result) =>
                 {
                     OnPurchaseValidationCompleted(isSuccess, result);
                     actionToInvoke?.Invoke(isSuccess);
@@ -428,7 +430,7 @@ namespace GameMonetization.Controllers
                 
                 // A failed validation still confirms the purchase, so it does not stay pending
                 // with the store.
-                OnPurchaseFailed(_currentProduct.Definition.id, PurchaseFailureReason.SignatureInvalid);
+                OnPurchaseFailed(_currentProduct.Definition.id, PurchaseFailureReason.SignatureInvalid, _currentProduct);
                 ConfirmPendingPurchase(_currentProduct.PurchaseProduct);
                 _isValidationInProgress = false;
                 return;
@@ -442,7 +444,7 @@ namespace GameMonetization.Controllers
                 
                 PlayerData.Instance.SetVipState(true, _currentProduct.Receipt, expirationDate);
                 
-                SubscriptionStarted?.Invoke(_currentProduct.Metadata, _userInitiated);
+                SubscriptionStarted?.Invoke(_currentProduct.Metadata, _currentProduct.IsNewPayment == 1);
             }
             
             else if (_currentProduct.IapProduct.Type == ProductType.NonConsumable)
@@ -469,7 +471,7 @@ namespace GameMonetization.Controllers
            
             if (opResult == false || iapProduct == null)
             {
-                OnPurchaseFailed(_currentProduct.PurchaseProduct, PurchaseFailureReason.Unknown);
+                OnPurchaseFailed(_currentProduct.Definition.id, PurchaseFailureReason.Unknown, _currentProduct);
                 return;
             }
             
@@ -491,13 +493,13 @@ namespace GameMonetization.Controllers
             _mStoreController.ConfirmPendingPurchase(product);
         }
 
-        private void OnPurchaseFailed(string productId, PurchaseFailureReason failureReason)
+        private void OnPurchaseFailed(string productId, PurchaseFailureReason failureReason, LocalProduct localProduct = null)
         {
             Log.Warning(String.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}",
                 productId,
                 failureReason));
             
-            HandlePurchaseFailed(failureReason);
+            HandlePurchaseFailed(failureReason, localProduct);
         }
         
         public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
@@ -509,15 +511,20 @@ namespace GameMonetization.Controllers
             HandlePurchaseFailed(failureReason);
         }
         
-        private void HandlePurchaseFailed(PurchaseFailureReason failureReason)
+        private void HandlePurchaseFailed(PurchaseFailureReason failureReason, LocalProduct localProduct = null)
         {
-            IsPurchasing = false;
+            // A failed validation reports its queued product with that product's own label and
+            // leaves the flags of a purchase started since alone. Other failures concern the
+            // purchase the user started, if any.
+            var userInitiated = localProduct != null ? localProduct.IsNewPayment == 1 : _userInitiated;
+            if (localProduct == null)
+            {
+                IsPurchasing = false;
+            }
             
-            // Falls back to _tempInappProduct only before any purchase has been validated. After
-            // that, the last validated product is used.
-            IapProduct iapProduct = _currentProduct != null ? _currentProduct.IapProduct : _tempInappProduct;
+            IapProduct iapProduct = localProduct != null ? localProduct.IapProduct : _tempInappProduct;
 
-            if (_userInitiated)
+            if (userInitiated)
             {
                 Dranolio.Plugins.PanNavigation.Nav.Overlay.CloseAndDo(() =>
                 {
@@ -525,14 +532,17 @@ namespace GameMonetization.Controllers
                 });
             }
             
-            PurchaseItemFailed?.Invoke(iapProduct, failureReason, _userInitiated);
+            PurchaseItemFailed?.Invoke(iapProduct, failureReason, userInitiated);
             
-            _userInitiated = false;
+            if (localProduct == null)
+            {
+                _userInitiated = false;
+            }
         }
         
         private void HandlePurchaseSuccessful()
         {
-            if (_userInitiated)
+            if (_currentProduct.IsNewPayment == 1)
             {
                 Dranolio.Plugins.PanNavigation.Nav.Overlay.CloseAndDo(() =>
                 {
@@ -540,9 +550,7 @@ namespace GameMonetization.Controllers
                 });
             }
             
-            PurchaseItemSuccessful?.Invoke(_currentProduct, _userInitiated);
-   
-            _userInitiated = false;
+            PurchaseItemSuccessful?.Invoke(_currentProduct, _currentProduct.IsNewPayment == 1);
         }
 
         public Product GetUnityProduct(string productId)
