@@ -230,7 +230,7 @@ namespace GameMonetization.Controllers
             
             _productId = productId;
             // The id must be one of the products the store returned. Otherwise only an error is
-            // logged and no event fires.
+            // logged, the user flag is cleared again and no event fires.
             if(UnityProductsList!=null && UnityProductsList.Length>0 && Array.Exists(UnityProductsList, product => product.definition.id.Equals(_productId)))
             {
                 IapProduct iapProduct = new IapProduct()
@@ -246,6 +246,7 @@ namespace GameMonetization.Controllers
             else
             {
                 Log.Error($"Product Type ({productId}) does not exist in IapProducts");
+                _userInitiated = false;
             }
         }
         
