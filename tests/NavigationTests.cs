@@ -52,6 +52,12 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>An async popup whose check reads its params, as the subscription popup's does.</summary>
+        public class CheckedAsyncPopup : AsyncPopupView
+        {
+            protected override bool CheckRequiredConditions(AsyncPopupParams asyncPopupParams) => asyncPopupParams.ShowLoadingOverlay;
+        }
+
         /// <summary>The example's game, once the first session's loading overlay has closed.</summary>
         private static void Run(Action<TestGame> test) => TestGame.Run(game =>
         {
@@ -312,6 +318,20 @@ namespace Game.Tests
             EngineHost.Frames(60);
             Assert.Empty(opened);
             Assert.False(Nav.Popup.GetPopupView("MyAsyncPopup").gameObject.activeSelf);
+        });
+
+        [Fact]
+        public void AsyncPopupOpenedWithPlainParamsHandsThemToItsCheckAndCallsBack() => Sandbox.Run(typeof(NavigationTests), nameof(AsyncPlainParams));
+
+        public static void AsyncPlainParams() => Run(game =>
+        {
+            Nav.Popup.AddDefinition("CheckedAsyncPopup", Scene.View<CheckedAsyncPopup>("CheckedAsyncPopup"));
+            var calls = new List<string>();
+            Nav.Popup.Register(new PopupParams("CheckedAsyncPopup") { OpenCallback = () => calls.Add("open"), CloseCallback = success => calls.Add("close") });
+            EngineHost.RunUntil(() => calls.Count == 1);
+            Nav.Popup.Close();
+            EngineHost.RunUntil(() => calls.Count == 2);
+            Assert.Equal(new[] { "open", "close" }, calls);
         });
     }
 }

@@ -24,13 +24,15 @@ namespace Dranolio.Plugins.PanNavigation.Models
         }
 
         /// <summary>
-        /// Wraps plain params with the loading overlay on and the default overlay type.
+        /// Wraps plain params, with their callbacks, with the loading overlay on and the default overlay type.
         /// </summary>
         public AsyncPopupParams(PopupParams popupParams, int waitTimeInSeconds = -1) : base(popupParams.ContentType, popupParams.NavigationType, popupParams.CustomOpeningAnimation, popupParams.ForceShow)
         {
             LoadingOverlayContentType = "LoadingOverlay";
             ShowLoadingOverlay = true;
             WaitTimeInSeconds = waitTimeInSeconds;
+            OpenCallback = popupParams.OpenCallback;
+            CloseCallback = popupParams.CloseCallback;
         }
     }
 
@@ -61,8 +63,8 @@ namespace Dranolio.Plugins.PanNavigation.Models
 
             Initialize(PopupParams);
 
-            // Gets the raw cast, which is null when plain PopupParams were passed.
-            if (!CheckRequiredConditions(asyncPopupParams))
+            // Gets the wrapped params, so plain PopupParams arrive as AsyncPopupParams too.
+            if (!CheckRequiredConditions(PopupParams))
             {
                 Close();
                 return false;
