@@ -55,6 +55,8 @@ namespace Dranolio.Plugins.PanAnalytics
             IapController.SubscriptionStarted -= OnSubscriptionStarted;
             RateUsPopup.RateUsResponded -= OnRateUsResponded;
             PanAd.PanAd.AdFinished -= OnAdFinished;
+            DeeplinkController.DeeplinkCheckCompleted -= OnDeeplinkCheckCompleted;
+            FacebookController.Initialized -= OnFacebookInitialized;
         }
 
         ~PanAnalyticsController()
