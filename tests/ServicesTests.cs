@@ -13,6 +13,7 @@ using Dranolio.Plugins.PanCoroutine;
 using Dranolio.Plugins.PanDownloadManager;
 using Dranolio.Plugins.PanGameMaster;
 using Dranolio.Plugins.PanGameMaster.CrossPromotion;
+using Dranolio.Plugins.PanGameMaster.CrossPromotion.Models;
 using Dranolio.Plugins.PanLog;
 using Dranolio.Plugins.PanStats;
 using Dranolio.Plugins.PanStats.Models;
@@ -241,6 +242,24 @@ namespace Game.Tests
             EngineHost.Frames(60);
             Assert.False(Scene.Get<Button[]>(element, "_playButtons")[0].gameObject.activeInHierarchy);
             Assert.False(Scene.Get<Button>(element, "_maskButton").interactable);
+        }, configure: server => server.Promotions.Clear());
+
+        [Fact]
+        public void APromotionWhoseVideoFailedIsDownloadedWhenCachedAgain() => Run(nameof(FailedPromotionVideo));
+
+        public static void FailedPromotionVideo() => TestGame.Run(game =>
+        {
+            WaitFor(game, "/crossPromotion/getPromotion");
+            var info = new Dictionary<string, object> {{"id", "1"}, {"gameId", "7"}, {"gameName", "Other Game"}, {"videoUrl", game.Server.Url + "/videos/1.mp4"},
+                {"impressionUrl", game.Server.Url + "/crossPromotion/impression"}, {"adjustUrl", game.Server.Url + "/adjust/click"}, {"storeUrl", "https://example.com/1"}};
+            var paths = new List<string>();
+            CrossPromoCacheManager.CacheCrossPromotion(new CrossPromotionData(info), data => paths.Add(data.CachedVideoLocalPath)).StartCoroutine();
+            EngineHost.RunUntil(() => paths.Count == 1, 300);
+            game.Server.Promotions.Add(new Promotion {Id = "1", GameId = "7", GameName = "Other Game", StoreUrl = "https://example.com/1"}); // its video is served from now on
+            CrossPromoCacheManager.CacheCrossPromotion(new CrossPromotionData(info), data => paths.Add(data.CachedVideoLocalPath)).StartCoroutine();
+            EngineHost.RunUntil(() => paths.Count == 2, 300);
+            Assert.Null(paths[0]);
+            Assert.True(File.Exists(paths[1]));
         }, configure: server => server.Promotions.Clear());
 
         [Fact] // J13
