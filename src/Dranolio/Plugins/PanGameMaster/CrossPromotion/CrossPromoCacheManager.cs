@@ -82,7 +82,7 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
 
         private static IEnumerator DownloadAndCacheCrossPromoVideo(CrossPromotionData data)
         {
-            var www = UnityWebRequest.Get(data.VideoUrl);
+            using var www = UnityWebRequest.Get(data.VideoUrl);
             yield return www.SendWebRequest();
             
             // Any status other than 200 leaves the cache files and the saved info unchanged.
