@@ -445,7 +445,7 @@ namespace Dranolio.Plugins.PanGameMaster
             request.AddField("initialFps", initialFps.ToString());
             request.AddField("finalFps", finalFps.ToString());
             
-            UnityWebRequest www = UnityWebRequest.Post($"{PanGm.PanGmTrackerUrl}/performance", request);
+            using UnityWebRequest www = UnityWebRequest.Post($"{PanGm.PanGmTrackerUrl}/performance", request);
             yield return www.SendWebRequest();
 
             if (www.responseCode != 200)
