@@ -69,6 +69,11 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
         }
         public void PlayVideo()
         {
+            // The previous play's texture is destroyed before a new one is made.
+            if (_renderTexture != null)
+            {
+                Destroy(_renderTexture);
+            }
             _renderTexture = CreateRenderTexture();
             Feed.enabled = true;
             Video.Play();
