@@ -140,6 +140,7 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
             
             _gameNameText.text = data.GameName;
             
+            _crossPromotionVideoElement.Video.prepareCompleted -= OnVideoPrepared;
             _crossPromotionVideoElement.Video.prepareCompleted += OnVideoPrepared;
             _crossPromotionVideoElement.Video.url = data.CachedVideoLocalPath;
             _crossPromotionVideoElement.Video.aspectRatio = VideoAspectRatio.Stretch;
