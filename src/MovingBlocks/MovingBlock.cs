@@ -91,13 +91,12 @@ namespace MovingBlocks
 
             while (true)
             {
-                // Moves with a fixed step of movementSpeed per second. The 0.1 epsilon must stay
-                // larger than the step taken in one frame, or the block can overshoot its target
-                // and oscillate around it.
+                // Moves with a fixed step of movementSpeed per second, cut short at the target, so
+                // a frame whose step is larger than the 0.1 epsilon cannot overshoot it.
                 while ((destination - transform.position).magnitude > MovementEpsilon)
                 {
                     Vector3 direction = destination - transform.position;
-                    transform.position += direction.normalized * movementSpeed * Time.smoothDeltaTime;
+                    transform.position += direction.normalized * Mathf.Min(movementSpeed * Time.smoothDeltaTime, direction.magnitude);
                     yield return null;
                 }
                 
