@@ -18,7 +18,7 @@ namespace MovingBlocks
 
 		protected override void SetNextDestination ()
 		{			
-			destination = new Vector3 (centerPosition.x + destination.x < 0 ? HalfScreenWidthInUnits : -HalfScreenWidthInUnits, destination.y, 0);
+			destination = new Vector3 (centerPosition.x + (destination.x - centerPosition.x < 0 ? HalfScreenWidthInUnits : -HalfScreenWidthInUnits), destination.y, 0);
 		}
 	}
 }
