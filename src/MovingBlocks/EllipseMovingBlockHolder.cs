@@ -71,7 +71,7 @@ namespace MovingBlocks
                         case BlockTypes.GhostBlock:
                             startValue = (int)SnakeBalls.GhostManager.Instance.StartGhostValue;
                             cond = !SnakeBalls.ColorModeManager.ModeEnabled &&
-                                   !SnakeBalls.GhostManager.Instance.GhostInProgress &&
+                                   SnakeBalls.GhostManager.Instance.isActiveAndEnabled &&
                                    !SnakeBalls.GhostManager.Instance.GhostInProgress &&
                                    (startValue <= maxValue);
                             block = cond ? 
@@ -84,7 +84,7 @@ namespace MovingBlocks
                         case BlockTypes.SlowBlock:
                             startValue = (int)SnakeBalls.SlowManager.Instance.StartSlowValue;
                             cond = !SnakeBalls.ColorModeManager.ModeEnabled &&
-                                   !SnakeBalls.SlowManager.Instance.SlowInProgress &&
+                                   SnakeBalls.SlowManager.Instance.isActiveAndEnabled &&
                                    !SnakeBalls.SlowManager.Instance.SlowInProgress &&
                                    (startValue <= maxValue);
                             block = cond ? 
