@@ -237,7 +237,7 @@ namespace SnakeBalls
                 lastCommand_NextHorizontal = nextHorizontal;
                 // The smoothed position is turned into a velocity, so the ball moves by physics
                 // instead of by teleporting.
-                newVelocity.x = (nextHorizontal - currentHorizontal) / Time.smoothDeltaTime;
+                newVelocity.x = (nextHorizontal - currentHorizontal) / Time.fixedDeltaTime;
 
                 if (BallMovementManager.Instance.limitHorizontalSpeed)
                 {
@@ -260,7 +260,7 @@ namespace SnakeBalls
 
                     float nextHorizontal = Mathf.SmoothDamp(currentHorizontalPhysical, currentHorizontal, ref currentHorizontalSmoothVelocity, BallMovementManager.Instance.HorizontalSmoothTime);
                     lastCommand_NextHorizontal = nextHorizontal;
-                    newVelocity.x = (nextHorizontal - currentHorizontalPhysical) / Time.smoothDeltaTime;
+                    newVelocity.x = (nextHorizontal - currentHorizontalPhysical) / Time.fixedDeltaTime;
 
                     if (BallMovementManager.Instance.limitHorizontalSpeed)
                     {
