@@ -143,6 +143,7 @@ namespace SnakeBalls
                 }
             }
 
+            currentHorizontalSmoothVelocity = 0;
             currentVerticalSmoothVelocity = 0;
             rigidbodyComponent.velocity = Vector3.zero;
             currentVerticalVelocity = 0;
@@ -304,6 +305,7 @@ namespace SnakeBalls
 
             lastCommand_NextHorizontal = Position_Visual.x;
             lastCommand_Rectification = 0;
+            currentHorizontalSmoothVelocity = 0;
             currentVerticalSmoothVelocity = 0;
             currentVerticalVelocity = 0;
         }
