@@ -81,9 +81,9 @@ namespace SnakeBalls
 
 			AI ai = AIFactory.Instance.CreateAI();
 			ai.transform.position = transform.position;
-			// Clamp bounds are inclusive, so up to aiMaxBallCount + 1; e.g. player 10 balls at
+			// Clamp bounds are inclusive, so up to aiMaxBallCount; e.g. player 10 balls at
 			// scale 0.5 gives 5.
-			ai.snake.StartBallCount = Mathf.Clamp(Mathf.RoundToInt(BallSnakeManager.Instance.PlayerSnake.BallCount * AIManager.Instance.aiBallCountScale), AIManager.Instance.aiMinBallCount, AIManager.Instance.aiMaxBallCount + 1);
+			ai.snake.StartBallCount = Mathf.Clamp(Mathf.RoundToInt(BallSnakeManager.Instance.PlayerSnake.BallCount * AIManager.Instance.aiBallCountScale), AIManager.Instance.aiMinBallCount, AIManager.Instance.aiMaxBallCount);
 			ai.snake.SnakeScore = AIManager.Instance.ComputeSnakeScore(BallSnakeManager.Instance.PlayerSnake.SnakeScore, bottom);
 
 			PlacementManager.Instance.NotifySpawnAI(!bottom);
