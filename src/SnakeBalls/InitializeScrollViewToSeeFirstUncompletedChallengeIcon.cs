@@ -69,6 +69,8 @@ namespace SnakeBalls
         void InitializeScrollView()
         {
             var target = Target;
+            if (target == null)
+                return;
             var viewport = scrollRect.content;
 
             // Move the scrollRect position to the one we want
