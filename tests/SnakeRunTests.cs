@@ -253,6 +253,63 @@ namespace Game.Tests
             Assert.Equal(4f, max, 0);
         });
 
+        /// <summary>A block sweeping around the centre as the spawner makes one, over 120 frames of the given time: the least and greatest x it reaches.</summary>
+        static (float, float) Sweep(Vector3 center, float frameTime)
+        {
+            var block = BlockFactory.Instance.CreateBlock();
+            block.transform.position = center;
+            var mover = block.gameObject.AddComponent<HorizontalMovingBlock>();
+            mover.block = block;
+            mover.SetCenterPosition(center);
+            mover.MoveToDestination();
+            float min = center.x, max = center.x;
+            for (int i = 0; i < 120; i++)
+            {
+                EngineHost.Frame(frameTime);
+                min = Mathf.Min(min, block.transform.position.x);
+                max = Mathf.Max(max, block.transform.position.x);
+            }
+            return (min, max);
+        }
+
+        [Fact]
+        public void ASweepingBlockOffTheCentreLineSweepsFourUnitsEachSideOfItsCentre() => Sandbox.Run(typeof(SnakeRunTests), nameof(OffCentre));
+
+        public static void OffCentre() => TestGame.Run(game =>
+        {
+            game.Scene.Spawner.enabled = false;
+            var (min, max) = Sweep(new Vector3(1, 20, 0), 1f / 60f);
+            Assert.Equal(-3f, min, 2);
+            Assert.Equal(5f, max, 2);
+        }, online: false);
+
+        [Fact]
+        public void ASweepingBlockReachesBothSidesAtAboutThirtyFramesPerSecond() => Sandbox.Run(typeof(SnakeRunTests), nameof(SlowFrames));
+
+        public static void SlowFrames() => TestGame.Run(game =>
+        {
+            game.Scene.Spawner.enabled = false;
+            var (min, max) = Sweep(new Vector3(0, 20, 0), 0.035f);
+            Assert.Equal(-4f, min, 2);
+            Assert.Equal(4f, max, 2);
+        }, online: false);
+
+        [Fact]
+        public void AnEllipseRowHasNoGhostOrSlowBlockWhileTheirManagersAreOff() => Sandbox.Run(typeof(SnakeRunTests), nameof(EllipseSpecials));
+
+        public static void EllipseSpecials() => TestGame.Run(game =>
+        {
+            GhostManager.Instance.enabled = SlowManager.Instance.enabled = false;
+            var before = BlockManager.Instance.Blocks.ToList();
+            // Seeded; 300 rows draw each special type some 25 times.
+            typeof(Random).GetField("_random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Random(1));
+            for (int i = 0; i < 300; i++)
+                EllipseMovingBlockHolderFactory.Instance.CreateHolder().SetWorldPosition(new Vector3(0, 2.1f * (20 + i), 0));
+            var row = BlockManager.Instance.Blocks.Except(before).ToList();
+            Assert.Equal(1500, row.Count);
+            Assert.DoesNotContain(row, b => b.BlockType == Models.Enums.BlockTypes.GhostBlock || b.BlockType == Models.Enums.BlockTypes.SlowBlock);
+        }, online: false);
+
         [Fact]
         public void TheGridAddsUpdatesAndRemovesItemsAndBarWalls() => Sandbox.Run(typeof(SnakeRunTests), nameof(GridCells));
 
