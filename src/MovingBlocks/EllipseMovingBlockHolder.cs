@@ -147,10 +147,10 @@ namespace MovingBlocks
             }
             
             var normalBlocks = _movingBlocks.FindAll(block => block.block.BlockType == BlockTypes.Unknown);
-            // Forces one plain block down to minValue so the row always has a low-valued block.
-            // This throws if all five blocks are special, because normalBlocks would then be
-            // empty.
-            normalBlocks[Random.Range(0, normalBlocks.Count)].block.StartValue = minValue;
+            // Forces one plain block down to minValue so the row has a low-valued block. A row of
+            // five special blocks has no plain one and is left as drawn.
+            if (normalBlocks.Count > 0)
+                normalBlocks[Random.Range(0, normalBlocks.Count)].block.StartValue = minValue;
             for (int i = 0; i < _movingBlocks.Count; ++i)
             {
                 var block = _movingBlocks[i];
