@@ -301,8 +301,7 @@ namespace Game.Tests
         {
             GhostManager.Instance.enabled = SlowManager.Instance.enabled = false;
             var before = BlockManager.Instance.Blocks.ToList();
-            // Seeded; 300 rows draw each special type some 25 times.
-            typeof(Random).GetField("_random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Random(1));
+            // 300 rows draw each special type some 25 times.
             for (int i = 0; i < 300; i++)
                 EllipseMovingBlockHolderFactory.Instance.CreateHolder().SetWorldPosition(new Vector3(0, 2.1f * (20 + i), 0));
             var row = BlockManager.Instance.Blocks.Except(before).ToList();
