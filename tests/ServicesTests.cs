@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -294,8 +296,8 @@ namespace Game.Tests
         {
             var manager = new GameObject("Downloads").AddComponent<PanDownloadManager>();
             var requests = new[] {Request(game, "/a.json"), Request(game, "/b.png"), Request(game, "/c.bundle")};
-            var progress = new List<float>();
-            foreach (var request in requests) request.DownloadProgressCallback = p => progress.Add(manager.GetTotalDownloadProgress());
+            var progress = new List<(float File, float Total)>();
+            foreach (var request in requests) request.DownloadProgressCallback = p => progress.Add((p, manager.GetTotalDownloadProgress()));
             var completed = new List<PanDownloadRequest>();
             manager.DownloadCompleted += (request, file) => completed.Add(request);
             Dictionary<PanDownloadRequest, PanDownloadedFile> files = null;
@@ -308,7 +310,10 @@ namespace Game.Tests
             var texture = Assert.IsType<PanDownloadedTexture2D>(files[requests[1]]).Texture2D;
             Assert.Equal((4, 2), (texture.width, texture.height));
             Assert.Equal(FileTypes.AssetBundle, files[requests[2]].FileType);
-            Assert.Equal(new[] {1 / 3f, 2 / 3f, 1f}, progress);
+            // A file in flight reports its progress too: the total never falls, stays within 0..1 and ends each file at its share.
+            Assert.Equal(new[] {1 / 3f, 2 / 3f, 1f}, progress.Where(p => p.File == 1f).Select(p => p.Total));
+            Assert.Equal(progress.Select(p => p.Total).OrderBy(t => t), progress.Select(p => p.Total));
+            Assert.All(progress, p => Assert.InRange(p.Total, 0f, 1f));
             Assert.Equal(1f, manager.GetTotalDownloadProgress());
         }, configure: ServeFiles);
 
@@ -326,6 +331,53 @@ namespace Game.Tests
             EngineHost.RunUntil(() => completed.Count == 1, 300);
             Assert.Equal((2, 1, null), (Sent(game, "/missing.png").Length, lost, completed[0]));
         });
+
+        [Fact]
+        public void AStalledDownloadTimesOutAndIsRetriedThenDropped() => Run(nameof(StalledDownload));
+
+        // A server that sends the headers and half of a 100-byte body, then nothing more.
+        public static void StalledDownload()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var connections = new List<TcpClient>();
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var client = listener.AcceptTcpClient();
+                        lock (connections) connections.Add(client);
+                        var stream = client.GetStream();
+                        stream.Read(new byte[4096], 0, 4096);
+                        var head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\nContent-Length: 100\r\n\r\n");
+                        stream.Write(head, 0, head.Length);
+                        stream.Write(new byte[50], 0, 50);
+                    }
+                }
+                catch (SocketException)
+                {
+                }
+            });
+            try
+            {
+                var manager = new GameObject("Downloads").AddComponent<PanDownloadManager>();
+                (manager.TimeoutDuration, manager.MaxTryCount) = (0.2f, 1);
+                var (lost, completed) = (0, new List<PanDownloadedFile>());
+                manager.ConnectionLost += () => lost++;
+                manager.DownloadCompleted += (request, file) => completed.Add(file);
+                manager.DownloadFile(new PanDownloadRequest(new Uri($"http://127.0.0.1:{((IPEndPoint) listener.LocalEndpoint).Port}/stalled.png"), 1, 100));
+                EngineHost.RunUntil(() => completed.Count == 1, 600);
+                lock (connections) Assert.Equal((2, 1, 1), (connections.Count, lost, completed.Count));
+                Assert.Null(completed[0]);
+            }
+            finally
+            {
+                listener.Stop();
+                lock (connections) connections.ForEach(c => c.Dispose());
+            }
+        }
 
         [Fact] // J16
         public void TimersRunOncePerKeyAndReportWhetherTheyWereStopped() => Run(nameof(Timers));

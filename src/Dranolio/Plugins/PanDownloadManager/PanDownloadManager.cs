@@ -281,7 +281,7 @@ namespace Dranolio.Plugins.PanDownloadManager
                 Log.Debug(string.Format("Downloading File: {0} - {1}", CurrentDownloadRequest, CurrentDownloadRequest.Uri.OriginalString), "DownloadAndCache");
                 var www = new WWW(CurrentDownloadRequest.Uri.OriginalString);
 
-                yield return www;
+                yield return null;
                 _downloadStartedOn = DateTime.Now;
 
                 while (!www.isDone)
