@@ -337,6 +337,7 @@ namespace Dranolio.Plugins.PanDownloadManager
 
                 if (_isTimeOut || (!AlreadyDownloaded(CurrentDownloadRequest) && !string.IsNullOrEmpty(www.error)))
                 {
+                    www.Dispose();
                     _isLocked = false;
                     _willRetry = false;
 
