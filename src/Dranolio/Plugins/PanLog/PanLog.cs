@@ -102,9 +102,6 @@ namespace Dranolio.Plugins.PanLog
                 catch (System.Exception exception)
                 {
                     UnityEngine.Debug.Log("Fabric breadcrumb error. Err: " + exception);
-                    // Rethrows after logging, so a breadcrumb failure propagates to whoever
-                    // logged.
-                    throw;
                 }
             }
 
