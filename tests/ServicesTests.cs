@@ -104,6 +104,21 @@ namespace Game.Tests
             });
         }
 
+        [Fact]
+        public void AHandshakeReplyWithoutSettingsFallsBackToTheCachedCopy() => Run(nameof(HandshakeWithoutSettings));
+
+        // The reply is handed to the settings as PanGm hands it on: the copy cached from the start's handshake is used.
+        public static void HandshakeWithoutSettings() => TestGame.Run(game =>
+        {
+            (PanGmRemoteSettings.IsInitialized, PanGmRemoteSettings.IsRemoteSettingsReceived) = (false, false);
+            var initialized = false;
+            PanGmRemoteSettings.DoAfterInitialized(() => initialized = true);
+            typeof(PanGmRemoteSettings).GetMethod("PanGmOnInitialized", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new PanGmRemoteSettings(), new object[] {new Dictionary<string, object> {{"success", true}}});
+            EngineHost.Frames(5);
+            Assert.Equal((true, true, 3), (initialized, PanGmRemoteSettings.IsRemoteSettingsReceived, PanGmRemoteSettings.GetInt("lives")));
+        }, configure: server => server.Settings["lives"] = 3);
+
         [Fact] // J10
         public void ReportingSendsAdsSessionsAndPayments() => Run(nameof(Reporting));
 

@@ -45,7 +45,8 @@ namespace Dranolio.Plugins.PanGameMaster
             if (!parameters.ContainsKey(_remoteSettingsKey))
             {
                 Log.Debug("Server did NOT return any RemoteSettings", string.Empty);
-                // Without a settings key, neither received nor Initialized is raised.
+                // Without a settings key, the cached copy is used as when initialisation fails.
+                InitializeInOfflineMode();
                 return;
             }
 
