@@ -128,8 +128,11 @@ namespace Dranolio.Plugins.PanGameMaster
                 return value;
             }
 
-            // A failed parse sets value to 0, not to defaultValue.
-            int.TryParse(_settings[key].ToString(), out value);
+            // A failed parse returns defaultValue.
+            if (!int.TryParse(_settings[key].ToString(), out value))
+            {
+                value = defaultValue;
+            }
 
             return value;
         }
@@ -148,8 +151,11 @@ namespace Dranolio.Plugins.PanGameMaster
                 return value;
             }
 
-            // A failed parse sets value to 0, not to defaultValue.
-            float.TryParse(_settings[key].ToString(), out value);
+            // A failed parse returns defaultValue.
+            if (!float.TryParse(_settings[key].ToString(), out value))
+            {
+                value = defaultValue;
+            }
 
             return value;
         }
@@ -168,9 +174,11 @@ namespace Dranolio.Plugins.PanGameMaster
                 return value;
             }
 
-            // A failed parse sets value to false, not to defaultValue. Only "true" or "false" in
-            // any letter case parse.
-            bool.TryParse(_settings[key].ToString(), out value);
+            // A failed parse returns defaultValue. Only "true" or "false" in any letter case parse.
+            if (!bool.TryParse(_settings[key].ToString(), out value))
+            {
+                value = defaultValue;
+            }
 
             return value;
         }
