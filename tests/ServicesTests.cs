@@ -348,9 +348,10 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void AStalledDownloadTimesOutAndIsRetriedThenDropped() => Run(nameof(StalledDownload));
+        public void AStalledDownloadTimesOutAndItsRetryDownloadsTheFile() => Run(nameof(StalledDownload));
 
-        // A server that sends the headers and half of a 100-byte body, then nothing more.
+        // A server that sends the first connection the headers and half of a 10-byte body, then nothing more, and
+        // the next ones the whole body.
         public static void StalledDownload()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -366,9 +367,9 @@ namespace Game.Tests
                         lock (connections) connections.Add(client);
                         var stream = client.GetStream();
                         stream.Read(new byte[4096], 0, 4096);
-                        var head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\nContent-Length: 100\r\n\r\n");
-                        stream.Write(head, 0, head.Length);
-                        stream.Write(new byte[50], 0, 50);
+                        var answer = "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: 10\r\n\r\n{\"a\":\"12\"}";
+                        var bytes = Encoding.ASCII.GetBytes(connections.Count == 1 ? answer.Substring(0, answer.Length - 5) : answer);
+                        stream.Write(bytes, 0, bytes.Length);
                     }
                 }
                 catch (SocketException)
@@ -382,10 +383,10 @@ namespace Game.Tests
                 var (lost, completed) = (0, new List<PanDownloadedFile>());
                 manager.ConnectionLost += () => lost++;
                 manager.DownloadCompleted += (request, file) => completed.Add(file);
-                manager.DownloadFile(new PanDownloadRequest(new Uri($"http://127.0.0.1:{((IPEndPoint) listener.LocalEndpoint).Port}/stalled.png"), 1, 100));
+                manager.DownloadFile(new PanDownloadRequest(new Uri($"http://127.0.0.1:{((IPEndPoint) listener.LocalEndpoint).Port}/a.json"), 1, 10));
                 EngineHost.RunUntil(() => completed.Count == 1, 600);
-                lock (connections) Assert.Equal((2, 1, 1), (connections.Count, lost, completed.Count));
-                Assert.Null(completed[0]);
+                lock (connections) Assert.Equal((2, 0, 1), (connections.Count, lost, completed.Count));
+                Assert.Equal("{\"a\":\"12\"}", Assert.IsType<PanDownloadedText>(completed[0]).Text);
             }
             finally
             {

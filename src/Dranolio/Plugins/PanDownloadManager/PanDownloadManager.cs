@@ -361,9 +361,11 @@ namespace Dranolio.Plugins.PanDownloadManager
                         yield break;
                     }
                     // The lock was released above so the new pass can take it. _willRetry tells
-                    // that pass to reuse the current request.
+                    // that pass to reuse the current request, whose timeout check starts afresh.
                     _tryCount++;
                     _willRetry = true;
+                    _isTimeOut = false;
+                    _lastProgress = 0;
                     StartCoroutine("DownloadAndCache");
                     yield break;
                 }
