@@ -366,7 +366,7 @@ namespace Game.Tests
                         var client = listener.AcceptTcpClient();
                         lock (connections) connections.Add(client);
                         var stream = client.GetStream();
-                        stream.Read(new byte[4096], 0, 4096);
+                        _ = stream.Read(new byte[4096], 0, 4096);
                         var answer = "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: 10\r\n\r\n{\"a\":\"12\"}";
                         var bytes = Encoding.ASCII.GetBytes(connections.Count == 1 ? answer.Substring(0, answer.Length - 5) : answer);
                         stream.Write(bytes, 0, bytes.Length);
