@@ -162,7 +162,6 @@ namespace Dranolio.Plugins.PanGameMaster
             if (www.responseCode != 200)
             {
                 Log.Error($"Payment REJECTED! responseCode: {www.responseCode} errorCode: {www.downloadHandler.text}", string.Empty);
-                www.Dispose();
                 callback?.Invoke(false, null);
                 yield break;
             }
@@ -171,12 +170,10 @@ namespace Dranolio.Plugins.PanGameMaster
             // passed to the callback either way.
             if (!PanGmHelper.GetServerResult(www.downloadHandler.text, out Dictionary<string, object> result))
             {
-                www.Dispose();
                 callback?.Invoke(false, result);
                 yield break;
             }
             
-            www.Dispose();
             callback?.Invoke(true, result);
             Log.Info("Payment APPROVED!", string.Empty);
         }
