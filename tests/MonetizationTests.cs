@@ -233,31 +233,22 @@ namespace Game.Tests
         [Fact]
         public void ApprovedPurchaseMakesVipUntilTheServerRefusesTheReceipt() => Run(nameof(Approved), nameof(RefusedAtLaunch));
 
-        public static void Approved()
+        public static void Approved() => ApprovedSession(game =>
         {
-            StandInStore.ApprovePurchases = true;
-            TestGame.Run(game =>
-            {
-                WaitForOffer();
-                Press(Landing, "YearlyButton");
-                Assert.True(EngineHost.RunUntil(() => Overlay("PurchaseSuccessOverlay"), 3000));
-                Assert.True(PanPlayerData.IsVip);
-                Assert.Contains("StandInStore", PlayerStats.Get<string>("Receipt"));
-                Assert.InRange(PlayerStats.Get<DateTime>("SubsEndDate"), DateTime.UtcNow.AddDays(7).AddMinutes(-1), DateTime.UtcNow.AddDays(7));
-                Assert.Empty(StandInStore.PendingTransactions);
+            Press(Landing, "YearlyButton");
+            Assert.True(EngineHost.RunUntil(() => Overlay("PurchaseSuccessOverlay"), 3000));
+            Assert.True(PanPlayerData.IsVip);
+            Assert.Contains("StandInStore", PlayerStats.Get<string>("Receipt"));
+            Assert.InRange(PlayerStats.Get<DateTime>("SubsEndDate"), DateTime.UtcNow.AddDays(7).AddMinutes(-1), DateTime.UtcNow.AddDays(7));
+            Assert.Empty(StandInStore.PendingTransactions);
 
-                Nav.Overlay.Close();
-                Assert.True(EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300));
-                Assert.Equal(1, Sent("Subscription Started"));
-                var purchase = Assert.Single(FB.Purchases);
-                Assert.Equal((4.99f, "USD", "boom_group1_yearly"), (purchase.Value, purchase.Currency, purchase.Parameters["Content ID"]));
-                Assert.Single(Adjust.TrackedEvents, e => e.EventToken == GameConfig.Instance.AdjustEventDictionary["Payment Initialized"]);
-            }, configure: server =>
-            {
-                Forced(server);
-                server.AcceptPayments = true;
-            });
-        }
+            Nav.Overlay.Close();
+            Assert.True(EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300));
+            Assert.Equal(1, Sent("Subscription Started"));
+            var purchase = Assert.Single(FB.Purchases);
+            Assert.Equal((4.99f, "USD", "boom_group1_yearly"), (purchase.Value, purchase.Currency, purchase.Parameters["Content ID"]));
+            Assert.Single(Adjust.TrackedEvents, e => e.EventToken == GameConfig.Instance.AdjustEventDictionary["Payment Initialized"]);
+        });
 
         public static void RefusedAtLaunch() => TestGame.Run(game =>
         {
