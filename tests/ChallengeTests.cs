@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 11, challenges (J40) and the challenge screen (J41), started from the list of the "Challenges" shop.</summary>
+    /// <summary>Challenges and the challenge screen, started from the list of the "Challenges" shop.</summary>
     public class ChallengeTests
     {
         static ChallengeItem Cell(Scene scene, string goal) =>

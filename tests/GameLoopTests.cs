@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 7, the game loop (J26), the start screen (J27) and the skins (J39), on the example's scene.</summary>
+    /// <summary>The game loop, the start screen and the skins, on the example's scene.</summary>
     public class GameLoopTests
     {
         static void Run(Action<Scene> test) => TestGame.Run(game => test(game.Scene), online: false);

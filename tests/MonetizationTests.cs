@@ -53,7 +53,7 @@ namespace Game.Tests
             return Offer;
         }
 
-        // J19, J15: the first session gets the loading overlay, the banner and the FirstSession event; later sessions the offer.
+        // The first session gets the loading overlay, the banner and the FirstSession event; later sessions the offer.
         [Fact]
         public void StartUpOffersTheSubscriptionFromTheSecondSession() => Run(nameof(FirstSession), nameof(SecondSession));
 
@@ -82,7 +82,7 @@ namespace Game.Tests
             Assert.True(EngineHost.RunUntil(() => Nav.Popup.ActivePopupView == null, 300));
         });
 
-        // J20: the forced offer shows the remote landing with the store's prices over the borrowed video; links, restore.
+        // The forced offer shows the remote landing with the store's prices over the borrowed video; links, restore.
         [Fact]
         public void OfferShowsTheRemoteLandingWithStorePrices() => Run(nameof(OfferContent));
 
@@ -121,7 +121,7 @@ namespace Game.Tests
             });
         }
 
-        // J20: a deeplink session shows the landing of "deepActiveLanding" with that landing's own texts.
+        // A deeplink session shows the landing of "deepActiveLanding" with that landing's own texts.
         [Fact]
         public void DeeplinkSessionShowsTheDeeplinkLanding() => Run(nameof(DeeplinkLanding));
 
@@ -137,7 +137,7 @@ namespace Game.Tests
             }, configure: server => server.Settings["deepActiveLanding"] = "SubscriptionLanding2");
         }
 
-        // J19, J1, J15: a launch with a link is a deeplink session with the link's source; FirstSession shows one without.
+        // A launch with a link is a deeplink session with the link's source; FirstSession shows one without.
         [Fact]
         public void LaunchWithALinkShowsTheDeeplinkLandingAndReportsItsSource() => Run(nameof(LinkLaunch));
 
@@ -153,7 +153,7 @@ namespace Game.Tests
             }, configure: server => server.Settings["deepActiveLanding"] = "SubscriptionLanding2");
         }
 
-        // J20: no offer while VIP; the no-internet overlay for a deeplink session offline; the store's failure explained.
+        // No offer while VIP; the no-internet overlay for a deeplink session offline; the store's failure explained.
         [Fact]
         public void OfferIsHeldBackByItsConditions()
         {
@@ -181,7 +181,7 @@ namespace Game.Tests
             }, online: false);
         }
 
-        // J20, J5: a forced offer held back by an offline start opens once the server answers again; later popups still open.
+        // A forced offer held back by an offline start opens once the server answers again; later popups still open.
         [Fact]
         public void ForcedOfferOpensWhenTheConnectionIsBackAfterAnOfflineStart() => Run(nameof(Forcing), nameof(BackOnline));
 
@@ -209,7 +209,7 @@ namespace Game.Tests
             });
         }
 
-        // J21: while the store answers unpaid, the purchase fails with the failed overlay and no VIP.
+        // While the store answers unpaid, the purchase fails with the failed overlay and no VIP.
         [Fact]
         public void UnpaidPurchaseFails() => Run(nameof(Unpaid));
 
@@ -228,7 +228,7 @@ namespace Game.Tests
             Assert.Empty(FB.Purchases);
         }, configure: Forced);
 
-        // J21, J22, J15: an approved purchase validated by the server makes the player VIP until the server's date and is
+        // An approved purchase validated by the server makes the player VIP until the server's date and is
         // reported; at the next launch the stored receipt is checked again and the server's refusal ends VIP.
         [Fact]
         public void ApprovedPurchaseMakesVipUntilTheServerRefusesTheReceipt() => Run(nameof(Approved), nameof(RefusedAtLaunch));
@@ -257,7 +257,7 @@ namespace Game.Tests
             Assert.True(string.IsNullOrEmpty(PlayerStats.Get<string>("Receipt")));
         });
 
-        // J21, J22: a subscription recheck while a purchase awaits its validation leaves that purchase to be confirmed.
+        // A subscription recheck while a purchase awaits its validation leaves that purchase to be confirmed.
         [Fact]
         public void RecheckDuringAPurchaseValidationLeavesThePurchaseConfirmed() => Run(nameof(RecheckDuringValidation));
 
@@ -270,7 +270,7 @@ namespace Game.Tests
             Assert.Empty(StandInStore.PendingTransactions);
         });
 
-        // J21, J22: a purchase started while the one before is validated is a new payment too, and stays pending until validated.
+        // A purchase started while the one before is validated is a new payment too, and stays pending until validated.
         [Fact]
         public void PurchaseStartedDuringAValidationIsANewPayment() => Run(nameof(SecondPurchaseDuringValidation));
 
@@ -285,7 +285,7 @@ namespace Game.Tests
             Assert.Empty(StandInStore.PendingTransactions);
         });
 
-        // J21: a purchase the store declines after an earlier one was validated reports the product the user tried to buy.
+        // A purchase the store declines after an earlier one was validated reports the product the user tried to buy.
         [Fact]
         public void DeclinedPurchaseAfterAValidatedOneReportsItsOwnProduct() => Run(nameof(DeclinedAfterValidated));
 
@@ -315,7 +315,7 @@ namespace Game.Tests
             });
         }
 
-        // J23: in an eligible deeplink session a failed purchase leads to rate-us; rating gives the gift once, even after an
+        // In an eligible deeplink session a failed purchase leads to rate-us; rating gives the gift once, even after an
         // earlier failure the player did not see (restore on Android); declining offers the subscription again.
         [Fact]
         public void RatingAfterAFailedPurchaseGivesTheGiftSubscription()
@@ -363,7 +363,7 @@ namespace Game.Tests
             Assert.Empty(RateBox.Instance.Shown);
         });
 
-        // J24: the VIP button shows in subscription mode and is refreshed when IsVip changes; without that mode it hides.
+        // The VIP button shows in subscription mode and is refreshed when IsVip changes; without that mode it hides.
         [Fact]
         public void VipButtonShowsInSubscriptionMode()
         {
@@ -393,7 +393,7 @@ namespace Game.Tests
             TestGame.Run(game => Assert.False(game.Scene.Canvas.GetComponentInChildren<VipButtonElement>(true).gameObject.activeSelf));
         }
 
-        // J25: the ad SDK has nothing to show: requests end in NoFill, no banner shows, nothing is asked while ads are off.
+        // The ad SDK has nothing to show: requests end in NoFill, no banner shows, nothing is asked while ads are off.
         [Fact]
         public void AdsReportNoFillAndNothingWhileAdsAreOff() => Run(nameof(Ads));
 
@@ -416,7 +416,7 @@ namespace Game.Tests
             Assert.Equal(0, Sent("Ad"));
         });
 
-        // J18: the analytics test panel sends what its fields hold, then clears them.
+        // The analytics test panel sends what its fields hold, then clears them.
         [Fact]
         public void AnalyticsTestPanelSendsItsFields() => Run(nameof(TestPanel));
 

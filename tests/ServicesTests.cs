@@ -40,7 +40,7 @@ namespace Game.Tests
 
         private static void WaitFor(TestGame game, string path, int count = 1) => EngineHost.RunUntil(() => Sent(game, path).Length >= count, 300);
 
-        [Fact] // J8
+        [Fact]
         public void PlayerDataSetInOneRunIsReadInTheNext() => Run(nameof(SetPlayerData), nameof(ReadPlayerData));
 
         public static void SetPlayerData() => TestGame.Run(game =>
@@ -78,7 +78,7 @@ namespace Game.Tests
             Assert.Equal(string.Empty, PlayerData.Instance.Receipt);
         }
 
-        [Fact] // J9
+        [Fact]
         public void RemoteVariablesReadTheHandshakeSettings() => Run(nameof(RemoteVariables));
 
         public static void RemoteVariables()
@@ -119,7 +119,7 @@ namespace Game.Tests
             Assert.Equal((true, true, 3), (initialized, PanGmRemoteSettings.IsRemoteSettingsReceived, PanGmRemoteSettings.GetInt("lives")));
         }, configure: server => server.Settings["lives"] = 3);
 
-        [Fact] // J10
+        [Fact]
         public void ReportingSendsAdsSessionsAndPayments() => Run(nameof(Reporting));
 
         public static void Reporting() => TestGame.Run(game =>
@@ -174,7 +174,7 @@ namespace Game.Tests
             return answer.Value;
         }
 
-        [Fact] // J11
+        [Fact]
         public void LiveTuneAppliesTheRemoteQuality() => Run(nameof(RemoteQuality));
 
         public static void RemoteQuality() => TestGame.Run(game =>
@@ -217,7 +217,7 @@ namespace Game.Tests
             PanGm.LiveTune.ApplyResult();
         }
 
-        [Fact] // J12
+        [Fact]
         public void CrossPromotionIsShownClickedAndNotOfferedAgain() => Run(nameof(FirstPromotion), nameof(NextPromotion));
 
         public static void FirstPromotion() => TestGame.Run(game =>
@@ -279,7 +279,7 @@ namespace Game.Tests
             Assert.True(File.Exists(paths[1]));
         }, configure: server => server.Promotions.Clear());
 
-        [Fact] // J13
+        [Fact]
         public void CacheWritesMovesAndDeletesUnderTheTemporaryCachePath() => Run(nameof(Cache));
 
         public static void Cache()
@@ -294,7 +294,7 @@ namespace Game.Tests
             Assert.False(Directory.Exists(cache.GetFolderPath("Recycle")));
         }
 
-        // J14: a text, a PNG (4x2) and bytes (an asset bundle) served with their Content-Type.
+        // A text, a PNG (4x2) and bytes (an asset bundle) served with their Content-Type.
         private static void ServeFiles(GameServer server)
         {
             server.Files["/a.json"] = ("application/json", Encoding.UTF8.GetBytes("{\"a\":1}"));
@@ -395,7 +395,7 @@ namespace Game.Tests
             }
         }
 
-        [Fact] // J16
+        [Fact]
         public void TimersRunOncePerKeyAndReportWhetherTheyWereStopped() => Run(nameof(Timers));
 
         public static void Timers()
@@ -425,7 +425,7 @@ namespace Game.Tests
             for (var i = 0; i < count; i++) yield return null;
         }
 
-        [Fact] // J17
+        [Fact]
         public void LogLevelsFilterWhatIsLoggedAndBreadcrumbed() => Run(nameof(Logging));
 
         public static void Logging()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 8, the snake run (J28-J32), on the example's playing field with the host calling the collisions.</summary>
+    /// <summary>The snake run, on the example's playing field with the host calling the collisions.</summary>
     public class SnakeRunTests
     {
         static void Play(System.Action<Example.Scene> test) => TestGame.Run(game =>
