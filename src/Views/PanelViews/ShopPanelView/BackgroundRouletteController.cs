@@ -213,8 +213,8 @@ namespace Views.PanelViews.ShopPanelView
 
             // A null cellView is the direct award path, which removes at once. A real snap waits 2
             // s so the result stays visible.
-            var hasCell = cellView == null;
-            CoroutineController.DoAfterGivenTime(hasCell ? 0 : 2, () =>
+            var isDirectAward = cellView == null;
+            CoroutineController.DoAfterGivenTime(isDirectAward ? 0 : 2, () =>
             {
                 // dataIndex was captured at the snap, so the list must not change during the
                 // delay.
