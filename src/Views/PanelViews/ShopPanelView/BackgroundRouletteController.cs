@@ -188,7 +188,7 @@ namespace Views.PanelViews.ShopPanelView
             // cancel them.
             _swipeIconTween1 = LeanTween.moveLocalX(_swipeIcon.gameObject, 215, 1.5f).setOnComplete(() =>
             {
-                _swipeIconTween2 = LeanTween.moveLocalX(_swipeIcon.gameObject, 135, 1.5f).setRepeat(-1).setLoopPingPong();
+                _swipeIconTween2 = LeanTween.moveLocalX(_swipeIcon.gameObject, _swipeIconDefaultXPosition, 1.5f).setRepeat(-1).setLoopPingPong();
             });
         }
 

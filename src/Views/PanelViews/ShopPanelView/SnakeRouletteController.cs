@@ -226,7 +226,7 @@ namespace Views.PanelViews.ShopPanelView
             // forever until the swipe cancels it.
             _swipeIconTween1 = LeanTween.moveLocalX(_swipeIcon.gameObject, 215, 1.5f).setOnComplete(() =>
             {
-                _swipeIconTween2 = LeanTween.moveLocalX(_swipeIcon.gameObject, 135, 1.5f)
+                _swipeIconTween2 = LeanTween.moveLocalX(_swipeIcon.gameObject, _swipeIconDefaultXPosition, 1.5f)
                                             .setRepeat(-1).setLoopPingPong();
             });
         }
