@@ -130,7 +130,7 @@ namespace GameMonetization.Controllers
             PaperPlaneTools.RateBox.Instance.Show();
         }
 
-        private void OnPurchaseItemFailed(IapController.IapProduct iapProduct, PurchaseFailureReason purchaseFailureReason, bool arg3)
+        private void OnPurchaseItemFailed(IapController.IapProduct iapProduct, PurchaseFailureReason purchaseFailureReason, bool userInitiated)
         {
             Log.Info("Wait for purchase failed to be closed");
             // One handler waits however many failures came; it is removed when
