@@ -98,13 +98,13 @@ namespace GameMonetization.Controllers
             // All conditions are zero, so the prompt appears whenever Show is called, as long as
             // there is an internet connection.
             const int minSessionCount = 0;
-            const int delayInDays = 0;
+            const int delayAfterInstallInSeconds = 0;
 
             var rateBoxConditions = new PaperPlaneTools.RateBoxConditions()
             {
                 MinSessionCount = minSessionCount,
                 MinCustomEventsCount = 0,
-                DelayAfterInstallInSeconds = delayInDays,
+                DelayAfterInstallInSeconds = delayAfterInstallInSeconds,
                 DelayAfterLaunchInSeconds = 0,
                 PostponeCooldownInSeconds = 0,
                 RequireInternetConnection = true
