@@ -147,9 +147,9 @@ namespace GameMonetization.Controllers
             var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             // Only products registered here come back from the store, each with its configured
             // type.
-            foreach (var productId in GameConfig.Instance.IapProducts.Values)
+            foreach (var iapProduct in GameConfig.Instance.IapProducts.Values)
             {
-                builder.AddProduct(productId.Id, productId.Type);
+                builder.AddProduct(iapProduct.Id, iapProduct.Type);
             }
             UnityPurchasing.Initialize(this, builder);
         }
