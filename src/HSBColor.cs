@@ -48,33 +48,33 @@ public struct HSBColor
 		float r = color.r;
 		float g = color.g;
 		float b = color.b;
-		float val = Mathf.Max(r, Mathf.Max(g, b));
-		if (val <= 0f)
+		float max = Mathf.Max(r, Mathf.Max(g, b));
+		if (max <= 0f)
 		{
 			return result;
 		}
-		float val2 = Mathf.Min(r, Mathf.Min(g, b));
-		float num = val - val2;
-		if (val > val2)
+		float min = Mathf.Min(r, Mathf.Min(g, b));
+		float chroma = max - min;
+		if (max > min)
 		{
-			if (g == val)
+			if (g == max)
 			{
 				// Each branch gives degrees within a 60-degree sector next to the channel that is
 				// largest. For (1, 0, 0.5), red is the maximum and blue exceeds green, so the hue
 				// is (0 - 0.5) / 1 * 60 + 360 = 330.
-				result.h = (b - r) / num * 60f + 120f;
+				result.h = (b - r) / chroma * 60f + 120f;
 			}
-			else if (b == val)
+			else if (b == max)
 			{
-				result.h = (r - g) / num * 60f + 240f;
+				result.h = (r - g) / chroma * 60f + 240f;
 			}
 			else if (b > g)
 			{
-				result.h = (g - b) / num * 60f + 360f;
+				result.h = (g - b) / chroma * 60f + 360f;
 			}
 			else
 			{
-				result.h = (g - b) / num * 60f;
+				result.h = (g - b) / chroma * 60f;
 			}
 			if (result.h < 0f)
 			{
@@ -85,8 +85,8 @@ public struct HSBColor
 			result.h = 0f;
 		// Divides by 360 so the hue is 0..1: 330 becomes about 0.917.
 		result.h *= 0.0027777778f;
-		result.s = num / val * 1f;
-		result.b = val;
+		result.s = chroma / max * 1f;
+		result.b = max;
 		return result;
 	}
 
@@ -96,61 +96,61 @@ public struct HSBColor
 	/// </summary>
 	public static Color ToColor(HSBColor hsbColor)
 	{
-		float num = hsbColor.b;
-		float num2 = hsbColor.b;
-		float num3 = hsbColor.b;
+		float red = hsbColor.b;
+		float green = hsbColor.b;
+		float blue = hsbColor.b;
 		if (hsbColor.s != 0f)
 		{
-			float b = hsbColor.b;
-			float num4 = hsbColor.b * hsbColor.s;
-			float num5 = hsbColor.b - num4;
+			float max = hsbColor.b;
+			float chroma = hsbColor.b * hsbColor.s;
+			float min = hsbColor.b - chroma;
 			// Example: h 0.5, s 1, b 1 gives 180 degrees. That falls in the 180..240 sector and
 			// yields cyan (0, 1, 1).
-			float num6 = hsbColor.h * 360f;
-			if (num6 < 60f)
+			float hue = hsbColor.h * 360f;
+			if (hue < 60f)
 			{
-				num = b;
-				num2 = num6 * num4 / 60f + num5;
-				num3 = num5;
+				red = max;
+				green = hue * chroma / 60f + min;
+				blue = min;
 			}
-			else if (num6 < 120f)
+			else if (hue < 120f)
 			{
-				num = -(num6 - 120f) * num4 / 60f + num5;
-				num2 = b;
-				num3 = num5;
+				red = -(hue - 120f) * chroma / 60f + min;
+				green = max;
+				blue = min;
 			}
-			else if (num6 < 180f)
+			else if (hue < 180f)
 			{
-				num = num5;
-				num2 = b;
-				num3 = (num6 - 120f) * num4 / 60f + num5;
+				red = min;
+				green = max;
+				blue = (hue - 120f) * chroma / 60f + min;
 			}
-			else if (num6 < 240f)
+			else if (hue < 240f)
 			{
-				num = num5;
-				num2 = -(num6 - 240f) * num4 / 60f + num5;
-				num3 = b;
+				red = min;
+				green = -(hue - 240f) * chroma / 60f + min;
+				blue = max;
 			}
-			else if (num6 < 300f)
+			else if (hue < 300f)
 			{
-				num = (num6 - 240f) * num4 / 60f + num5;
-				num2 = num5;
-				num3 = b;
+				red = (hue - 240f) * chroma / 60f + min;
+				green = min;
+				blue = max;
 			}
-			else if (num6 <= 360f)
+			else if (hue <= 360f)
 			{
-				num = b;
-				num2 = num5;
-				num3 = -(num6 - 360f) * num4 / 60f + num5;
+				red = max;
+				green = min;
+				blue = -(hue - 360f) * chroma / 60f + min;
 			}
 			else
 			{
-				num = 0f;
-				num2 = 0f;
-				num3 = 0f;
+				red = 0f;
+				green = 0f;
+				blue = 0f;
 			}
 		}
-		return new Color(Mathf.Clamp01(num), Mathf.Clamp01(num2), Mathf.Clamp01(num3), hsbColor.a);
+		return new Color(Mathf.Clamp01(red), Mathf.Clamp01(green), Mathf.Clamp01(blue), hsbColor.a);
 	}
 
 	public Color ToColor()
@@ -181,27 +181,27 @@ public struct HSBColor
 	/// </summary>
 	public static HSBColor Lerp(HSBColor a, HSBColor b, float t)
 	{
-		float num;
-		float num2;
+		float hue;
+		float saturation;
 		if (a.b == 0f)
 		{
-			num = b.h;
-			num2 = b.s;
+			hue = b.h;
+			saturation = b.s;
 		}
 		else if (b.b == 0f)
 		{
-			num = a.h;
-			num2 = a.s;
+			hue = a.h;
+			saturation = a.s;
 		}
 		else
 		{
 			if (a.s == 0f)
 			{
-				num = b.h;
+				hue = b.h;
 			}
 			else if (b.s == 0f)
 			{
-				num = a.h;
+				hue = a.h;
 			}
 			else
 			{
@@ -216,11 +216,11 @@ public struct HSBColor
 				{
 					f -= 360f;
 				}
-				num = f / 360f;
+				hue = f / 360f;
 			}
-			num2 = Mathf.Lerp(a.s, b.s, t);
+			saturation = Mathf.Lerp(a.s, b.s, t);
 		}
-		return new HSBColor(num, num2, Mathf.Lerp(a.b, b.b, t), Mathf.Lerp(a.a, b.a, t));
+		return new HSBColor(hue, saturation, Mathf.Lerp(a.b, b.b, t), Mathf.Lerp(a.a, b.a, t));
 	}
 
 	public static void Test()
