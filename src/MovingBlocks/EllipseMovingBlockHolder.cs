@@ -38,27 +38,27 @@ namespace MovingBlocks
                     {
                         case BlockTypes.BombBlock:
                             int startValue = (int)SnakeBalls.BombManager.Instance.StartBombValue;
-                            bool cond = !SnakeBalls.ColorModeManager.ModeEnabled && 
+                            bool useSpecialBlock = !SnakeBalls.ColorModeManager.ModeEnabled && 
                                         SnakeBalls.BombManager.BombAvailable && 
                                         (startValue <= maxValue);
-                            block = cond ? 
+                            block = useSpecialBlock ? 
                                 SnakeBalls.BombBlockFactory.Instance.CreateBlock() : 
                                 SnakeBalls.BlockFactory.Instance.CreateBlock();
-                            block.StartValue = cond ? 
+                            block.StartValue = useSpecialBlock ? 
                                 startValue : 
                                 Random.Range(minValue, maxValue + 1);
                             break;
                         case BlockTypes.FuryBlock:
                             startValue = (int)SnakeBalls.FuryManager.Instance.StartFuryValue;
-                            cond = !SnakeBalls.ColorModeManager.ModeEnabled &&
+                            useSpecialBlock = !SnakeBalls.ColorModeManager.ModeEnabled &&
                                    SnakeBalls.FuryManager.FuryAvailable &&
                                    !SnakeBalls.FuryManager.Instance.FuryInProgress &&
                                    SnakeBalls.FuryManager.Instance.furyOptionController.OptionReady && 
                                    (startValue <= maxValue);
-                            block = cond ? 
+                            block = useSpecialBlock ? 
                                 SnakeBalls.FuryBlockFactory.Instance.CreateBlock() : 
                                 SnakeBalls.BlockFactory.Instance.CreateBlock();
-                            if (cond)
+                            if (useSpecialBlock)
                             {
                                 SnakeBalls.FuryManager.Instance.furyOptionController.ResetTimer();
                                 block.StartValue = startValue;
@@ -70,27 +70,27 @@ namespace MovingBlocks
                             break;
                         case BlockTypes.GhostBlock:
                             startValue = (int)SnakeBalls.GhostManager.Instance.StartGhostValue;
-                            cond = !SnakeBalls.ColorModeManager.ModeEnabled &&
+                            useSpecialBlock = !SnakeBalls.ColorModeManager.ModeEnabled &&
                                    SnakeBalls.GhostManager.Instance.isActiveAndEnabled &&
                                    !SnakeBalls.GhostManager.Instance.GhostInProgress &&
                                    (startValue <= maxValue);
-                            block = cond ? 
+                            block = useSpecialBlock ? 
                                 SnakeBalls.GhostBlockFactory.Instance.CreateBlock() : 
                                 SnakeBalls.BlockFactory.Instance.CreateBlock();
-                            block.StartValue = cond ? 
+                            block.StartValue = useSpecialBlock ? 
                                 startValue : 
                                 Random.Range(minValue, maxValue + 1);
                             break;
                         case BlockTypes.SlowBlock:
                             startValue = (int)SnakeBalls.SlowManager.Instance.StartSlowValue;
-                            cond = !SnakeBalls.ColorModeManager.ModeEnabled &&
+                            useSpecialBlock = !SnakeBalls.ColorModeManager.ModeEnabled &&
                                    SnakeBalls.SlowManager.Instance.isActiveAndEnabled &&
                                    !SnakeBalls.SlowManager.Instance.SlowInProgress &&
                                    (startValue <= maxValue);
-                            block = cond ? 
+                            block = useSpecialBlock ? 
                                 SnakeBalls.SlowBlockFactory.Instance.CreateBlock() : 
                                 SnakeBalls.BlockFactory.Instance.CreateBlock();
-                            block.StartValue = cond ? 
+                            block.StartValue = useSpecialBlock ? 
                                 startValue : 
                                 Random.Range(minValue, maxValue + 1);
                             break;
@@ -98,12 +98,12 @@ namespace MovingBlocks
                             // Draws from minValue to minValue + 9, so the winner block is used
                             // only when maxValue leaves room for the drawn value.
                             startValue = Random.Range(minValue, minValue + 10);
-                            cond = !SnakeBalls.ColorModeManager.ModeEnabled && 
+                            useSpecialBlock = !SnakeBalls.ColorModeManager.ModeEnabled && 
                                    (startValue <= maxValue);
-                            block = cond ? 
+                            block = useSpecialBlock ? 
                                 SnakeBalls.WinnerBlockFactory.Instance.CreateBlock() : 
                                 SnakeBalls.BlockFactory.Instance.CreateBlock();
-                            block.StartValue = cond ? 
+                            block.StartValue = useSpecialBlock ? 
                                 startValue : 
                                 Random.Range(minValue, maxValue + 1);
                             break;
