@@ -132,18 +132,18 @@ namespace MovingBlocks
             List<int> directionsAvailablePlaces = new List<int>(new[] {-2, -1, 0, 1, 2});
             for (int i = 0; i < directionsPairCount; i++)
             {
-                int indexOne = directionsAvailablePlaces[Random.Range(0, directionsAvailablePlaces.Count)];
-                directionsAvailablePlaces.Remove(indexOne);
-                int indexTwo = directionsAvailablePlaces[Random.Range(0, directionsAvailablePlaces.Count)];
-                directionsAvailablePlaces.Remove(indexTwo);
+                int placeOne = directionsAvailablePlaces[Random.Range(0, directionsAvailablePlaces.Count)];
+                directionsAvailablePlaces.Remove(placeOne);
+                int placeTwo = directionsAvailablePlaces[Random.Range(0, directionsAvailablePlaces.Count)];
+                directionsAvailablePlaces.Remove(placeTwo);
                 int direction = Random.value < 0.5f ? 1 : -1;
                 // Places run from -2 to 2, so adding 2 turns a place into a list index. For
                 // example, place -1 is index 1. Each block in a pair gets the other's place and
                 // the opposite direction, so the two curve away from each other.
-                _movingBlocks[indexOne + 2].destinationPlaceX = indexTwo;
-                _movingBlocks[indexTwo + 2].destinationPlaceX = indexOne;
-                _movingBlocks[indexOne + 2].direction = direction;
-                _movingBlocks[indexTwo + 2].direction = -direction;
+                _movingBlocks[placeOne + 2].destinationPlaceX = placeTwo;
+                _movingBlocks[placeTwo + 2].destinationPlaceX = placeOne;
+                _movingBlocks[placeOne + 2].direction = direction;
+                _movingBlocks[placeTwo + 2].direction = -direction;
             }
             
             var normalBlocks = _movingBlocks.FindAll(block => block.block.BlockType == BlockTypes.Unknown);
