@@ -172,17 +172,17 @@ namespace MovingBlocks
         /// </summary>
         private void OnBlockRecycled(SnakeBalls.Block block)
         {
-            EllipseMovingBlock _ellipse = null;
+            EllipseMovingBlock ellipse = null;
             foreach (var movBlock in _movingBlocks)
             {
                 if (movBlock.block != block) continue;
-                _ellipse = movBlock;
+                ellipse = movBlock;
                 break;
             }
 
-            if (_ellipse == null) return;
-            _movingBlocks.Remove(_ellipse);
-            Destroy(_ellipse);
+            if (ellipse == null) return;
+            _movingBlocks.Remove(ellipse);
+            Destroy(ellipse);
 
             if (_movingBlocks.Count != 0) return;
             SnakeBalls.Block.onBlockRecycled -= OnBlockRecycled;
