@@ -146,23 +146,23 @@ namespace MovingBlocks
                 _movingBlocks[placeTwo + 2].direction = -direction;
             }
             
-            var normalBlocks = _movingBlocks.FindAll(block => block.block.BlockType == BlockTypes.Unknown);
+            var normalBlocks = _movingBlocks.FindAll(movingBlock => movingBlock.block.BlockType == BlockTypes.Unknown);
             // Forces one plain block down to minValue so the row has a low-valued block. A row of
             // five special blocks has no plain one and is left as drawn.
             if (normalBlocks.Count > 0)
                 normalBlocks[Random.Range(0, normalBlocks.Count)].block.StartValue = minValue;
             for (int i = 0; i < _movingBlocks.Count; ++i)
             {
-                var block = _movingBlocks[i];
-                block.initialPlaceX = i - 2;
+                var movingBlock = _movingBlocks[i];
+                movingBlock.initialPlaceX = i - 2;
                 // Places left in directionsAvailablePlaces were never paired, so these blocks keep
                 // their own place as their destination.
                 if (directionsAvailablePlaces.Contains(i - 2))
                 {
-                    block.destinationPlaceX = i - 2;
+                    movingBlock.destinationPlaceX = i - 2;
                 }
-                block.SetCenterPosition(position);
-                SnakeBalls.Spawner.Instance.grid.Add(block.block);
+                movingBlock.SetCenterPosition(position);
+                SnakeBalls.Spawner.Instance.grid.Add(movingBlock.block);
             }
         }
 
