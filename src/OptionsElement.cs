@@ -190,12 +190,12 @@ public class OptionsElement: MonoBehaviour
       var languages = Resources.LoadAll<Sprite>("UI/Languages");
       foreach (Sprite sprite in languages)
       {
-         Button instant = Instantiate(_languageButtonPrefab);
-         instant.transform.SetParent(_languagesContent);
-         instant.GetComponent<Image>().sprite = sprite;
-         instant.gameObject.SetActive(true);
+         Button button = Instantiate(_languageButtonPrefab);
+         button.transform.SetParent(_languagesContent);
+         button.GetComponent<Image>().sprite = sprite;
+         button.gameObject.SetActive(true);
 
-         instant.onClick.AddListener(() => 
+         button.onClick.AddListener(() => 
          {
             LocalizationManager.CurrentLanguageCode = sprite.name;
             OnLanguageChanged?.Invoke(LocalizationManager.CurrentLanguageCode);
