@@ -22,12 +22,10 @@ public class OptionsElement: MonoBehaviour
    [SerializeField] private RectTransform _languagesContent;
    [SerializeField] private RectTransform _optionsStack;
 
-   /// <summary>
-   /// These are local Y positions of each button when the stack is open or closed. When
-   /// subscriptions are off the restore slot is absent, so language and vibration move up by about
-   /// 89 units.
-   /// </summary>
    private bool _open;
+   // These are local Y positions of each button when the stack is open or closed. When
+   // subscriptions are off the restore slot is absent, so language and vibration move up by about
+   // 89 units.
    private float _languageOpenPos = -205;
    private float _languageOpenPosWithoutRestore = -116;
    private float _restoreOpenPos = -115;
