@@ -207,16 +207,16 @@ public struct HSBColor
 			{
 				// LerpAngle takes the shorter way round, so 350 to 10 degrees passes through 0
 				// rather than 180. The loops then bring the result back into 0..360.
-				float f = Mathf.LerpAngle(a.h * 360f, b.h * 360f, t);
-				while (f < 0f)
+				float degrees = Mathf.LerpAngle(a.h * 360f, b.h * 360f, t);
+				while (degrees < 0f)
 				{
-					f += 360f;
+					degrees += 360f;
 				}
-				while (f > 360f)
+				while (degrees > 360f)
 				{
-					f -= 360f;
+					degrees -= 360f;
 				}
-				hue = f / 360f;
+				hue = degrees / 360f;
 			}
 			saturation = Mathf.Lerp(a.s, b.s, t);
 		}
