@@ -28,18 +28,18 @@ namespace SnakeBalls
         /// </summary>
         public T Dequeue()
         {
-            int bestItem = 0;
+            int bestIndex = 0;
             
             for (int i = 0; i < elements.Count; i++)
             {
-                if (elements[i].Value < elements[bestItem].Value)
+                if (elements[i].Value < elements[bestIndex].Value)
                 {
-                    bestItem = i;
+                    bestIndex = i;
                 }
             }
             
-            T result = elements[bestItem].Key;
-            elements.RemoveAt(bestItem);
+            T result = elements[bestIndex].Key;
+            elements.RemoveAt(bestIndex);
             return result;
         }
     }
