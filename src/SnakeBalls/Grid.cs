@@ -64,13 +64,13 @@ namespace SnakeBalls
 			if (a.y == b.y) {
 				return false;
 			}
-			int k, higherY;
+			int lowerY, higherY;
 			if (a.y < b.y) {
-				k = a.y;
+				lowerY = a.y;
 				higherY = b.y;
 			}
 			else {
-				k = b.y;
+				lowerY = b.y;
 				higherY = a.y;
 			}
 			// If either column is outside the grid, the answer is no wall.
@@ -83,14 +83,14 @@ namespace SnakeBalls
 				return false;
 			}
 			var walls = lines[indexInLines].walls;
-			if (k < 0) {
-				k = 0;
+			if (lowerY < 0) {
+				lowerY = 0;
 			}
 			if (higherY > walls.Length) {
 				higherY = walls.Length;
 			}
 			// walls[j] sits between columns j and j+1, so columns 1 and 4 check walls 1, 2 and 3.
-			for (int j = k; j <= higherY - 1; j++) {
+			for (int j = lowerY; j <= higherY - 1; j++) {
 				if (walls[j]) {
 					return true;
 				}
