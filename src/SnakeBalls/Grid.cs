@@ -155,10 +155,10 @@ namespace SnakeBalls
 			// Partial cells are ignored: a bar 2.7 cells tall marks walls on 2 rows.
 			int heightInCell = Mathf.FloorToInt(bar.Height / CellSize.y);
 
-			var barLeftUnderCornerPosition = bar.Position - Vector2.up * bar.Height * 0.5f + bar.Width * 0.5f * Vector2.right;
+			var barBottomRightCornerPosition = bar.Position - Vector2.up * bar.Height * 0.5f + bar.Width * 0.5f * Vector2.right;
 			// Point on the bar's bottom edge at its right side. The half-cell lift makes rounding
 			// land in the bar's bottom row, and the column found is the one right of the bar.
-			var c = WorldPositionToCoordinates(barLeftUnderCornerPosition + (Vector2.up * CellSize.y * 0.5f));
+			var c = WorldPositionToCoordinates(barBottomRightCornerPosition + (Vector2.up * CellSize.y * 0.5f));
 
 			for (int y = 0; y < heightInCell; y++) {
 				// Null when the row lies below beginLineIndex; that row is skipped.
@@ -172,8 +172,8 @@ namespace SnakeBalls
 		{
 			int heightInCell = Mathf.FloorToInt(bar.Height / CellSize.y);
 
-			var barLeftUnderCornerPosition = bar.Position - Vector2.up * bar.Height * 0.5f + bar.Width * 0.5f * Vector2.right;
-			var c = WorldPositionToCoordinates(barLeftUnderCornerPosition + (Vector2.up * CellSize.y * 0.5f));
+			var barBottomRightCornerPosition = bar.Position - Vector2.up * bar.Height * 0.5f + bar.Width * 0.5f * Vector2.right;
+			var c = WorldPositionToCoordinates(barBottomRightCornerPosition + (Vector2.up * CellSize.y * 0.5f));
 
 			for (int y = 0; y < heightInCell; y++) {
 				Line l = GetOrCreateLine(c.x + y);
