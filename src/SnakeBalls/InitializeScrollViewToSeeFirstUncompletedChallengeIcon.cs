@@ -71,12 +71,12 @@ namespace SnakeBalls
             var target = Target;
             if (target == null)
                 return;
-            var viewport = scrollRect.content;
+            var content = scrollRect.content;
 
             // Move the scrollRect position to the one we want
 
-            var distanceY = viewport.parent.InverseTransformPoint(target.position).y;
-            viewport.localPosition -= distanceY * Vector3.up;
+            var distanceY = content.parent.InverseTransformPoint(target.position).y;
+            content.localPosition -= distanceY * Vector3.up;
 
             // Clamped to 0..1 so the view does not rest past either end of the content.
             var normalizedPosition = scrollRect.verticalNormalizedPosition;
