@@ -22,11 +22,11 @@ namespace SnakeBalls
         {
             get
             {
-                foreach (var item in skinSelectorsSpanwer.SkinSelectors)
+                foreach (var skinSelector in skinSelectorsSpanwer.SkinSelectors)
                 {
-                    var iconCompletion = item.GetComponent<ChallengeIconCompletion>();
+                    var iconCompletion = skinSelector.GetComponent<ChallengeIconCompletion>();
                     if (!iconCompletion.ChallengeCompleted)
-                        return item.transform;
+                        return skinSelector.transform;
                 }
 
                 if (skinSelectorsSpanwer.SkinSelectors.Count > 0)
