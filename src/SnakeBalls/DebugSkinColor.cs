@@ -22,7 +22,7 @@ namespace SnakeBalls
 
 				if ( skin != null )
 				{
-					skins[ i ] = Instantiate( skin, transform ) as Skin;
+					skins[ i ] = Instantiate( skin, transform );
 				}
 			}
 
