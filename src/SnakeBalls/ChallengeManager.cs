@@ -177,7 +177,7 @@ namespace SnakeBalls
 		{
 			StopCustomChallenge();
 
-			gameState.activator.SelectedIndex = 0;
+			gameState.activator.SelectedIndex = (int)GameState.MainMenu;
 			GameFramework.Game.Instance.CallManualLoadGameEnd();
 
 			ShopManager.Instance.OpenShop( shopName );
