@@ -29,9 +29,9 @@ namespace Game.Scripts.Views.Elements
             PlayerStats.Changed -= OnPlayerStatsChanged;
         }
 
-        private void OnPlayerStatsChanged(string s)
+        private void OnPlayerStatsChanged(string statKey)
         {
-            if (s == "IsVip")
+            if (statKey == "IsVip")
             {
                 // The enable logic is reused as the refresh path.
                 OnEnable();
