@@ -43,7 +43,7 @@ namespace Game.Scripts.Views.Elements
             _orText.gameObject.SetActive(PanGameConfig.IsSubscriptionModeActive);
             // Setting a non-subscription state deactivates this object itself, so OnEnable will
             // not run again until something reactivates it.
-            gameObject.gameObject.SetActive(PanGameConfig.IsSubscriptionModeActive);
+            gameObject.SetActive(PanGameConfig.IsSubscriptionModeActive);
             var bColor = Border.color;
             var iColor = MainImage.color;
             Border.color = bColor;
