@@ -55,15 +55,15 @@ namespace Game.Scripts.Views.Popups
 
 		private SubscriptionAsyncPopupParams _subscriptionAsyncPopupParams;
 
-		/// <summary>
-		/// Pausing and then replaying after the next fixed update restarts the background video
-		/// when the app regains focus.
-		/// </summary>
 		protected PanLog Log = new PanLog(nameof(SubscriptionAsyncPopup), DebugLevels.Debug);
 
 		private SubscriptionLandingElementBase _activeLandingElement;
 		private bool _lastBannerState;
 
+		/// <summary>
+		/// Pausing and then replaying after the next fixed update restarts the background video
+		/// when the app regains focus.
+		/// </summary>
 		private void OnApplicationFocus(bool hasFocus)
 		{
 		    if (hasFocus)
