@@ -29,8 +29,8 @@ namespace Controllers
             // counts as unlocked.
             PlayerPrefs.SetInt(DefaultBackground.ToString(), 1);
             CurrentBackgroundId =
-                (BackgroundId) PlayerPrefs.GetInt("BackgroundSpriteEnum", 1);
-            // BackgroundList must hold the saved id, or the id cast from 1 when none is saved,
+                (BackgroundId) PlayerPrefs.GetInt("BackgroundSpriteEnum", (int) BackgroundId.Wall);
+            // BackgroundList must hold the saved id, or Wall when none is saved,
             // because the indexer throws on a missing key.
             BackgroundImage.sprite = BackgroundList[CurrentBackgroundId].BackgroundSprite;
             ShopBackgroundImage.sprite = BackgroundList[CurrentBackgroundId].BackgroundSprite;
