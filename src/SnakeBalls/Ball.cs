@@ -43,7 +43,7 @@ namespace SnakeBalls
 		{
 			get
 			{
-				return ((CircleCollider2D)sphereCollider).radius;
+				return sphereCollider.radius;
 			}
 		}
 
