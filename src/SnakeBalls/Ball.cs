@@ -236,13 +236,7 @@ namespace SnakeBalls
 			if (FuryManager.FuryAvailable && Snake.furyController.FuryInProgress)
             	return;
 
-			int ballCount = 0;
-			UniSkin.SkinUserBase skin = null;
-
-			ballCount = snake.BallCount;
-			skin = snake.skinOverride;
-
-			ballImage.color = BallColorManager.Instance.GetBallColor(value, ballCount, skin);
+			ballImage.color = BallColorManager.Instance.GetBallColor(value, snake.BallCount, snake.skinOverride);
 		}
 
 		#endregion
