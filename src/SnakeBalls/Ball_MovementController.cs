@@ -332,12 +332,12 @@ namespace SnakeBalls
                     {
                         ball.sphereCollider.isTrigger = true;
 
-                        float radiusScale = initialRadius;
+                        float radius = initialRadius;
                         if (BallMovementManager.Instance != null)
                         {
-                            radiusScale *= BallMovementManager.Instance.bodyRadiusScale;
+                            radius *= BallMovementManager.Instance.bodyRadiusScale;
                         }
-                        ball.sphereCollider.radius = radiusScale;
+                        ball.sphereCollider.radius = radius;
 
                         ball.sphereCollider.enabled = true;
                     }
