@@ -274,7 +274,7 @@ namespace SnakeBalls
                 }
             }
 
-            float currentVerticalVelocity = rigidbodyComponent.velocity.y;
+            float physicalVerticalVelocity = rigidbodyComponent.velocity.y;
             var VerticalSpeed = ball.Snake.VerticalSpeed;
             // Forward speed drops as sideways speed grows. For example, with a weight of 0.5 and a
             // threshold of 10, a sideways speed of 5 gives 5/10 = 0.5, so the speed becomes 1 -
@@ -283,13 +283,13 @@ namespace SnakeBalls
 
             // Vertical calculation
             float nextVerticalVelocity = (Mathf.SmoothDamp(
-                currentVerticalVelocity,
+                physicalVerticalVelocity,
                 VerticalSpeed,
                 ref currentVerticalSmoothVelocity,
                 BallMovementManager.Instance.VerticalSmoothTime));
 
             newVelocity.y = nextVerticalVelocity;
-            this.currentVerticalVelocity = nextVerticalVelocity;
+            currentVerticalVelocity = nextVerticalVelocity;
 
             rigidbodyComponent.velocity = newVelocity;
         }
