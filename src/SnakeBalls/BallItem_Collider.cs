@@ -16,14 +16,14 @@ namespace SnakeBalls
             if (ball_Collider == null)
                 return;
 
-            var snakeB = ball_Collider.ball.Snake;
+            var snake = ball_Collider.ball.Snake;
 
             // Any snake ball, not only the head, can collect the item. The item then goes back to
             // the pool.
-            snakeB.Give(ballItem.Value);
+            snake.Give(ballItem.Value);
 
             if(VersusModeManager.ModeEnabled && AIManager.Instance.boostWhenEatBallItem)
-                snakeB.boostController.StartBoost(AIManager.Instance.boostDuration, AIManager.Instance.boost, 0);
+                snake.boostController.StartBoost(AIManager.Instance.boostDuration, AIManager.Instance.boost, 0);
 
             ballItem.Hit();
         }
