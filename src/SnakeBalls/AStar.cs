@@ -62,12 +62,12 @@ namespace SnakeBalls
 			Dictionary<Vector2Int, float> costSoFar = new Dictionary<Vector2Int, float>();
 			costSoFar.Add(start, 0);
 
-			int j = 0;
+			int steps = 0;
 			while (frontier.Count > 0)
 			{
-				j++;
+				steps++;
 				// Stale queue entries are not skipped, so re-expansions count toward this cap.
-				if (j > 1000)
+				if (steps > 1000)
 				{
 					return null;
 				}
