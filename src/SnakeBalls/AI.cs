@@ -81,9 +81,9 @@ namespace SnakeBalls
             var goals = new List<Vector2Int>();
             foreach (var ballItem in BallItemManager.Instance.BallItems)
             {
-                var c = grid.WorldPositionToCoordinates(ballItem.Position);
-                if (c.x > cell.x && c.x <= lastRow)
-                    goals.Add(c);
+                var itemCell = grid.WorldPositionToCoordinates(ballItem.Position);
+                if (itemCell.x > cell.x && itemCell.x <= lastRow)
+                    goals.Add(itemCell);
             }
 
             if (!AStar.CanTravelTo(evaluator, cell, goals))
