@@ -26,7 +26,7 @@ namespace Dranolio.Plugins.PanLog
         {
             // Adds the bracket and trailing space only when a name is set, so unnamed loggers
             // print no empty "[] ".
-            get => string.IsNullOrEmpty(_componentName) ? string.Empty : string.Format("[{0}] ", (object) _componentName);
+            get => string.IsNullOrEmpty(_componentName) ? string.Empty : string.Format("[{0}] ", _componentName);
             set => _componentName = value;
         }
 
