@@ -89,7 +89,7 @@ namespace Dranolio.Plugins.PanLog
             if (!string.IsNullOrEmpty(prefix))
                 prefix = string.Format("[{0}]", prefix);
 
-            var str = string.Format("{0}{1}: {2}", ComponentName, prefix, log);
+            var message = string.Format("{0}{1}: {2}", ComponentName, prefix, log);
 
             // Checks the logger's own level, not the message's, so a Debug-level logger never
             // sends breadcrumbs.
@@ -97,7 +97,7 @@ namespace Dranolio.Plugins.PanLog
             {
                 try
                 {
-                    Fabric.Crashlytics.Crashlytics.Log(str);
+                    Fabric.Crashlytics.Crashlytics.Log(message);
                 }
                 catch (System.Exception exception)
                 {
@@ -110,22 +110,22 @@ namespace Dranolio.Plugins.PanLog
                 case DebugLevels.Debug:
                     // Debug messages go out as warnings with a tag so they stand out in the
                     // console.
-                    UnityEngine.Debug.LogWarning("[DEBUG] " + str);
+                    UnityEngine.Debug.LogWarning("[DEBUG] " + message);
                     break;
                 case DebugLevels.Info:
-                    UnityEngine.Debug.Log(str);
+                    UnityEngine.Debug.Log(message);
                     break;
                 case DebugLevels.Warning:
-                    UnityEngine.Debug.LogWarning(str);
+                    UnityEngine.Debug.LogWarning(message);
                     break;
                 case DebugLevels.Exception:
-                    UnityEngine.Debug.LogException(new System.Exception(str));
+                    UnityEngine.Debug.LogException(new System.Exception(message));
                     break;
                 case DebugLevels.Error:
-                    UnityEngine.Debug.LogError(str);
+                    UnityEngine.Debug.LogError(message);
                     break;
                 case DebugLevels.Special:
-                    UnityEngine.Debug.LogError(str);
+                    UnityEngine.Debug.LogError(message);
                     break;
             }
         }
