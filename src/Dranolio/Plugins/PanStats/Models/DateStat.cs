@@ -40,15 +40,15 @@ namespace Dranolio.Plugins.PanStats.Models
         {
             ValidateType(typeof(T));
 
-            var v = Convert.ToDateTime(value);
+            var date = Convert.ToDateTime(value);
             // Ticks are clamped to Min..Max. With the default bounds every valid DateTime passes
             // through unchanged.
-            var val = Math.Min(Max, Math.Max(Min, Convert.ToInt64(v.Ticks)));
-            if (val == Current)
+            var ticks = Math.Min(Max, Math.Max(Min, Convert.ToInt64(date.Ticks)));
+            if (ticks == Current)
                 return false;
 
-            Current = val;
-            return base.Set(val);
+            Current = ticks;
+            return base.Set(ticks);
         }
 
         public override Type GetStatType()

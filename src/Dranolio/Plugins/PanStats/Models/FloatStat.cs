@@ -40,14 +40,14 @@ namespace Dranolio.Plugins.PanStats.Models
             ValidateType(typeof(T));
 
             // Input is clamped first, so with min 0 and max 10, setting 15 stores 10.
-            var d = Mathf.Clamp(Convert.ToSingle(value), Min, Max);
+            var clamped = Mathf.Clamp(Convert.ToSingle(value), Min, Max);
             // Changes smaller than Mathf.Epsilon count as no change, so the value is not stored
             // and IsDirty stays as it was.
-            if (Math.Abs(d - Current) < Mathf.Epsilon)
+            if (Math.Abs(clamped - Current) < Mathf.Epsilon)
                 return false;
 
-            Current = d;
-            return base.Set(d);
+            Current = clamped;
+            return base.Set(clamped);
         }
 
         public override Type GetStatType()

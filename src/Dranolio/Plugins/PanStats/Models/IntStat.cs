@@ -30,12 +30,12 @@ namespace Dranolio.Plugins.PanStats.Models
             ValidateType(typeof(T));
 
             // Clamped to Min..Max, so with min 0 setting -3 stores 0.
-            var i = Mathf.Clamp(Convert.ToInt32(value), Min, Max);
-            if (i == Current)
+            var clamped = Mathf.Clamp(Convert.ToInt32(value), Min, Max);
+            if (clamped == Current)
                 return false;
 
-            Current = i;
-            return base.Set(i);
+            Current = clamped;
+            return base.Set(clamped);
         }
 
         public override Type GetStatType()

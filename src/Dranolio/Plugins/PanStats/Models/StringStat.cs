@@ -21,12 +21,12 @@ namespace Dranolio.Plugins.PanStats.Models
         {
             ValidateType(typeof(T));
 
-            var s = Convert.ToString(value);
-            if (s == Current)
+            var text = Convert.ToString(value);
+            if (text == Current)
                 return false;
 
-            Current = s;
-            return base.Set(s);
+            Current = text;
+            return base.Set(text);
         }
 
         public override Type GetStatType()
