@@ -43,7 +43,7 @@ namespace Dranolio.Plugins.PanStats.Models
             var date = Convert.ToDateTime(value);
             // Ticks are clamped to Min..Max. With the default bounds every valid DateTime passes
             // through unchanged.
-            var ticks = Math.Min(Max, Math.Max(Min, Convert.ToInt64(date.Ticks)));
+            var ticks = Math.Min(Max, Math.Max(Min, date.Ticks));
             if (ticks == Current)
                 return false;
 
