@@ -30,7 +30,7 @@ namespace Dranolio.Plugins.PanNavigation.Models
 
         private readonly Dictionary<Type, string> _typeDictionary = new Dictionary<Type, string>();
         private Action _doAfterCloseAction;
-        protected readonly PanLog.PanLog mt = new PanLog.PanLog(nameof(ContentManagerBase), DebugLevels.Info);
+        protected readonly PanLog.PanLog BaseLog = new PanLog.PanLog(nameof(ContentManagerBase), DebugLevels.Info);
 
         public event Action<string> Opening;
         public event Action<string> Opened;
@@ -68,13 +68,13 @@ namespace Dranolio.Plugins.PanNavigation.Models
         {
             if (contentParams == null)
             {
-                mt.Error("Content Params could NOT be found!");
+                BaseLog.Error("Content Params could NOT be found!");
                 return null;
             }
 
             if (!Definitions.ContainsKey(contentParams.ContentType))
             {
-                mt.Error("Content Definition could NOT be found!");
+                BaseLog.Error("Content Definition could NOT be found!");
                 return null;
             }
 
@@ -136,7 +136,7 @@ namespace Dranolio.Plugins.PanNavigation.Models
         {
             if (ActiveView == null)
             {
-                mt.Error("ActiveView is NULL!");
+                BaseLog.Error("ActiveView is NULL!");
                 return;
             }
 
@@ -145,14 +145,14 @@ namespace Dranolio.Plugins.PanNavigation.Models
             if (Opened != null)
                 Opened(ActiveParams.ContentType);
 
-            mt.Info("Content Opened: " + ActiveParams.ContentType);
+            BaseLog.Info("Content Opened: " + ActiveParams.ContentType);
         }
 
         protected virtual void ContentClosed(bool isSuccess)
         {
             if (ActiveView == null)
             {
-                mt.Error("ActiveView is NULL!");
+                BaseLog.Error("ActiveView is NULL!");
                 return;
             }
 
