@@ -193,9 +193,9 @@ namespace Dranolio.Plugins.PanNavigation.Models
             // Fades alpha from 1 to 0 over 0.3 s, ignoring timescale, then hides the image.
             LeanTween.value(crossfadeBackgroundImage.gameObject, 1f, 0f, .3f)
                      .setEase(LeanTweenType.easeInBack)
-                     .setOnUpdate(val =>
+                     .setOnUpdate(alpha =>
                      {
-                         crossfadeBackgroundImage.color = new Color(crossfadeBackgroundImage.color.r, crossfadeBackgroundImage.color.g, crossfadeBackgroundImage.color.b, val);
+                         crossfadeBackgroundImage.color = new Color(crossfadeBackgroundImage.color.r, crossfadeBackgroundImage.color.g, crossfadeBackgroundImage.color.b, alpha);
                      })
                      .setIgnoreTimeScale(true)
                      .setOnComplete(() =>
@@ -221,9 +221,9 @@ namespace Dranolio.Plugins.PanNavigation.Models
 
             LeanTween.value(crossfadeBackgroundImage.gameObject, 0f, 1f, .3f)
                      .setEase(LeanTweenType.easeInBack)
-                     .setOnUpdate(val =>
+                     .setOnUpdate(alpha =>
                      {
-                         crossfadeBackgroundImage.color = new Color(crossfadeBackgroundImage.color.r, crossfadeBackgroundImage.color.g, crossfadeBackgroundImage.color.b, val);
+                         crossfadeBackgroundImage.color = new Color(crossfadeBackgroundImage.color.r, crossfadeBackgroundImage.color.g, crossfadeBackgroundImage.color.b, alpha);
                      })
                      .setIgnoreTimeScale(true)
                      .setOnComplete(() =>
