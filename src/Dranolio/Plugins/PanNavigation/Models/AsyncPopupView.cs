@@ -114,31 +114,31 @@ namespace Dranolio.Plugins.PanNavigation.Models
 
                 if (!PopupParams.ShowLoadingOverlay)
                 {
-                    OnLoadingPopupClosed(PopupParams.LoadingOverlayContentType);
+                    OnLoadingOverlayClosed(PopupParams.LoadingOverlayContentType);
                     return;
                 }
 
                 // If the overlay is already gone, no Closed event will come, so open directly.
                 if (Nav.Overlay.ActiveOverlayView == null)
                 {
-                    OnLoadingPopupClosed(PopupParams.LoadingOverlayContentType);
+                    OnLoadingOverlayClosed(PopupParams.LoadingOverlayContentType);
                     return;
                 }
 
                 // Subscribe before closing so the Closed event raised by Close is not missed.
-                Nav.Overlay.Closed += OnLoadingPopupClosed;
+                Nav.Overlay.Closed += OnLoadingOverlayClosed;
                 Nav.Overlay.Close();
             });
         }
 
-        private void OnLoadingPopupClosed(string contentType)
+        private void OnLoadingOverlayClosed(string contentType)
         {
             // Ignores closes of other overlays, and keeps the handler attached until the loading
             // overlay closes.
             if (contentType != PopupParams.LoadingOverlayContentType)
                 return;
 
-            Nav.Overlay.Closed -= OnLoadingPopupClosed;
+            Nav.Overlay.Closed -= OnLoadingOverlayClosed;
             // Guards against opening after a close reset the flag.
             if (_contentInitialized) base.OpenPopup(PopupParams);
         }
