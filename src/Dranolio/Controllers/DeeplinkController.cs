@@ -42,8 +42,8 @@ namespace Dranolio.Controllers
                 var isDeeplink = !string.IsNullOrEmpty(link) || GameBaseController.SimulateDeeplink;
                 if (!string.IsNullOrEmpty(link))
                 {
-                    var source = Regex.Match(link, "[?&]source=([^&#]+)");
-                    PanPlayerData.RefSource = source.Success ? Uri.UnescapeDataString(source.Groups[1].Value) : link;
+                    var sourceMatch = Regex.Match(link, "[?&]source=([^&#]+)");
+                    PanPlayerData.RefSource = sourceMatch.Success ? Uri.UnescapeDataString(sourceMatch.Groups[1].Value) : link;
                 }
                 else if (isDeeplink)
                 {
