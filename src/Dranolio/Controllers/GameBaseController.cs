@@ -78,7 +78,7 @@ namespace Dranolio.Controllers
             // stats.
             PanGmPlayerStats.DoAfterInitialized(Game.Scripts.Models.PlayerData.Instance.Load);
             
-            var gm = new PanGm();
+            new PanGm();
         }
 
         protected virtual void Start()
