@@ -43,7 +43,7 @@ namespace Dranolio.Controllers
         /// </summary>
         public static void DoAfterFacebookInitialized(Action action)
         {
-            if (Singleton<FacebookController>.Instance.IsInitialized)
+            if (Instance.IsInitialized)
             {
                 action();
                 return;

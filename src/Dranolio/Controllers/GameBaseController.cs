@@ -122,7 +122,7 @@ namespace Dranolio.Controllers
         private void PanelOnOpened(string newPanel)
         {
             Log.Debug("PanelOnOpened: " + newPanel, string.Empty);
-            SingletonBehaviour<AdController>.Instance.CacheBanner(true);
+            AdController.Instance.CacheBanner(true);
         }
 
         protected virtual void OnDestroy()
@@ -164,12 +164,12 @@ namespace Dranolio.Controllers
             // exception from Adjust or Analytics would skip Facebook.
             InternetConnectionController.DoAfterConnectionAvailable(() =>
             {
-                Singleton<AdjustController>.Instance.Initialize();
+                AdjustController.Instance.Initialize();
                 AnalyticsController.Instance.Initialize();
                 
                 try
                 {
-                    Singleton<FacebookController>.Instance.Initialize();
+                    FacebookController.Instance.Initialize();
                 }
                 catch (Exception e)
                 {
