@@ -100,7 +100,7 @@ namespace Dranolio.Controllers
                 {
                     Log.Warning("Min Client Version requirement does NOT satisfied!", string.Empty);
                     // This name must match the definition added in GameBaseUiController.
-                    Nav.Popup.Register("UpdateRequiredPopup", NavigationType.Fade, null);
+                    Nav.Popup.Register(ContentTypes.UpdateRequiredPopup, NavigationType.Fade, null);
                 }
             });
 

@@ -2,6 +2,7 @@ using Game.Scripts.Views.Overlays;
 using UnityEngine;
 using Game.Scripts.Views.Popups;
 using Dranolio.Plugins.PanNavigation;
+using Dranolio.Plugins.PanNavigation.Models;
 
 namespace Dranolio.Controllers
 {
@@ -20,12 +21,12 @@ namespace Dranolio.Controllers
 
         private void Awake()
         {
-            // These keys are what callers pass to Nav, e.g. "UpdateRequiredPopup" in
+            // These keys are what callers pass to Nav, e.g. ContentTypes.UpdateRequiredPopup in
             // GameBaseController.
-            Nav.Popup.AddDefinition("GeneralInfoPopup", GeneralInformationPopup);
-            Nav.Popup.AddDefinition("UpdateRequiredPopup", UpdateRequiredPopup);
-            Nav.Overlay.AddDefinition("LoadingOverlay", LoadingOverlay);
-            Nav.Overlay.AddDefinition("NoInternetOverlay", NoInternetOverlay);
+            Nav.Popup.AddDefinition(ContentTypes.GeneralInfoPopup, GeneralInformationPopup);
+            Nav.Popup.AddDefinition(ContentTypes.UpdateRequiredPopup, UpdateRequiredPopup);
+            Nav.Overlay.AddDefinition(ContentTypes.LoadingOverlay, LoadingOverlay);
+            Nav.Overlay.AddDefinition(ContentTypes.NoInternetOverlay, NoInternetOverlay);
         }
     }
 }

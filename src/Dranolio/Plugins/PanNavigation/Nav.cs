@@ -31,7 +31,7 @@ namespace Dranolio.Plugins.PanNavigation
             {
                 switch (Panel.ActivePanelView.ContentType)
                 {
-                    case "MainMenuPanel":
+                    case ContentTypes.MainMenuPanel:
 
                         // On the main menu, a second back press within 1000 ms quits, and a lone
                         // press only records its time. The field starts at DateTime.MinValue, so
@@ -48,7 +48,7 @@ namespace Dranolio.Plugins.PanNavigation
 
                     default:
                         // Back from any other panel returns to the main menu.
-                        Panel.ChangePanel("MainMenuPanel");
+                        Panel.ChangePanel(ContentTypes.MainMenuPanel);
                         break;
                 }
             }

@@ -13,7 +13,7 @@ namespace Dranolio.Plugins.PanNavigation.Models
         /// </summary>
         public int WaitTimeInSeconds;
         public bool ShowLoadingOverlay;
-        public string LoadingOverlayContentType = "LoadingOverlay";
+        public string LoadingOverlayContentType = ContentTypes.LoadingOverlay;
 
         public AsyncPopupParams(string contentType, int waitTimeInSeconds = -1, bool showLoadingOverlay = true, string loadingOverlayContentType = null, NavigationType navigationType = NavigationType.Queue,
             Action<GameObject, Action> customOpeningAnimation = null, bool forceShow = false) : base(contentType, navigationType, customOpeningAnimation, forceShow)
@@ -28,7 +28,7 @@ namespace Dranolio.Plugins.PanNavigation.Models
         /// </summary>
         public AsyncPopupParams(PopupParams popupParams, int waitTimeInSeconds = -1) : base(popupParams.ContentType, popupParams.NavigationType, popupParams.CustomOpeningAnimation, popupParams.ForceShow)
         {
-            LoadingOverlayContentType = "LoadingOverlay";
+            LoadingOverlayContentType = ContentTypes.LoadingOverlay;
             ShowLoadingOverlay = true;
             WaitTimeInSeconds = waitTimeInSeconds;
             OpenCallback = popupParams.OpenCallback;
