@@ -55,7 +55,7 @@ namespace Dranolio.Models
         {
             get
             {
-                return (bool)IsDeeplinkModeEnabled &&
+                return IsDeeplinkModeEnabled &&
                     !string.IsNullOrEmpty(RefSource) &&
                     string.IsNullOrEmpty(CrossPromotionId);
             }
