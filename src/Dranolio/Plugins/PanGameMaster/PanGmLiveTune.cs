@@ -32,7 +32,7 @@ namespace Dranolio.Plugins.PanGameMaster
         private bool _waitingForApplyResult;
         private const string QualitySettingKey = "qualitySetting";
         private int _isLiveTuneEnabled = -1;
-        private int TargetFps = 60;
+        private int _targetFps = 60;
 
         private Dictionary<int, float> _previousSamples = new Dictionary<int, float>();
         private readonly PanGmFpsSampler _fpsSampler = new PanGmFpsSampler();
@@ -215,7 +215,7 @@ namespace Dranolio.Plugins.PanGameMaster
                 RecordSample(_currentQualitySetting, averageFps);
                 // Above 75% of the target (for example, more than 45 FPS at a target of 60), the
                 // full resolution is kept and the snapshot flow continues from there.
-                if (averageFps / TargetFps > 0.75f)
+                if (averageFps / _targetFps > 0.75f)
                 {
                     Log.Debug("Average FPS: " + averageFps + ", No need to QuickTune!", string.Empty);
                     return;
@@ -223,7 +223,7 @@ namespace Dranolio.Plugins.PanGameMaster
 
                 _initialFps = (int) averageFps;
                 // Example: 30 FPS at a target of 60 gives round(30*9/60+1) = round(5.5) = 6.
-                int qualitySetting = CalculateQualitySetting(averageFps, TargetFps);
+                int qualitySetting = CalculateQualitySetting(averageFps, _targetFps);
                 Log.Debug("QuickTune is finished. Average FPS: " + averageFps + ", QualitySetting: " + qualitySetting, string.Empty);
                 SetQualitySetting(qualitySetting);
             });
@@ -282,13 +282,13 @@ namespace Dranolio.Plugins.PanGameMaster
             // already at quality 5 or lower.
             if (_fpsOnlastSnapshot <= _minInitialFpsLimit || (_currentQualitySetting <= 5 && _fpsOnlastSnapshot <= _minInitialFpsLimit * 2))
             {
-                TargetFps = 30;
+                _targetFps = 30;
             }
 
             // Both values are fractions of the target. Example: going from 30 to 45 at a target of
             // 60 gives an increase of 0.25 and a fpsToTarget of 0.75.
-            float increaseInLastTry = (_fpsOnlastSnapshot - _fpsOnPreviousSnapshot) / TargetFps;
-            float fpsToTarget = _fpsOnlastSnapshot / TargetFps;
+            float increaseInLastTry = (_fpsOnlastSnapshot - _fpsOnPreviousSnapshot) / _targetFps;
+            float fpsToTarget = _fpsOnlastSnapshot / _targetFps;
             Log.Debug(
                 $"FpsToTarget: {fpsToTarget},\nIncreaseInLastTry: {increaseInLastTry},\nFpsOnPreviousSnapshot: {_fpsOnPreviousSnapshot},\nCurrentQualitySetting: {_currentQualitySetting}",
                 string.Empty);
@@ -344,7 +344,7 @@ namespace Dranolio.Plugins.PanGameMaster
             else
             {
                 Log.Debug("Got better", string.Empty);
-                int qualitySetting = CalculateQualitySetting(_fpsOnlastSnapshot, TargetFps);
+                int qualitySetting = CalculateQualitySetting(_fpsOnlastSnapshot, _targetFps);
                 // The next setting must always go lower than the current one, so "got better"
                 // keeps reducing resolution.
                 if (qualitySetting >= _currentQualitySetting)
@@ -408,7 +408,7 @@ namespace Dranolio.Plugins.PanGameMaster
             // gives 13/18 ≈ 0.722, which is 780×1387.
             float multiplier = ((float) qualitySetting + 8) / 18;
             Log.Debug("QualitySetting: " + qualitySetting + "Multiplier: " + multiplier, "ApplyQualitySettings");
-            Application.targetFrameRate = TargetFps;
+            Application.targetFrameRate = _targetFps;
             // Unity ignores targetFrameRate while vSync is on, so vSync is turned off.
             QualitySettings.vSyncCount = 0;
             int width = Mathf.RoundToInt(_initialWidth * multiplier);
