@@ -48,7 +48,7 @@ namespace Dranolio.Plugins.PanGameMaster
         /// value" branch depend on this sentinel.
         /// </summary>
         private float _fpsOnPreviousSnapshot = -1;
-        private float _fpsOnlastSnapshot = -1;
+        private float _fpsOnLastSnapshot = -1;
         /// <summary>
         /// Starts at the top setting (10), which gives a resolution multiplier of (10+8)/18 = 1.0,
         /// the full initial resolution.
@@ -243,13 +243,13 @@ namespace Dranolio.Plugins.PanGameMaster
                 RecordSample(_currentQualitySetting, averageFps);
                 // The initial FPS is taken from the first snapshot only if QuickTune has not
                 // already set it.
-                if (_fpsOnlastSnapshot < float.Epsilon && _initialFps == -1)
+                if (_fpsOnLastSnapshot < float.Epsilon && _initialFps == -1)
                 {
                     _initialFps = (int) averageFps;
                     Log.Debug("Initial FPS: " + _initialFps, string.Empty);
                 }
-                _fpsOnPreviousSnapshot = _fpsOnlastSnapshot;
-                _fpsOnlastSnapshot = averageFps;
+                _fpsOnPreviousSnapshot = _fpsOnLastSnapshot;
+                _fpsOnLastSnapshot = averageFps;
                 // Blocks further snapshots until ApplyResult consumes this one.
                 _waitingForApplyResult = true;
 
@@ -280,15 +280,15 @@ namespace Dranolio.Plugins.PanGameMaster
             
             // Weak devices lower the target to 30: at or below 20 FPS, or at or below 40 FPS when
             // already at quality 5 or lower.
-            if (_fpsOnlastSnapshot <= _minInitialFpsLimit || (_currentQualitySetting <= 5 && _fpsOnlastSnapshot <= _minInitialFpsLimit * 2))
+            if (_fpsOnLastSnapshot <= _minInitialFpsLimit || (_currentQualitySetting <= 5 && _fpsOnLastSnapshot <= _minInitialFpsLimit * 2))
             {
                 _targetFps = 30;
             }
 
             // Both values are fractions of the target. Example: going from 30 to 45 at a target of
             // 60 gives an increase of 0.25 and a fpsToTarget of 0.75.
-            float increaseInLastTry = (_fpsOnlastSnapshot - _fpsOnPreviousSnapshot) / _targetFps;
-            float fpsToTarget = _fpsOnlastSnapshot / _targetFps;
+            float increaseInLastTry = (_fpsOnLastSnapshot - _fpsOnPreviousSnapshot) / _targetFps;
+            float fpsToTarget = _fpsOnLastSnapshot / _targetFps;
             Log.Debug(
                 $"FpsToTarget: {fpsToTarget},\nIncreaseInLastTry: {increaseInLastTry},\nFpsOnPreviousSnapshot: {_fpsOnPreviousSnapshot},\nCurrentQualitySetting: {_currentQualitySetting}",
                 string.Empty);
@@ -317,7 +317,7 @@ namespace Dranolio.Plugins.PanGameMaster
             }
             else if (Math.Abs(increaseInLastTry) < 0.05)
             {
-                Log.Debug("Nothing changed on last try, stay! targetFrameRate:" + _fpsOnlastSnapshot, string.Empty);
+                Log.Debug("Nothing changed on last try, stay! targetFrameRate:" + _fpsOnLastSnapshot, string.Empty);
                 SetFinalQualitySetting(_currentQualitySetting);
             }
             else if (increaseInLastTry < -0.2)
@@ -344,7 +344,7 @@ namespace Dranolio.Plugins.PanGameMaster
             else
             {
                 Log.Debug("Got better", string.Empty);
-                int qualitySetting = CalculateQualitySetting(_fpsOnlastSnapshot, _targetFps);
+                int qualitySetting = CalculateQualitySetting(_fpsOnLastSnapshot, _targetFps);
                 // The next setting must always go lower than the current one, so "got better"
                 // keeps reducing resolution.
                 if (qualitySetting >= _currentQualitySetting)
@@ -389,7 +389,7 @@ namespace Dranolio.Plugins.PanGameMaster
 
                 Log.Debug("## BEST SAMPLE: QualitySetting: " + bestKey.Key + ", FPS: " + bestKey.Value, string.Empty);
                 qualitySetting = bestKey.Key;
-                _fpsOnlastSnapshot = bestKey.Value;
+                _fpsOnLastSnapshot = bestKey.Value;
                 // Deferred until after the resolution is applied, so the final save matches the
                 // active setting.
                 callback = () => SetFinalQualitySetting(qualitySetting);
@@ -420,12 +420,12 @@ namespace Dranolio.Plugins.PanGameMaster
         private void SetFinalQualitySetting(int qualitySetting)
         {
             IsTuningCompleted = true;
-            Log.Info("Best value for Quality Setting is: " + qualitySetting + ", best FPS available: " + _fpsOnlastSnapshot, string.Empty);
+            Log.Info("Best value for Quality Setting is: " + qualitySetting + ", best FPS available: " + _fpsOnLastSnapshot, string.Empty);
             PlayerPrefs.SetInt(QualitySettingKey, qualitySetting);
             // The frame rate is capped at the measured FPS from the chosen snapshot.
-            Application.targetFrameRate = (int)_fpsOnlastSnapshot;
-            ReportPerformance(qualitySetting, _initialFps, (int)_fpsOnlastSnapshot);
-            TuningCompleted?.Invoke(qualitySetting, (int)_fpsOnlastSnapshot);
+            Application.targetFrameRate = (int)_fpsOnLastSnapshot;
+            ReportPerformance(qualitySetting, _initialFps, (int)_fpsOnLastSnapshot);
+            TuningCompleted?.Invoke(qualitySetting, (int)_fpsOnLastSnapshot);
         }
         
         public void ReportPerformance(int qualitySetting, int initialFps, int finalFps)
