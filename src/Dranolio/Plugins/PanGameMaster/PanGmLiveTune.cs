@@ -378,18 +378,18 @@ namespace Dranolio.Plugins.PanGameMaster
             if (_previousSamples.ContainsKey(qualitySetting))
             {
                 Log.Debug("We are in a loop, choose best sample and continue", string.Empty);
-                KeyValuePair<int, float> bestKey = new KeyValuePair<int, float>(0, 0f);
+                KeyValuePair<int, float> bestSample = new KeyValuePair<int, float>(0, 0f);
                 foreach (KeyValuePair<int,float> sample in _previousSamples)
                 {
-                    if (sample.Value > bestKey.Value)
+                    if (sample.Value > bestSample.Value)
                     {
-                        bestKey = sample;
+                        bestSample = sample;
                     }
                 }
 
-                Log.Debug("## BEST SAMPLE: QualitySetting: " + bestKey.Key + ", FPS: " + bestKey.Value, string.Empty);
-                qualitySetting = bestKey.Key;
-                _fpsOnLastSnapshot = bestKey.Value;
+                Log.Debug("## BEST SAMPLE: QualitySetting: " + bestSample.Key + ", FPS: " + bestSample.Value, string.Empty);
+                qualitySetting = bestSample.Key;
+                _fpsOnLastSnapshot = bestSample.Value;
                 // Deferred until after the resolution is applied, so the final save matches the
                 // active setting.
                 callback = () => SetFinalQualitySetting(qualitySetting);
