@@ -359,8 +359,7 @@ namespace Dranolio.Plugins.PanGameMaster
         {
             // This maps the FPS ratio linearly onto 1 to 10: 0 FPS gives 1, and reaching the
             // target or more gives 10.
-            int qualitySetting = Mathf.Clamp(Mathf.RoundToInt(averageFps * 9 / targetFps + 1), 1, SampleRate);
-            return qualitySetting;
+            return Mathf.Clamp(Mathf.RoundToInt(averageFps * 9 / targetFps + 1), 1, SampleRate);
         }
 
         private void SetQualitySetting(int qualitySetting)
