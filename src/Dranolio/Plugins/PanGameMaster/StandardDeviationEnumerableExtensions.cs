@@ -13,18 +13,18 @@ namespace Dranolio.Plugins.PanGameMaster
         public static double StandardDeviation<T>(this IEnumerable<T> enumerable, Func<T, double> selector)
         {
             double totalSquaredDistance = 0;
-            // Average throws on an empty sequence, so the N == 0 branch is never reached with an
+            // Average throws on an empty sequence, so the count == 0 branch is never reached with an
             // empty input.
             double average = enumerable.Average(selector);
-            var N = 0;
+            var count = 0;
             foreach (var item in enumerable)
             {
                 double distance = selector(item) - average;
                 totalSquaredDistance += distance * distance;
-                N++;
+                count++;
             }
 
-            return N == 0 ? 0 : Math.Sqrt(totalSquaredDistance / N);
+            return count == 0 ? 0 : Math.Sqrt(totalSquaredDistance / count);
         }
 
         /// <summary>
@@ -33,18 +33,18 @@ namespace Dranolio.Plugins.PanGameMaster
         /// </summary>
         public static IEnumerable<T> SkipOutliers<T>(this IEnumerable<T> enumerable, double k, Func<T, double> selector)
         {
-            double ts = 0;
+            double totalSquaredDistance = 0;
             double average = enumerable.Average(selector);
-            var N = 0;
+            var count = 0;
             foreach (var item in enumerable)
             {
                 double distance = selector(item) - average;
-                ts += distance * distance;
-                N++;
+                totalSquaredDistance += distance * distance;
+                count++;
             }
 
-            var SD = N == 0 ? 0 : Math.Sqrt(ts / N);
-            double delta = k * SD;
+            var standardDeviation = count == 0 ? 0 : Math.Sqrt(totalSquaredDistance / count);
+            double delta = k * standardDeviation;
             // The source is enumerated three times, so it must give the same items on each pass.
             foreach (var item in enumerable)
             {
