@@ -94,7 +94,7 @@ namespace Dranolio.Plugins.PanGameMaster
             }
             else
             {
-                void EventHandler(bool a)
+                void EventHandler(bool isSuccess)
                 {
                     action();
                     Initialized -= EventHandler;
