@@ -249,7 +249,7 @@ namespace Dranolio.Plugins.PanGameMaster
             {
                 if (o is Dictionary<string, object> dictionary)
                 {
-                    list.Add(o as Dictionary<string, object>);
+                    list.Add(dictionary);
                 }
             }
 
