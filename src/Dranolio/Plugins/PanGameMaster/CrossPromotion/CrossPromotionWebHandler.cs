@@ -24,18 +24,18 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
         public static UnityWebRequestAsyncOperation CreatePanGetCrossPromotionRequest(string lastPromotionId,
             string shownPromotions)
         {
-            var loginForm = new WWWForm();
-            loginForm.AddField("playerId", (int) PanGm.PlayerId);
-            loginForm.AddField("gameId", GameConfig.Instance.GameId);
-            loginForm.AddField("shownPromotions", shownPromotions);
-            loginForm.AddField("platform", PanGameConfig.PlatformId);
+            var form = new WWWForm();
+            form.AddField("playerId", (int) PanGm.PlayerId);
+            form.AddField("gameId", GameConfig.Instance.GameId);
+            form.AddField("shownPromotions", shownPromotions);
+            form.AddField("platform", PanGameConfig.PlatformId);
             // lastPromotionId is left out entirely when empty rather than sent blank.
             if (!string.IsNullOrEmpty(lastPromotionId))
             {
-                loginForm.AddField("lastPromotionId", lastPromotionId);
+                form.AddField("lastPromotionId", lastPromotionId);
             }
             
-            var www = UnityWebRequest.Post($"{PanGmCrossPromotionUrl}/getPromotion", loginForm);
+            var www = UnityWebRequest.Post($"{PanGmCrossPromotionUrl}/getPromotion", form);
             var operation = www.SendWebRequest();
             return operation;
         }
