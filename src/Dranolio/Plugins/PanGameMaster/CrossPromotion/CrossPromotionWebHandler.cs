@@ -36,15 +36,13 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
             }
             
             var www = UnityWebRequest.Post($"{PanGmCrossPromotionUrl}/getPromotion", form);
-            var operation = www.SendWebRequest();
-            return operation;
+            return www.SendWebRequest();
         }
         
         public static UnityWebRequestAsyncOperation CreateImpressionTrackRequest(CrossPromotionData data)
         {
             var www = UnityWebRequest.Get(data.ImpressionUrl);
-            var operation = www.SendWebRequest();
-            return operation;
+            return www.SendWebRequest();
         }
         
         public static UnityWebRequestAsyncOperation CreatePanAdClickRequest(CrossPromotionData data)
@@ -54,15 +52,13 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
             var clickUrl =
                 $"{PanGameConfig.PanReportingServerUrl}/crossPromotion/click?playerId={PanGm.PlayerId}&gameId={GameConfig.Instance.GameId}&promotionId={data.Id}&platform={PanGameConfig.PlatformId}";
             var www = UnityWebRequest.Get(clickUrl);
-            var operation = www.SendWebRequest();
-            return operation;
+            return www.SendWebRequest();
         }
         
         public static UnityWebRequestAsyncOperation CreateAdjustTrackRequest(CrossPromotionData data)
         {
             var www = UnityWebRequest.Get(data.AdjustUrl); 
-            var operation = www.SendWebRequest();
-            return operation;
+            return www.SendWebRequest();
         }
         //###########################################
         //################## UTILS ##################
