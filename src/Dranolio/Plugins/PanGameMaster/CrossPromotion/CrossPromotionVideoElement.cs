@@ -23,8 +23,7 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
             {
                 // Falls back to the component on the same GameObject when no reference is set, and
                 // keeps it after the first lookup.
-                var video = _video ? _video : (_video = GetComponent<VideoPlayer>());
-                return video;
+                return _video ? _video : (_video = GetComponent<VideoPlayer>());
             }
         }
 
@@ -32,8 +31,7 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
         {
             get
             {
-                var feed = _feed ? _feed : (_feed = GetComponent<RawImage>());
-                return feed;
+                return _feed ? _feed : (_feed = GetComponent<RawImage>());
             }
         }
 
