@@ -58,7 +58,7 @@ namespace Dranolio.Plugins.PanGameMaster.CrossPromotion
                 cachedPromotion = crossPromo;
                 yield return DownloadAndCacheCrossPromoVideo(cachedPromotion);
             }
-            else if (cachedPromotion.VideoUrl != crossPromo.VideoUrl || string.IsNullOrEmpty(cachedPromotion.CachedVideoLocalPath)) //there is a new vide for cached promotion, or its video never downloaded
+            else if (cachedPromotion.VideoUrl != crossPromo.VideoUrl || string.IsNullOrEmpty(cachedPromotion.CachedVideoLocalPath)) //there is a new video for cached promotion, or its video never downloaded
             {   
                 cachedPromotion.VideoUrl = crossPromo.VideoUrl;
                 yield return DownloadAndCacheCrossPromoVideo(cachedPromotion);
