@@ -194,19 +194,19 @@ namespace Dranolio.Plugins.PanAnalytics
         }
 
         /// <summary>
-        /// Buckets val into ranges of categorySize, with everything above maxValue in one bucket.
-        /// For example, val 7 with size 5 gives "6-10", and val 25 with max 20 gives "&gt;20". A
-        /// val equal to maxValue still gets a range.
+        /// Buckets value into ranges of categorySize, with everything above maxValue in one bucket.
+        /// For example, value 7 with size 5 gives "6-10", and value 25 with max 20 gives "&gt;20". A
+        /// value equal to maxValue still gets a range.
         /// </summary>
-        protected string Categorize(int val, int maxValue, int categorySize)
+        protected string Categorize(int value, int maxValue, int categorySize)
         {
-            if (val > maxValue)
+            if (value > maxValue)
             {
                 return ">" + maxValue;
             }
 
-            var x = (float) Math.Ceiling(val * 1f / categorySize) * categorySize;
-            return (x - (categorySize - 1)) + "-" + x;
+            var upperBound = (float) Math.Ceiling(value * 1f / categorySize) * categorySize;
+            return (upperBound - (categorySize - 1)) + "-" + upperBound;
         }
     }
 }
