@@ -169,11 +169,10 @@ namespace Dranolio.Plugins.PanAnalytics
         /// </summary>
         private void OnPurchaseItemStarted(IapController.IapProduct inAppProduct)
         {
-            var currentRefSource = PanPlayerData.GetNonEmptyRefSource();
             Report("Payment Initialized", new Dictionary<string, object>
             {
                 {"Type", inAppProduct.Type},
-                {"Source", currentRefSource}
+                {"Source", PanPlayerData.GetNonEmptyRefSource()}
             });
         }
 
