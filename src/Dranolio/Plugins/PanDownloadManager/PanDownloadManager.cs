@@ -461,9 +461,9 @@ namespace Dranolio.Plugins.PanDownloadManager
                         break;
                     case "image/png":
                         // LoadImageIntoTexture resizes this 2x2 texture to the image's own size.
-                        var spriteFile = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-                        www.LoadImageIntoTexture(spriteFile);
-                        file = new PanDownloadedTexture2D(spriteFile);
+                        var texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+                        www.LoadImageIntoTexture(texture);
+                        file = new PanDownloadedTexture2D(texture);
                         break;
                     default:
                         if (www.assetBundle != null)
