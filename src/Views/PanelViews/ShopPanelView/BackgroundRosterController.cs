@@ -125,7 +125,7 @@ namespace Views.PanelViews.ShopPanelView
 
         private void OnMenuOpened()
         {
-            if (_needsUpdate && GameFramework.Game.Instance.State == GameFramework.State.MenuState)
+            if (_needsUpdate && GameFramework.Game.Instance.State == GameFramework.GameState.MainMenu)
             {
                 
                 InitData();
@@ -217,7 +217,7 @@ namespace Views.PanelViews.ShopPanelView
         /// </summary>
         private void ScrollerSnapped(EnhancedScroller scroller, int cellIndex, int dataIndex, EnhancedScrollerCellView cellView)
         {
-            if (GameFramework.Game.Instance.State == GameFramework.State.MenuState)
+            if (GameFramework.Game.Instance.State == GameFramework.GameState.MainMenu)
             {
                 BackgroundController.Instance.ChangeBackground(_data[dataIndex].BackgroundId);
                 
