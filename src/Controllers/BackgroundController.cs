@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Views.PanelViews.ShopPanelView.ShopItems;
 using UnityEngine.UI;
-using Dranolio.PanNavigation.SerializableDictionary;
+using Dranolio.Plugins.Utility.SerializableDictionary;
 
 
 namespace Controllers
