@@ -40,15 +40,15 @@ namespace Dranolio.Plugins.PanStats.Models
         {
             ValidateType(typeof(T));
 
-            var date = Convert.ToDateTime(value);
+            var v = Convert.ToDateTime(value);
             // Ticks are clamped to Min..Max. With the default bounds every valid DateTime passes
             // through unchanged.
-            var ticks = Math.Min(Max, Math.Max(Min, date.Ticks));
-            if (ticks == Current)
+            var val = Math.Min(Max, Math.Max(Min, Convert.ToInt64(v.Ticks)));
+            if (val == Current)
                 return false;
 
-            Current = ticks;
-            return base.Set(ticks);
+            Current = val;
+            return base.Set(val);
         }
 
         public override Type GetStatType()
