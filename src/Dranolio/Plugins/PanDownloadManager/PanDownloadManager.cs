@@ -273,10 +273,11 @@ namespace Dranolio.Plugins.PanDownloadManager
                     CurrentDownloadRequest = _downloadQueue.Peek();
                     CurrentProgress = 0;
                     _tryCount = 0;
-                    _lastProgress = 0;
-                    _isTimeOut = false;
                     _downloadStartedOn = DateTime.Now;
                 }
+                // Every attempt, a retry too, judges the timeout on its own progress.
+                _lastProgress = 0;
+                _isTimeOut = false;
 
                 Log.Debug(string.Format("Downloading File: {0} - {1}", CurrentDownloadRequest, CurrentDownloadRequest.Uri.OriginalString), "DownloadAndCache");
                 var www = new WWW(CurrentDownloadRequest.Uri.OriginalString);
@@ -361,11 +362,9 @@ namespace Dranolio.Plugins.PanDownloadManager
                         yield break;
                     }
                     // The lock was released above so the new pass can take it. _willRetry tells
-                    // that pass to reuse the current request, whose timeout check starts afresh.
+                    // that pass to reuse the current request.
                     _tryCount++;
                     _willRetry = true;
-                    _isTimeOut = false;
-                    _lastProgress = 0;
                     StartCoroutine("DownloadAndCache");
                     yield break;
                 }
